@@ -1,0 +1,152 @@
+namespace Converter2010.Core
+{
+    using System;
+
+    /// <summary>
+    /// Exposes one column of a DataTableRuleDataSource as a rule data source; every value is read
+    /// from the master's current row, so it follows the master's MoveFirst/MoveNext.
+    /// </summary>
+    public class DataTableFieldRuleDataSource : IRuleDataSource
+    {
+        private readonly DataTableRuleDataSource _masterDataSource;
+        private readonly string _columnIndex;
+
+        private int _absoluteColumnOffset;
+        /// <summary>
+        /// columnIndex is the column name, not a number; it is only checked when a value is read.
+        /// </summary>
+        public DataTableFieldRuleDataSource(DataTableRuleDataSource masterDataSource, string columnIndex)
+        {
+            if (masterDataSource == null)
+            {
+                throw new ArgumentNullException("masterDataSource", "masterDataSource is null.");
+            }
+
+            _masterDataSource = masterDataSource;
+            _columnIndex = columnIndex;
+            _absoluteColumnOffset = 0;
+        }
+
+        #region IRuleDataSource Members
+
+        public string Name
+        {
+            get
+            {
+                // An unknown column yields an empty name instead of an exception.
+                try
+                {
+                    return _masterDataSource.GetFieldName(_columnIndex);
+                }
+                catch (ArgumentOutOfRangeException)
+                {
+                    return "";
+                }
+            }
+        }
+
+        public string Path
+        {
+            get
+            {
+                try
+                {
+                    // Path is the master path plus '#' and the column, e.g. "doc1#Amount".
+                    return _masterDataSource.Path + '#' + _columnIndex;
+                }
+                catch (ArgumentOutOfRangeException)
+                {
+                    return "";
+                }
+            }
+        }
+
+        public string ID
+        {
+            get { return _columnIndex; }
+        }
+
+        public ISrcDocument Document
+        {
+            get { return _masterDataSource.Document; }
+        }
+
+        public void ChangeDocument(ISrcDocument newDoc)
+        {
+        }
+
+        /// <summary>
+        /// Returns the cell of this column in the master's current row, or "" when the lookup
+        /// throws ArgumentOutOfRangeException.
+        /// </summary>
+        public string GetValue()
+        {
+            try
+            {
+                return _masterDataSource.GetFieldValue(_columnIndex);
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                return "";
+            }
+        }
+
+
+        public string GetCurrentCellName()
+        {
+            return _masterDataSource.GetCurrentCellName(_columnIndex);
+        }
+
+        public object GetCurrentCell()
+        {
+            return _masterDataSource.GetCurrentCell(_columnIndex);
+        }
+
+        public event EventHandler Modified;
+
+        public void CleanTemporary()
+        {
+        }
+
+        #endregion
+
+        #region IDisposable Members
+
+        public void Dispose()
+        {
+        }
+
+        #endregion
+
+        public string ColumnName
+        {
+            get
+            {
+                return _masterDataSource.GetColumnName(_columnIndex);
+            }
+        }
+
+        public string ColumnIndex
+        {
+            get { return _columnIndex; }
+        }
+
+        #region IRuleDataSource Members
+
+
+        /// <summary>
+        /// The copy shares no state with this instance; if masterDataSource is not a
+        /// DataTableRuleDataSource the constructor throws ArgumentNullException.
+        /// </summary>
+        public IRuleDataSource Clone(IRuleDataSource masterDataSource, Transformation tr)
+        {
+            // Создать копию меня, используя в качестве родителя masterDataSource
+            var newparent = masterDataSource as DataTableRuleDataSource;
+            var colind = ColumnIndex;
+            var newInstance = new DataTableFieldRuleDataSource(newparent, colind);
+            return newInstance;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+namespace Converter2010.Core
+{
+    public class RuleAccessor
+    {
+        private Transformation _tf;
+        public RuleAccessor(Transformation tf)
+        {
+            _tf = tf;
+        }
+        public IRule GetRule(Guid ruleGuid)
+        {
+            var result = _tf.GetRuleByGuid(ruleGuid);
+            return result;
+        }
+    }
+}

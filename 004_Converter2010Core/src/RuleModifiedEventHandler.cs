@@ -1,0 +1,8 @@
+namespace Converter2010.Core
+{
+  /// <summary>
+  /// Изменение правила перенесения.
+  /// Описание в файле RuleModifiedEventArgs.cs.
+  /// </summary>
+  public delegate void RuleModifiedEventHandler(object sender, RuleModifiedEventArgs e);
+}

@@ -1,0 +1,37 @@
+using DevExpress.Utils;
+using DevExpress.SyvoRia.Localization;
+using DevExpress.Utils.Commands;
+using DevExpress.Services;
+namespace DevExpress.SyvoRia.Commands {
+	#region CollapseOrExpandFormulaBarCommand
+	/// <summary>
+	/// Menu command tied to the formula bar's Expanded state, reached through the
+	/// IFormulaBarControl service.
+	/// </summary>
+	public class CollapseOrExpandFormulaBarCommand : SpreadsheetMenuItemSimpleCommand {
+		#region Constructors
+		public CollapseOrExpandFormulaBarCommand(ISpreadsheetControl control)
+			: base(control) { 
+		}
+		#endregion
+		#region Properties
+		public override SyvoRiaStringId MenuCaptionStringId { get { return SyvoRiaStringId.MenuCmd_CollapseOrExpandFormulaBar; } }
+		public override SyvoRiaStringId DescriptionStringId { get { return SyvoRiaStringId.MenuCmd_CollapseOrExpandFormulaBarDescription; } }
+		protected override bool UseOfficeTextsAndImage { get { return false; } }
+		public override SpreadsheetCommandId Id { get { return SpreadsheetCommandId.CollapseOrExpandFormulaBar; } }
+		#endregion
+		/// <summary>
+		/// ExecuteCore does nothing. The Expanded flag is flipped in UpdateUIStateCore.
+		/// </summary>
+		protected internal override void ExecuteCore() {
+		}
+		protected override void UpdateUIStateCore(ICommandUIState state) {
+			// The service lookup can return null when no formula bar is registered. In that case
+			// nothing changes.
+			DevExpress.SyvoRia.Model.IFormulaBarControl formulaBarControl = (DevExpress.SyvoRia.Model.IFormulaBarControl)Control.GetService(typeof(DevExpress.SyvoRia.Model.IFormulaBarControl));
+			if (formulaBarControl != null)
+				formulaBarControl.Expanded = !formulaBarControl.Expanded;
+		}
+	}
+	#endregion
+}
