@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -32,7 +33,7 @@ namespace Converter2010.Core
             {
                 // The COM object is created late from its ProgID; any failure is logged and gives
                 // false.
-                _moduleType = Type.GetTypeFromProgID(_progID);
+                _moduleType = GetTypeFromProgID(_progID);
                 _moduleInstance = Activator.CreateInstance(_moduleType);
 
 	            if (!WaitForReady())
@@ -48,6 +49,25 @@ namespace Converter2010.Core
         	return false;
         }
 
+
+        /// <summary>
+        /// Where the runtime has no COM activation, a class whose ProgId attribute fits stands
+        /// for the registered server.
+        /// </summary>
+        public static Type GetTypeFromProgID(string progID)
+        {
+            try
+            {
+                return Type.GetTypeFromProgID(progID);
+            }
+            catch (NotImplementedException)
+            {
+                // The stand-in assembly is named after the ProgId's first part.
+                return Assembly.Load(progID.Split('.')[0]).GetTypes()
+                    .FirstOrDefault(t => t.GetCustomAttributes(typeof(ProgIdAttribute), false)
+                        .Cast<ProgIdAttribute>().Any(a => a.Value == progID));
+            }
+        }
 
         private bool WaitForReady()
         {

@@ -314,8 +314,10 @@ namespace Converter2010.Core
 
         public void Dispose()
         {
-            Marshal.FinalReleaseComObject(_convParams);
-            Marshal.FinalReleaseComObject(_transferEx);
+            if (Marshal.IsComObject(_convParams))
+                Marshal.FinalReleaseComObject(_convParams);
+            if (Marshal.IsComObject(_transferEx))
+                Marshal.FinalReleaseComObject(_transferEx);
         }
 
 

@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.IO;
@@ -12,7 +12,6 @@ using Converter2010.Core;
 using System.Xml.Serialization;
 using System.Linq;
 using System.Diagnostics;
-using Priledor.Common;
 using log4net;
 
 namespace Converter2010.Core
@@ -1428,9 +1427,9 @@ namespace Converter2010.Core
                 using (var conv = _conv ?? new PriledorConverter())
                 {
                     conv.withDialogs = 0;
-                    conv.srcTransferMode = TevTransferMode.ttmMultipleFilesEx;
-                    conv.destTransferMode = TevTransferMode.ttmBatch;
-                    conv.transformMode = TevTransformationMode.tmOldXml;
+                    conv.srcTransferMode = (int)CONVLib.TevTransferMode.ttmMultipleFilesEx;
+                    conv.destTransferMode = (int)CONVLib.TevTransferMode.ttmBatch;
+                    conv.transformMode = (int)CONVLib.TevTransformationMode.tmOldXml;
                     var dstDocumentList = _tf.GetFilteredDstDocumentList(transformationProperties);
                     var modules = _tf.GetModuleIdList(dstDocumentList);
                     foreach (var module in modules)
@@ -1693,7 +1692,7 @@ namespace Converter2010.Core
                     var gtdID = gtdDoc.ForeignIdList[0].Trim();
                     // The type is late-bound by ProgID. If the ProgID is not registered,
                     // GetTypeFromProgID returns null and CreateInstance throws.
-                    Type t = Type.GetTypeFromProgID("Declarant.clsPRILEDOR_Dcl");
+                    Type t = DstModuleInvoker.GetTypeFromProgID("Declarant.clsPRILEDOR_Dcl");
                     object ob = Activator.CreateInstance(t);
                     try
                     {
