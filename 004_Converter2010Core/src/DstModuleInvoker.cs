@@ -109,7 +109,7 @@ namespace Converter2010.Core
         {
             // FinalReleaseComObject drops every reference count, so no other holder may keep using
             // this instance.
-            if (null != _moduleInstance)
+            if (null != _moduleInstance && Marshal.IsComObject(_moduleInstance))
             {
                 Marshal.FinalReleaseComObject(_moduleInstance);
             }

@@ -125,8 +125,8 @@ namespace Converter2010.Core
         public override bool CheckValueMeetsFilter(string value, RuleAccessor ruleAccessor)
         {
             var aValue = new Operand(value);
-            // The filter value is the left operand. A filter ">5" with cell value "7" evaluates 7
-            // < 5 and returns false, so the stored operator reads as "filter relative to value".
+            // CompareTo puts the cell value on the left: a filter ">5" with cell value "7"
+            // evaluates 7 > 5 and returns true.
             return _filterValue.CompareTo(_operation, aValue);
         }
 

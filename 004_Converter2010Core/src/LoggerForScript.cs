@@ -15,10 +15,9 @@ namespace Converter2010.Core
     {
         public static string GetAssemblyPath()
         {
-            string repoPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
-            // CodeBase is a URI; removing "file:\" turns the directory part into a plain path.
-            repoPath = repoPath.Replace("file:\\", "");
-            return repoPath;
+            // CodeBase is a URI ("file:///C:/dir/x.dll", "file:///dir/x.dll"); its LocalPath is the
+            // plain path on every platform.
+            return System.IO.Path.GetDirectoryName(new System.Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
         }
 
     }

@@ -1735,7 +1735,7 @@ namespace Converter2010.Core
                     finally 
                     {
                         // The COM object is released even when an attach call throws.
-                        if(ob != null)
+                        if(ob != null && Marshal.IsComObject(ob))
                             Marshal.ReleaseComObject(ob);
                     }
                 }
