@@ -429,7 +429,7 @@ namespace Converter2010.COM
         {
             // Cancelling the dialog does nothing. With no documents checked, the user sees a
             // message, and nothing is transferred or saved.
-            if (viewManager.ShowViewDialog(propertiesForm) == UiTypeWrappers.DialogResult.OK)
+            if (viewManager.ShowViewDialog(propertiesForm) == Presenter.UiTypeWrappers.DialogResult.OK)
             {
                 if (propertiesForm.TransformationPropertiesView.CheckedDocuments().Any())
                 {

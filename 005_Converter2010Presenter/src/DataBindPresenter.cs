@@ -8,6 +8,7 @@ using System.Data;
 using System.IO;
 using GenericParsing;
 using Converter2010.Presenter.Interfaces;
+using Rule = Converter2010.Core.Rule;
 
 namespace Converter2010.Presenter
 {
@@ -361,9 +362,9 @@ namespace Converter2010.Presenter
 
         void FillDataSource(DataTable newData, DataBindingLocation location)
         {
-            // A first paste or an explicit clear replaces the table and drops all rules. Other
+            // A first paste or a Replace paste replaces the table and drops all rules. Other
             // pastes are merged, using the current display order of the existing rows.
-            if (_data == null || location == DataBindingLocation.Clear)
+            if (_data == null || location == DataBindingLocation.Replace)
             {
                 _data = newData;
                 _tf.Childs.Clear();

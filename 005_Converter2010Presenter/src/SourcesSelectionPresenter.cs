@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using Converter2010.Core;
 using Converter2010.Presenter.Interfaces;
-using Converter2010.CsvParser;
 using Converter2010.Presenter.UiTypeWrappers;
 using Excel = Converter2010.Core.Excel;
 

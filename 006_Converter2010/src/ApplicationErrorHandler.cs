@@ -23,7 +23,7 @@ namespace Converter2010 {
         /// </summary>
         public static void HandleError(IWin32Window parentWindow, Exception e) {
             log.Error("Application Error", e);
-            logger.AddMessage(e.Message, LogMessageType.Error, LogMessageCreater.Program);
+            logger.AddMessage(e.Message, LogMessageType.ErrorMessage, LogMessageCreater.Program);
             var errorHandler = new ApplicationErrorHandler(parentWindow, e);
             errorHandler.ShowErrorMessage();
         }

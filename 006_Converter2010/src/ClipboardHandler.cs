@@ -49,7 +49,7 @@ namespace Converter2010
                 {
                     log.Debug("GetInitString. Неопределенный тип данных");
                     // The user-visible warning is only added when debug logging is on.
-                    logger.AddMessage("В буфере обмена не найдена ссылка на данные в Excel", LogMessageType.Warning, LogMessageCreater.Program);
+                    logger.AddMessage("В буфере обмена не найдена ссылка на данные в Excel", LogMessageType.WarningMessage, LogMessageCreater.Program);
                 }
             }
             // An empty string means no usable link was found; GetDocumentType then returns
@@ -64,7 +64,7 @@ namespace Converter2010
                 var initStr = GetInitString(data);
                 // Only a link starting with "Excel" is valid; the comparison is culture-sensitive
                 // and case-sensitive.
-                if (GetDocumentType(initStr) == SrcDocumentType.Undefined)
+                if (GetDocumentType(initStr) == SrcDocumentType.Unknown)
                     return false;
                 return true;
             }
@@ -78,8 +78,8 @@ namespace Converter2010
         public static SrcDocumentType GetDocumentType(string initString)
         {
             if (initString.StartsWith("Excel"))
-                return SrcDocumentType.OOXML;
-            return SrcDocumentType.Undefined;
+                return SrcDocumentType.Excel;
+            return SrcDocumentType.Unknown;
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Drawing.Design;
 using log4net;
 using Converter2010.Core;
 using Converter2010.Utils;
-using Converter2010.Action;
 using PresType = Converter2010.Presenter.UiTypeWrappers;
 
 namespace Converter2010

@@ -77,7 +77,7 @@ namespace Converter2010
                             }
                         }
         
-                            WriteStringToLogFile(fileWriter, LogMessageCreater.Converter2010, strPrevConv2010Line);
+                            WriteStringToLogFile(fileWriter, LogMessageCreater.ConverterLog, strPrevConv2010Line);
                             if (srConvdll != null)
                             {
                                 string strLine;
@@ -86,7 +86,7 @@ namespace Converter2010
                                 // strCurrConvdllLine for the next call.
                                 while ((strLine = GetLineByDate(srConvdll, ref strCurrConvdllLine, currConv2010DateTime, postConv2010DateTime)) != null)
                                 {
-                                    WriteStringToLogFile(fileWriter, LogMessageCreater.ConverterDll, strLine);
+                                    WriteStringToLogFile(fileWriter, LogMessageCreater.ConvDllLog, strLine);
                                 }
                             }
 

@@ -29,7 +29,7 @@ namespace Converter2010
         public LogTreeListNode(int id, TreeListNodes owner) : base(id, owner)
         {
             // Each new node starts as Info until a type is assigned.
-            _typeOfMessage = LogMessageType.Info;
+            _typeOfMessage = LogMessageType.SimpleMessage;
         }
 
         public LogMessageType TypeOfMessage

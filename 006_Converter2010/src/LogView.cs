@@ -48,10 +48,10 @@ namespace Converter2010
 
             switch (messageCreater)
             {
-                case LogMessageCreater.IXVIROConverterMessage: creater = "QUADEVAN Конвертер"; break;
-                case LogMessageCreater.ConverterLogMessage: creater = "converter.log"; break;
-                case LogMessageCreater.ConvDllLogMessage: creater = "log.log"; break;
-                case LogMessageCreater.TransferMessage: creater = "Перенос данных"; break;
+                case LogMessageCreater.Program: creater = "QUADEVAN Конвертер"; break;
+                case LogMessageCreater.ConverterLog: creater = "converter.log"; break;
+                case LogMessageCreater.ConvDllLog: creater = "log.log"; break;
+                case LogMessageCreater.DocTransfer: creater = "Перенос данных"; break;
             }
 
             int picture = GetMessagePicture(messageType);
@@ -79,9 +79,9 @@ namespace Converter2010
         {
             switch (messageType)
             {
-                case LogMessageType.ERROR: return 0;
-                case LogMessageType.INFORMATIVE: return 1;
-                case LogMessageType.WARNING: return 2;
+                case LogMessageType.ErrorMessage: return 0;
+                case LogMessageType.SimpleMessage: return 1;
+                case LogMessageType.WarningMessage: return 2;
                 default: throw new ArgumentException("messageType");
             }
         }
@@ -184,14 +184,14 @@ namespace Converter2010
 
                                 AddLogMessage(dateTime,
                                               loggerCreater,
-                                              LogMessageType.INFORMATIVE,
+                                              LogMessageType.SimpleMessage,
                                               message);
                             }
                             catch
                             {
                                 AddLogMessage(DateTime.Now.ToString("HH:mm:ss"),
-                                              LogMessageCreater.IXVIROConverterMessage,
-                                              LogMessageType.ERROR,
+                                              LogMessageCreater.Program,
+                                              LogMessageType.ErrorMessage,
                                               "Ошибка чтения log-файла");
                                 continue;
                             }
@@ -235,10 +235,10 @@ namespace Converter2010
         private void SetFilterForLog()
         {
             logTreeList.FilterConditions.Clear();
-            AddFilterConditionForLog(menuItemShowConverterMessage, LogMessageCreater.IXVIROConverterMessage);
-            AddFilterConditionForLog(menuItemShowTransferMessage, LogMessageCreater.TransferMessage);
-            AddFilterConditionForLog(menuItemShowConverterLogMessage, LogMessageCreater.ConverterLogMessage);
-            AddFilterConditionForLog(menuItemShowConvDllLogMessage, LogMessageCreater.ConvDllLogMessage);
+            AddFilterConditionForLog(menuItemShowConverterMessage, LogMessageCreater.Program);
+            AddFilterConditionForLog(menuItemShowTransferMessage, LogMessageCreater.DocTransfer);
+            AddFilterConditionForLog(menuItemShowConverterLogMessage, LogMessageCreater.ConverterLog);
+            AddFilterConditionForLog(menuItemShowConvDllLogMessage, LogMessageCreater.ConvDllLog);
 
         }
 
@@ -272,8 +272,8 @@ namespace Converter2010
             // Warnings also count as errors here. Only top-level nodes are checked.
             foreach (LogTreeListNode node in logTreeList.Nodes)
             {
-                if ((node.TypeOfMessage == LogMessageType.ERROR) ||
-                    (node.TypeOfMessage == LogMessageType.WARNING))
+                if ((node.TypeOfMessage == LogMessageType.ErrorMessage) ||
+                    (node.TypeOfMessage == LogMessageType.WarningMessage))
                     return true;
             }
             return false;

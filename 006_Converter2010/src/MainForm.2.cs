@@ -182,7 +182,7 @@ namespace Converter2010
 
 		private void ToolStripMenuItemServiceRegister_Click(object sender, EventArgs e)
 		{
-			Utils.ShowRegDialog(this.Handle.ToInt32());
+			Priledor.Utils.ShowRegDialog(this.Handle.ToInt32());
 		}
 
 		private void ruleTreeList_CustomDrawEmptyArea(object sender, CustomDrawEmptyAreaEventArgs e)

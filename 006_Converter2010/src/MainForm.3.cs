@@ -8,21 +8,14 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.SyvoRia.Commands;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
-using DevExpress.SyvoRia.CommandFactory;
 
 using Converter2010.Core;
-using Converter2010.Core.Converter;
 using Converter2010.Presenter;
 using Converter2010.Presenter.Interfaces;
-using Converter2010.Core.Filter;
-using Converter2010.Core.Sources;
-using Converter2010.Core.Clipboard;
-using Converter2010.Core.Errors;
 
 
 namespace Converter2010

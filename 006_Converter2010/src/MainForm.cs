@@ -7,12 +7,11 @@ using System.ComponentModel;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList;
 using System.Data;
+using Rule = Converter2010.Core.Rule;
 using System.Drawing;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTreeList.Columns;
-using DevExpress.SyvoRia.Services;
 using log4net;
-using Converter2010.Core.FormatServices;
 using Converter2010.Core.Excel;
 
 namespace Converter2010
@@ -36,14 +35,14 @@ namespace Converter2010
                     targetScript.InputParams[0].Value = parentRule.Guid;
 
 					var srcDocument = SrcDocumentManager.CreateDocument(
-                        SrcDocumentType.ScriptSource, "Built-in");
+                        SrcDocumentType.Script, "Built-in");
                     IRuleDataSource ruleDataSource = srcDocument.CreateRuleDataSource(targetScript.Name);
                     ScriptRuleDataSource scriptRuleDataSource = ruleDataSource as ScriptRuleDataSource;
 
                     // The preview reads the data source's own Script, so the Guid is copied onto
                     // it and not left only on targetScript.
                     scriptRuleDataSource.Script.InputParams[0].Value = targetScript.InputParams[0].Value;
-                    Rule newRule = new Rule(parentRule.Parent, ruleDataSource);
+                    Rule newRule = new Rule(parentRule.Parent, ruleDataSource, false);
                     (newRule.Source as ScriptRuleDataSource).SetScriptContext(
                         new ScriptExecutionContext(new RuleDataAccessor(_tf)));
                     AddScriptRule(newRule, parentRule);

@@ -29,7 +29,8 @@ namespace Converter2010
             if (dstDoc == null) throw new ArgumentNullException("dstDoc");
 
             var nowShiftPressed = ((Control.ModifierKeys & Keys.Shift) == Keys.Shift);
-            HandlePpdFormDrop(path, new DataObject(dataObject), dstDoc, nowShiftPressed);
+            // Mono's DataObject does not wrap a data object given to it, so one is used as it is.
+            HandlePpdFormDrop(path, dataObject as IDataObject ?? new DataObject(dataObject), dstDoc, nowShiftPressed);
         }
 
         private void HandlePpdFormDrop(string path, IDataObject dataObject, IDstDocument dstDoc, bool shiftPressed)
@@ -95,11 +96,11 @@ namespace Converter2010
                     // The bound rule is looked up again after the dialog, so the new rule is
                     // inserted inside it and takes over its binding once it is unbound.
                     var replace = _transformation.FindRuleByElement(targetElement, _transformation.Childs);
-                    concatScriptRule.Parent.InsertChildRule(concatScriptRule, replace, RuleInsertDirection.Inside, true);
+                    concatScriptRule.Parent.InsertChildRule(concatScriptRule, replace, RuleInsertDirection.After, true);
                     replace.Unbind();
 
                     // Bind without transformation update
-                    concatScriptRule.Bind(targetElement, RuleBindingDirection.Unspecified);
+                    concatScriptRule.Bind(targetElement, RuleBindingDirection.Undefined);
                 }
             }
         }
@@ -225,8 +226,10 @@ namespace Converter2010
         private ScriptSelectionDlg CreateScriptSelectionDialog(IRule editedRule)
         {
             var dialog = _viewManager.CreateView<IScriptSelectionDlg>(PresenterParam.From(editedRule)) as ScriptSelectionDlg;
-            dialog.WorkMode = ScriptSelectionDlg.DialogMode.Edit;
-            dialog.EditedRule = editedRule;
+            // Only a script rule is edited; a field without one gets a new computed field.
+            dialog.WorkMode = editedRule != null && editedRule.Source is ScriptRuleDataSource ? ScriptSelectionDlg.DialogMode.Edit : ScriptSelectionDlg.DialogMode.Add;
+            if (editedRule != null)
+                dialog.EditedRule = editedRule;
             dialog.AllRules = _transformation.Childs;
             return dialog;
         }
@@ -258,7 +261,7 @@ namespace Converter2010
                 var field = tableFieldRules.Single(r =>
                                     r.Source is ExcelFieldRuleDataSource && (r.Source as ExcelFieldRuleDataSource).ColumnName ==
                                     droppedSource.GetFieldDataSources().OfType<ExcelFieldRuleDataSource>().First().ColumnName);
-                field.Bind(targetElement, RuleBindingDirection.Unspecified); // Без обновления трансформации
+                field.Bind(targetElement, RuleBindingDirection.Undefined); // Без обновления трансформации
                 return;
             }
 
@@ -269,11 +272,11 @@ namespace Converter2010
 
             // The table rule is bound before it is added to the transformation, and the cell
             // binding below does not update the transformation.
-            newTableRule.Bind(tableElement, RuleBindingDirection.MarkUpRight);
+            newTableRule.Bind(tableElement, RuleBindingDirection.ToNewRow);
 
             // 2. Привязываем ячейку к первому ExcelFieldRuleDataSource
             var firstField = newTableRule.Childs.First(r => r.Source is ExcelFieldRuleDataSource);
-            firstField.Bind(targetElement, RuleBindingDirection.Unspecified); // Без обновления трансформации
+            firstField.Bind(targetElement, RuleBindingDirection.Undefined); // Без обновления трансформации
 
             // 3. Добавляем таблицу в transformation
             _transformation.AddChildRule(newTableRule, true);
@@ -297,7 +300,7 @@ namespace Converter2010
         private void HandleDropFromCellIntoTableCell(ExcelRuleDataSource droppedSource, IElement targetElement)
         {
             var rule = new Rule(_transformation, droppedSource, true);
-            rule.Bind(targetElement, RuleBindingDirection.MarkDownRight);
+            rule.Bind(targetElement, RuleBindingDirection.ToCurrentRow);
             _transformation.AddChildRule(rule, true);
         }
 
@@ -390,7 +393,7 @@ namespace Converter2010
             {
                 _transformation.FindRuleByElement(element, _transformation.Childs).Unbind();
             }
-            rule.Bind(element, RuleBindingDirection.Unspecified); // no transformation update
+            rule.Bind(element, RuleBindingDirection.Undefined); // no transformation update
         }
 
         private IRule HandlePpdFormDropIntoCell(ExcelRuleDataSource ds, IElement dstElement)
@@ -426,7 +429,7 @@ namespace Converter2010
             if (exceldataSource.IsTable())
             {
                 exceldataSource.FirstRecordIsHeader = false;
-                exceldataSource.EOFCriteria = ExcelRangeWrapper.EOFCriteriaEnum.IncludeFirstEmptyCell;
+                exceldataSource.EOFCriteria = ExcelRangeWrapper.EOFCriteriaEnum.EndOfData;
             }
 
             return exceldataSource;
@@ -495,14 +498,14 @@ namespace Converter2010
                         {
                             // A cell bound to a plain field keeps that rule, nested inside the new
                             // computed rule, but the cell is rebound to the new rule.
-                            dialog.Result.Parent.InsertChildRule(dialog.Result, selectedRule, RuleInsertDirection.Inside, true);
+                            dialog.Result.Parent.InsertChildRule(dialog.Result, selectedRule, RuleInsertDirection.After, true);
                             selectedRule.Unbind();
-                            dialog.Result.Bind(element, RuleBindingDirection.Unspecified);
+                            dialog.Result.Bind(element, RuleBindingDirection.Undefined);
                         }
                         else
                         {
                             dialog.Result.Parent.AddChildRule(dialog.Result, true);
-                            dialog.Result.Bind(element, RuleBindingDirection.Unspecified);
+                            dialog.Result.Bind(element, RuleBindingDirection.Undefined);
                         }
                     }
                 }

@@ -60,7 +60,7 @@ namespace Converter2010
             {
                 if (WorkMode == DialogMode.Edit)
                 {
-                    if (value == null || value.SourceModuleType != SrcDocumentType.UserScript)
+                    if (value == null || value.SourceModuleType != SrcDocumentType.Script)
                     {
                         // Edit mode requires a rule whose source is a user script, because Load
                         // and OK cast its Source to ScriptRuleDataSource.
@@ -123,7 +123,7 @@ namespace Converter2010
             {
                 // новый скриптРул
                 ISrcDocument userScriptDoc = SrcDocumentManager.
-                    CreateDocument(SrcDocumentType.UserScript, "Built-in");
+                    CreateDocument(SrcDocumentType.Script, "Built-in");
 
                 sourceScript = userScriptDoc.CreateRuleDataSource(_script.Name);
                 // The new rule is created under the parent given by ParentRule or by EditedRule,
