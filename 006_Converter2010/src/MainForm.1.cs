@@ -153,6 +153,16 @@ namespace Converter2010
 			}
 		}
 
+		private void filterTextBox_TextChanged(object sender, EventArgs e)
+		{
+			var doc = documentListSource.Current as IDstDocument;
+			dstTreeList.FilterText = filterTextBox.Text;
+			if (doc != null)
+			{
+				dstTreeList.ShowSelectedDocument(doc);
+			}
+		}
+
 		/// <summary>
 		/// Shows the element that the rule is bound to: picks its module and document and
 		/// focuses the element in the destination tree.

@@ -288,6 +288,7 @@ namespace Converter2010
 			this.showDocButton.Click += new System.EventHandler(this.showDocButton_Click);
 			this.filterTextBox.Name = "filterTextBox";
 			this.filterTextBox.KeyDown += new System.Windows.Forms.KeyEventHandler(this.filterTextBox_KeyDown);
+			this.filterTextBox.TextChanged += new System.EventHandler(this.filterTextBox_TextChanged);
 			this.checkBoxCurrentTableOnly.Name = "checkBoxCurrentTableOnly";
 			this.checkBoxCurrentTableOnly.Text = "Только текущая таблица";
 			this.checkBoxCurrentTableOnly.CheckedChanged += new System.EventHandler(this.checkBoxCurrentTableOnly_CheckedChanged);

@@ -36,7 +36,7 @@ namespace Converter2010
         /// </summary>
         private void SetHandler(string MenuItemName, EventHandler handler)
         {
-            ToolStripItem[] item = _Menu.Items.Find(MenuItemName, true);
+            ToolStripItem[] item = Find(_Menu.Items, MenuItemName);
             if (item.GetLength(0) == 1)
             {
                 item[0].Enabled = true;
@@ -44,7 +44,25 @@ namespace Converter2010
             }
         }
 
-        void HelpAboutBox_Click(object sender, EventArgs e)
+        /// <summary>
+        /// Items.Find(name, true) of Mono's Windows Forms looks into the sub-menus of items of that
+        /// name only, so the sub-menus are searched here.
+        /// </summary>
+        private static ToolStripItem[] Find(ToolStripItemCollection items, string name)
+        {
+            var found = new System.Collections.Generic.List<ToolStripItem>();
+            foreach (ToolStripItem item in items)
+            {
+                if (item.Name == name)
+                    found.Add(item);
+                var dropDown = item as ToolStripDropDownItem;
+                if (dropDown != null)
+                    found.AddRange(Find(dropDown.DropDownItems, name));
+            }
+            return found.ToArray();
+        }
+
+                void HelpAboutBox_Click(object sender, EventArgs e)
         {
             PriledorTools.AboutBox(Priledor.Utils.GetAssemblyTitle(Assembly.GetExecutingAssembly()),
                 Priledor.Utils.GetVersionFromSetupIni(""), "2011", "support@vendor.example", "", 0);

@@ -44,6 +44,11 @@ namespace Converter2010
             {
                 filesSource.DataSource = ((DataSet)value).Tables["Files"];
                 sheetsSource.DataMember = "SheetList";
+                // Bound again: Mono's grid binds its columns only to the list its source has then.
+                files.DataSource = null;
+                files.DataSource = filesSource;
+                sheets.DataSource = null;
+                sheets.DataSource = sheetsSource;
             }
         }
 
@@ -161,7 +166,7 @@ namespace Converter2010
         private Button bttnOK;
         private Button bttnCancel;
 
-        private static DataGridView Grid(BindingSource source, int height, params DataGridViewColumn[] columns)
+        private static DataGridView Grid(int height, params DataGridViewColumn[] columns)
         {
             var grid = new DataGridView
             {
@@ -169,9 +174,7 @@ namespace Converter2010
                 AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false,
                 MultiSelect = false, SelectionMode = DataGridViewSelectionMode.FullRowSelect
             };
-            // The columns come first: they are bound to the data when the data source is set.
             grid.Columns.AddRange(columns);
-            grid.DataSource = source;
             return grid;
         }
 
@@ -191,11 +194,11 @@ namespace Converter2010
             {
                 DataPropertyName = "NewName", HeaderText = "Лист файла", Width = 260, FlatStyle = FlatStyle.Flat
             };
-            this.files = Grid(this.filesSource, 160,
+            this.files = Grid(160,
                 new DataGridViewTextBoxColumn { DataPropertyName = "Name", HeaderText = "Источник", Width = 160, ReadOnly = true },
                 new DataGridViewTextBoxColumn { DataPropertyName = "Uri", HeaderText = "Файл", Width = 420, ReadOnly = true });
             this.files.ReadOnly = true;
-            this.sheets = Grid(this.sheetsSource, 160,
+            this.sheets = Grid(160,
                 new DataGridViewTextBoxColumn { DataPropertyName = "OldName", HeaderText = "Лист в схеме", Width = 260, ReadOnly = true },
                 this.colNewName);
             this.sheets.Dock = DockStyle.Fill;

@@ -55,6 +55,7 @@ namespace Converter2010.Tests
 
             var run = Call((app, hwnd) => { app.DoTransformToModule(hwnd, scheme, pairs, true); return ""; });
 
+            Assert.Contains(SrcDocumentManager.Documents, d => d.ID == other);
             Assert.Equal(new[] { "message: Ошибка при переносе данных" }, run.Windows);
             Assert.Contains(NotRegistered, run.Messages.Single());
         }

@@ -28,19 +28,23 @@ namespace Converter2010.Tests
                 new object[] { 2, "гайки", 3, "RUB", null, "EUR", 40, 12, "шурупы" });
         }
 
+        private static string SavedScheme()
+        {
+            var scheme = new Transformation();
+            Schemes.Goods(scheme, Workbook(), "A1:D3", "GoodsNumber", "Description", "Price", "Currency");
+            string file = Path.Combine(Path.GetTempPath(), "conv2010tests", Guid.NewGuid().ToString("N") + ".cnvtx");
+            scheme.Save(file, UnbindedRuleShowing.Show);
+            return file;
+        }
+
         [Fact]
         public void RangeSelectionFromMainWindowRepointsTableRuleAndMapsColumnsByHeader()
         {
             Ui.Run(() =>
             {
-                var scheme = new Transformation();
-                Schemes.Goods(scheme, Workbook(), "A1:D3", "GoodsNumber", "Description", "Price", "Currency");
-                string file = Path.Combine(Path.GetTempPath(), "conv2010tests", Guid.NewGuid().ToString("N") + ".cnvtx");
-                scheme.Save(file, UnbindedRuleShowing.Show);
-
                 using (var form = new MainForm())
                 {
-                    form.OpenFile(file);
+                    form.OpenFile(SavedScheme());
                     var tree = Ui.Field<TreeList>(form, "ruleTreeList");
                     tree.FocusedNode = tree.Nodes[0];
                     var changeRange = Ui.WhenShown<RangeSelectionView>(view =>
@@ -58,6 +62,35 @@ namespace Converter2010.Tests
                     Assert.Equal(new[] { "Номер", "Описание", "Цена", "Валюта" },
                         tree.Nodes[0].Nodes.Cast<TreeListNode>().Skip(1).Select(n => n.GetValue(Ui.Field<TreeListColumn>(form, "colName"))));
                     Assert.Equal(new[] { "11|гвозди|30|USD", "12|шурупы|40|EUR" }, Schemes.Records(Schemes.Run(tf), "/GTD/Goods"));
+                }
+            });
+        }
+
+        [Fact]
+        public void MainWindowOpensSourcesDataCheckAndDocumentForm()
+        {
+            Ui.Run(() =>
+            {
+                using (var form = new MainForm())
+                {
+                    form.OpenFile(SavedScheme());
+                    var sources = Ui.WhenShown<SourcesSelectionForm>(view =>
+                    {
+                        Assert.Equal("Sheet1", Ui.Field<DataGridView>(view, "sheets").Rows[0].Cells[1].Value);
+                        view.DialogResult = DialogResult.Cancel;
+                    });
+                    Ui.Call(form, "toolStripButton1_Click", form, EventArgs.Empty);
+                    sources();
+                    var check = Ui.WhenShown<DataValidationView>(view =>
+                    {
+                        Assert.Equal("Записей: 2", Ui.Field<DataGridView>(view, "grid").Rows[0].Cells["colValues"].Value);
+                        view.DialogResult = DialogResult.OK;
+                    });
+                    Ui.Call(form, "toolStripCheckExcel_Click", form, EventArgs.Empty);
+                    check();
+                    Ui.Call(form, "showDocButton_Click", form, EventArgs.Empty);
+                    using (var document = Application.OpenForms.OfType<DocumentForm>().Single())
+                        Assert.Equal("Декларация на товары/Декларант: документы", document.Text);
                 }
             });
         }
@@ -90,6 +123,51 @@ namespace Converter2010.Tests
         }
 
         [Fact]
+        public void ScriptSelectionTakesParametersPickedInScrTargetDlg()
+        {
+            Ui.Run(() =>
+            {
+                var tf = new Transformation();
+                var goods = Schemes.Goods(tf, Workbook(), "A1:D3", "GoodsNumber");
+                var concat = Schemes.Script(tf, goods, "Priledor_StrConcat", goods.Childs[2].Guid, ", ", null, "/");
+                concat.Bind(Schemes.Gtd().GetElement("/GTD/Goods/Description"), RuleBindingDirection.ToNewRow);
+
+                var viewManager = new ViewManager(null);
+                ViewRegistrationHelper.RegisterViews(viewManager);
+                using (var dialog = (ScriptSelectionDlg)viewManager.CreateView<IScriptSelectionDlg>(PresenterParam.From<IRule>(concat)))
+                {
+                    dialog.WorkMode = ScriptSelectionDlg.DialogMode.Edit;
+                    dialog.EditedRule = concat;
+                    dialog.AllRules = tf.Childs;
+                    dialog.Show();
+                    Application.DoEvents();
+
+                    var cc = Ui.Field<ComboBox>(dialog, "cbCategory"); var cs = Ui.Field<ComboBox>(dialog, "cbScript");
+                    Console.WriteLine("CAT=" + cc.Text + "|" + cc.SelectedIndex + "|" + cc.GetItemText(cc.SelectedItem) + "|" + cc.SelectedItem + " FN=" + cs.Text + "|" + cs.SelectedIndex + "|" + cs.GetItemText(cs.SelectedItem) + "|" + cs.Items.Count);
+                    // "..." of the second value: the price field; of the third: a value typed in.
+                    var pickPrice = Ui.WhenShown<ScrTargetDlg>(target =>
+                    {
+                        var tree = Ui.Field<TreeView>(target, "ruleTree");
+                        tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Цена");
+                        Ui.Field<Button>(target, "bttnOK").PerformClick();
+                    });
+                    Ui.Call(dialog, "scrParamDGV_CellContentClick", dialog, new DataGridViewCellEventArgs(2, 2));
+                    pickPrice();
+                    var typeUnit = Ui.WhenShown<ScrTargetDlg>(target =>
+                    {
+                        Ui.Field<TextBox>(target, "valueText").Text = "шт";
+                        Ui.Field<Button>(target, "bttnOK").PerformClick();
+                    });
+                    Ui.Call(dialog, "scrParamDGV_CellContentClick", dialog, new DataGridViewCellEventArgs(2, 4));
+                    typeUnit();
+                    Ui.Field<Button>(dialog, "bttnOK").PerformClick();
+                }
+
+                Assert.Equal(new[] { "1|болты, 2.5/шт", "2|гайки, 3/шт" }, Schemes.Records(Schemes.Run(tf), "/GTD/Goods"));
+            });
+        }
+
+        [Fact]
         public void SourcesSelectionRepointsWorkbook()
         {
             Ui.Run(() =>
@@ -108,6 +186,8 @@ namespace Converter2010.Tests
                     view.ExcelFileNames.Add(other);
                     view.Show();
                     Application.DoEvents();
+                    Assert.Equal(other, Ui.Field<DataGridView>(view, "files").Rows[0].Cells[1].Value);
+                    Assert.Equal("Sheet1", Ui.Field<DataGridView>(view, "sheets").Rows[0].Cells[1].Value);
                     Ui.Call(view, "bttnOK_Click", view, EventArgs.Empty);
                     Assert.Equal(DialogResult.OK, view.DialogResult);
                 }
@@ -128,9 +208,9 @@ namespace Converter2010.Tests
                 var goods = Schemes.Goods(tf, file, "A1:B4", "GoodsNumber", "Description");
                 using (var view = Ui.Open<IDataValidationView>(PresenterParam.From(tf)))
                 {
-                    var rows = Ui.Field<DataGridView>(view, "grid").Rows.Cast<DataGridViewRow>()
-                        .Select(r => (DataValidationRow)r.DataBoundItem).ToList();
-                    Assert.Equal("Записей: 3", rows[0].Values);
+                    var grid = Ui.Field<DataGridView>(view, "grid");
+                    var rows = grid.Rows.Cast<DataGridViewRow>().Select(r => (DataValidationRow)r.DataBoundItem).ToList();
+                    Assert.Equal("Записей: 3", grid.Rows[0].Cells["colValues"].Value);
                     var description = rows.Single(r => r.Rule == goods.Childs[2]);
                     Assert.Equal("болты; ; шайбы", description.Values);
                     Assert.Equal("Пустых значений: 1", description.Result);

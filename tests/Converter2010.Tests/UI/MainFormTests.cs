@@ -88,5 +88,126 @@ namespace Converter2010.Tests
                 Assert.Equal("/GTD/Goods/Description", table.Childs[2].BoundTo.GetPath());
             }
         }
+    
+        [Fact]
+        public void PickersShowTheChosenDocumentFilteredAndEnterInFilterBoxBindsTheFocusedRule()
+        {
+            string book = Workbooks.Create(".xlsx", new object[] { "Номер", "Описание" }, new object[] { 1, "Болты" });
+            string scheme = SavedScheme(tf => Schemes.Goods(tf, book, "A1:B2"));
+
+            using (var form = new MainForm())
+            {
+                form.OpenFile(scheme);
+                Field<DevExpress.XtraEditors.LookUpEdit>(form, "modules").SelectedIndex = 1;
+                Field<DevExpress.XtraEditors.LookUpEdit>(form, "documents").SelectedIndex = 0;
+                var dst = Field<DstTreeList>(form, "dstTreeList");
+                Assert.Equal("/GTD", ((DstTreeListNode)dst.Nodes[0]).Element.GetPath());
+
+                Field<DevExpress.XtraEditors.TextEdit>(form, "filterTextBox").Text = "Описание товара";
+                var goods = dst.Nodes[0].Nodes.Cast<DstTreeListNode>().Single(n => n.Element.Name == "Goods");
+                Assert.Equal(new[] { "Description" }, goods.Nodes.Cast<DstTreeListNode>().Select(n => n.Element.Name));
+
+                var tree = Field<TreeList>(form, "ruleTreeList");
+                tree.FocusedNode = tree.Nodes[0];
+                dst.FocusedNode = goods;
+                Call(form, "filterTextBox_KeyDown", form, new KeyEventArgs(Keys.Enter));
+                IRule table = Field<Transformation>(form, "_tf").Childs.Single();
+                Assert.Equal("/GTD/Goods", table.BoundTo.GetPath());
+
+                Call(form, "ruleTreeListDestinationClearButton_ButtonClick", form, null);
+                Assert.Null(table.BoundTo);
+            }
+        }
+
+        [Fact]
+        public void BoundRulesListMovesARulesRowOfTheTable()
+        {
+            string book = Workbooks.Create(".xlsx", new object[] { "Номер" }, new object[] { 1 });
+            Rule first = null, second = null;
+            string scheme = SavedScheme(tf =>
+            {
+                first = Schemes.Goods(tf, book, "A1:A2");
+                second = Schemes.Goods(tf, book, "A1:A2");
+            });
+
+            using (var form = new MainForm())
+            {
+                form.OpenFile(scheme);
+                var table = (TableElement)Field<Transformation>(form, "_tf").Childs[0].BoundTo;
+                Call(form, "FillBoundRulesList", table, Guid.Empty);
+                Field<DevExpress.XtraEditors.ListBoxControl>(form, "boundRulesListBox").SelectedIndex = 0;
+                Call(form, "btMoveRuleDown_Click", form, EventArgs.Empty);
+
+                Assert.Equal(second.Guid, table.GetBoundRules()[0][0]);
+                Assert.Equal(first.Guid, table.GetBoundRules()[1][0]);
+            }
+        }
+
+        [Fact]
+        public void ContextMenuAddsSimpleScriptRuleAfterTheFocusedRule()
+        {
+            string book = Workbooks.Create(".xlsx", new object[] { "Описание" }, new object[] { "болты" });
+            string scheme = SavedScheme(tf => Schemes.Goods(tf, book, "A1:A2"));
+
+            using (var form = new MainForm())
+            {
+                form.OpenFile(scheme);
+                var tree = Field<TreeList>(form, "ruleTreeList");
+                tree.FocusedNode = tree.Nodes[0].Nodes[1];
+                var menu = Field<ToolStripMenuItem>(form, "SimpleScriptToolStripMenuItem");
+                menu.DropDownItems.Cast<ToolStripItem>().Single(i => (string)i.Tag == "Priledor_UpperCase").PerformClick();
+
+                IRule table = Field<Transformation>(form, "_tf").Childs.Single();
+                var script = (ScriptRuleDataSource)table.Childs[2].Source;
+                Assert.Equal("Priledor_UpperCase", script.Script.Name);
+                Assert.Equal(table.Childs[1].Guid, script.Script.InputParams[0].Value);
+            }
+        }
+
+        [Fact]
+        public void RuleTreeCellsRenameAndDeleteRules()
+        {
+            string book = Workbooks.Create(".xlsx", new object[] { "Номер" }, new object[] { 1 });
+            string scheme = SavedScheme(tf => { Schemes.Cell(tf, book, "A2"); Schemes.Cell(tf, book, "A1"); });
+
+            using (var form = new MainForm())
+            {
+                form.OpenFile(scheme);
+                var tree = Field<TreeList>(form, "ruleTreeList");
+                var tf = Field<Transformation>(form, "_tf");
+                tree.Nodes[0][Field<DevExpress.XtraTreeList.Columns.TreeListColumn>(form, "colName")] = "Номер ДТ";
+                Assert.Equal("Номер ДТ", tf.Childs[0].Name);
+
+                Call(form, "RemoveRule", tf.Childs[1]);
+                Assert.Single(tf.Childs);
+                Assert.Equal(1, tree.Nodes.Count);
+            }
+        }
+
+        [Fact]
+        public void AutosaveWritesTheSchemeBackup()
+        {
+            using (var form = new MainForm())
+            {
+                Call(form, "SetBackupInterval", 5);
+                Assert.True(Field<ToolStripMenuItem>(form, "ToolStripMenuItemSaveBackupInterval1").Checked);
+                Call(form, "OnBackupTimedEvent", null, null);
+                string backup = Path.Combine((string)Call(form, "GetUserAppDataPath"), Field<Transformation>(form, "_tf").Name + ".bak");
+                Assert.True(Transformation.IsValidCnvtxFile(backup));
+                Call(form, "SetBackupInterval", 0);
+                Call(form, "DeleteBackupFiles");
+            }
+        }
+
+        [Fact]
+        public void RegisterReachesConvWhichRefuses()
+        {
+            using (var form = new MainForm())
+            {
+                Assert.True(Field<ToolStripMenuItem>(form, "ToolStripMenuItemHelpAbout").Enabled);
+                var error = Assert.Throws<TargetInvocationException>(() => Call(form, "ToolStripMenuItemServiceRegister_Click", form, EventArgs.Empty));
+                Assert.IsType<System.Runtime.InteropServices.COMException>(error.InnerException);
+            }
+        }
     }
 }
