@@ -177,13 +177,13 @@ namespace Converter2010
 			IDstDocument doc = rule.BoundTo.Document;
 			var moduleList = (IList<IDstModule>)moduleListSource.DataSource;
 			int moduleIndex = moduleList.ToList().FindIndex(m => m.ProgId == doc.ModuleID);
-			if (moduleIndex >= 0 && moduleListSource.Position != moduleIndex)
+			if (moduleIndex >= 0 && modules.SelectedIndex != moduleIndex)
 			{
 				modules.SelectedIndex = moduleIndex;
 			}
 
 			int docIndex = documentListSource.List.Cast<IDstDocument>().ToList().FindIndex(d => d.ID == doc.ID);
-			if (docIndex >= 0 && documentListSource.Position != docIndex)
+			if (docIndex >= 0 && documents.SelectedIndex != docIndex)
 			{
 				documents.SelectedIndex = docIndex;
 			}

@@ -39,6 +39,9 @@ namespace DevExpress.XtraEditors
 
         public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
+            // Mono's MessageBox takes only its own windows as owner (a caller's window handle is not).
+            if (owner != null && Control.FromHandle(owner.Handle) == null)
+                owner = null;
             return MessageBox.Show(owner, text, caption, buttons, icon);
         }
     }

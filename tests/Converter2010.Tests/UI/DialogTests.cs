@@ -142,8 +142,6 @@ namespace Converter2010.Tests
                     dialog.Show();
                     Application.DoEvents();
 
-                    var cc = Ui.Field<ComboBox>(dialog, "cbCategory"); var cs = Ui.Field<ComboBox>(dialog, "cbScript");
-                    Console.WriteLine("CAT=" + cc.Text + "|" + cc.SelectedIndex + "|" + cc.GetItemText(cc.SelectedItem) + "|" + cc.SelectedItem + " FN=" + cs.Text + "|" + cs.SelectedIndex + "|" + cs.GetItemText(cs.SelectedItem) + "|" + cs.Items.Count);
                     // "..." of the second value: the price field; of the third: a value typed in.
                     var pickPrice = Ui.WhenShown<ScrTargetDlg>(target =>
                     {
