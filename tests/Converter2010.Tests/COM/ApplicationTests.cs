@@ -23,6 +23,13 @@ namespace Converter2010.Tests
     {
         private const string NotRegistered = "не зарегистрировано";
 
+        public ApplicationTests()
+        {
+            // The source documents are kept process-wide; a calling program's process holds only
+            // those of its own schemes, not what the other tests left (e.g. an unparsable one).
+            SrcDocumentManager.Documents.Clear();
+        }
+
         [Fact]
         public void StringWithoutSelectionDlgReadsTheGivenWorkbook()
         {

@@ -20,7 +20,7 @@ namespace Converter2010.Tests
         [Fact]
         public void MainFormLitePastesBindsAndTransfers()
         {
-            RunOnUiThread(() =>
+            Ui.Run(() =>
             {
                 using (var form = new MainFormLite())
                 {
@@ -66,21 +66,6 @@ namespace Converter2010.Tests
             {
                 throw e.InnerException;
             }
-        }
-
-        private static void RunOnUiThread(Action action)
-        {
-            Exception error = null;
-            var thread = new Thread(() =>
-            {
-                try { action(); }
-                catch (Exception e) { error = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            if (error != null)
-                throw new Exception(error.Message, error);
         }
     }
 }

@@ -22,10 +22,7 @@ namespace Converter2010.Tests
         /// <summary>The "Link" data that Excel gives for a dragged range.</summary>
         private static DragEventArgs ExcelDrop(string workbook, string r1c1Range, Point screenPoint)
         {
-            string link = "Excel\0" + Path.GetDirectoryName(workbook) + "/[" + Path.GetFileName(workbook) + "]Sheet1\0" + r1c1Range + "\0\0";
-            var data = new DataObject();
-            data.SetData("Link", new MemoryStream(Encoding.Default.GetBytes(link)));
-            return new DragEventArgs(data, 0, screenPoint.X, screenPoint.Y, DragDropEffects.Copy, DragDropEffects.Copy);
+            return new DragEventArgs(Ui.ExcelLink(workbook, "Sheet1", r1c1Range), 0, screenPoint.X, screenPoint.Y, DragDropEffects.Copy, DragDropEffects.Copy);
         }
 
         [Fact]

@@ -15,27 +15,6 @@ namespace Converter2010.Tests
     /// </summary>
     public class MainFormTests
     {
-        private static T Field<T>(object form, string name)
-        {
-            return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-        }
-
-        private static object Call(object form, string name, params object[] args)
-        {
-            var method = form.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
-                .First(m => m.Name == name && m.GetParameters().Length == args.Length);
-            return method.Invoke(form, args);
-        }
-
-        /// <summary>The "Link" data object that Excel puts on the clipboard for a copied range.</summary>
-        private static DataObject ExcelLink(string workbook, string sheet, string r1c1Range)
-        {
-            string link = "Excel\0" + Path.GetDirectoryName(workbook) + "/[" + Path.GetFileName(workbook) + "]" + sheet + "\0" + r1c1Range + "\0\0";
-            var data = new DataObject();
-            data.SetData("Link", new MemoryStream(Encoding.Default.GetBytes(link)));
-            return data;
-        }
-
         private static string SavedScheme(Action<Transformation> build)
         {
             var tf = new Transformation();
@@ -55,10 +34,10 @@ namespace Converter2010.Tests
             {
                 form.OpenFile(scheme);
 
-                var tree = Field<TreeList>(form, "ruleTreeList");
+                var tree = Ui.Field<TreeList>(form, "ruleTreeList");
                 Assert.Equal(1, tree.Nodes.Count);
                 Assert.Equal(3, tree.Nodes[0].Nodes.Count);
-                Assert.Equal("Номер", tree.Nodes[0].Nodes[1].GetValue(Field<DevExpress.XtraTreeList.Columns.TreeListColumn>(form, "colName")));
+                Assert.Equal("Номер", tree.Nodes[0].Nodes[1].GetValue(Ui.Field<DevExpress.XtraTreeList.Columns.TreeListColumn>(form, "colName")));
             }
         }
 
@@ -71,19 +50,19 @@ namespace Converter2010.Tests
             using (var form = new MainForm())
             {
                 form.OpenFile(scheme);
-                Call(form, "PasteFromClipboard", ExcelLink(book, "Sheet1", "R1C1:R2C2"));
-                var tf = Field<Transformation>(form, "_tf");
+                Ui.Call(form, "PasteFromClipboard", Ui.ExcelLink(book, "Sheet1", "R1C1:R2C2"));
+                var tf = Ui.Field<Transformation>(form, "_tf");
                 IRule table = tf.Childs.Single();
                 var doc = DstDocumentManager.CreateDocument(Schemes.Module, "gcGTD");
-                Call(form, "SetBind", table, doc.GetElement("/GTD/Goods"));
-                Call(form, "SetBind", table.Childs[2], doc.GetElement("/GTD/Goods/Description"));
-                Call(form, "ToolStripMenuItemFileSave_Click", form, EventArgs.Empty);
+                Ui.Call(form, "SetBind", table, doc.GetElement("/GTD/Goods"));
+                Ui.Call(form, "SetBind", table.Childs[2], doc.GetElement("/GTD/Goods/Description"));
+                Ui.Call(form, "ToolStripMenuItemFileSave_Click", form, EventArgs.Empty);
             }
 
             using (var form = new MainForm())
             {
                 form.OpenFile(scheme);
-                IRule table = Field<Transformation>(form, "_tf").Childs.Single();
+                IRule table = Ui.Field<Transformation>(form, "_tf").Childs.Single();
                 Assert.Equal("/GTD/Goods", table.BoundTo.GetPath());
                 Assert.Equal("/GTD/Goods/Description", table.Childs[2].BoundTo.GetPath());
             }
@@ -98,23 +77,23 @@ namespace Converter2010.Tests
             using (var form = new MainForm())
             {
                 form.OpenFile(scheme);
-                Field<DevExpress.XtraEditors.LookUpEdit>(form, "modules").SelectedIndex = 1;
-                Field<DevExpress.XtraEditors.LookUpEdit>(form, "documents").SelectedIndex = 0;
-                var dst = Field<DstTreeList>(form, "dstTreeList");
+                Ui.Field<DevExpress.XtraEditors.LookUpEdit>(form, "modules").SelectedIndex = 1;
+                Ui.Field<DevExpress.XtraEditors.LookUpEdit>(form, "documents").SelectedIndex = 0;
+                var dst = Ui.Field<DstTreeList>(form, "dstTreeList");
                 Assert.Equal("/GTD", ((DstTreeListNode)dst.Nodes[0]).Element.GetPath());
 
-                Field<DevExpress.XtraEditors.TextEdit>(form, "filterTextBox").Text = "Описание товара";
+                Ui.Field<DevExpress.XtraEditors.TextEdit>(form, "filterTextBox").Text = "Описание товара";
                 var goods = dst.Nodes[0].Nodes.Cast<DstTreeListNode>().Single(n => n.Element.Name == "Goods");
                 Assert.Equal(new[] { "Description" }, goods.Nodes.Cast<DstTreeListNode>().Select(n => n.Element.Name));
 
-                var tree = Field<TreeList>(form, "ruleTreeList");
+                var tree = Ui.Field<TreeList>(form, "ruleTreeList");
                 tree.FocusedNode = tree.Nodes[0];
                 dst.FocusedNode = goods;
-                Call(form, "filterTextBox_KeyDown", form, new KeyEventArgs(Keys.Enter));
-                IRule table = Field<Transformation>(form, "_tf").Childs.Single();
+                Ui.Call(form, "filterTextBox_KeyDown", form, new KeyEventArgs(Keys.Enter));
+                IRule table = Ui.Field<Transformation>(form, "_tf").Childs.Single();
                 Assert.Equal("/GTD/Goods", table.BoundTo.GetPath());
 
-                Call(form, "ruleTreeListDestinationClearButton_ButtonClick", form, null);
+                Ui.Call(form, "ruleTreeListDestinationClearButton_ButtonClick", form, null);
                 Assert.Null(table.BoundTo);
             }
         }
@@ -133,10 +112,10 @@ namespace Converter2010.Tests
             using (var form = new MainForm())
             {
                 form.OpenFile(scheme);
-                var table = (TableElement)Field<Transformation>(form, "_tf").Childs[0].BoundTo;
-                Call(form, "FillBoundRulesList", table, Guid.Empty);
-                Field<DevExpress.XtraEditors.ListBoxControl>(form, "boundRulesListBox").SelectedIndex = 0;
-                Call(form, "btMoveRuleDown_Click", form, EventArgs.Empty);
+                var table = (TableElement)Ui.Field<Transformation>(form, "_tf").Childs[0].BoundTo;
+                Ui.Call(form, "FillBoundRulesList", table, Guid.Empty);
+                Ui.Field<DevExpress.XtraEditors.ListBoxControl>(form, "boundRulesListBox").SelectedIndex = 0;
+                Ui.Call(form, "btMoveRuleDown_Click", form, EventArgs.Empty);
 
                 Assert.Equal(second.Guid, table.GetBoundRules()[0][0]);
                 Assert.Equal(first.Guid, table.GetBoundRules()[1][0]);
@@ -152,12 +131,12 @@ namespace Converter2010.Tests
             using (var form = new MainForm())
             {
                 form.OpenFile(scheme);
-                var tree = Field<TreeList>(form, "ruleTreeList");
+                var tree = Ui.Field<TreeList>(form, "ruleTreeList");
                 tree.FocusedNode = tree.Nodes[0].Nodes[1];
-                var menu = Field<ToolStripMenuItem>(form, "SimpleScriptToolStripMenuItem");
+                var menu = Ui.Field<ToolStripMenuItem>(form, "SimpleScriptToolStripMenuItem");
                 menu.DropDownItems.Cast<ToolStripItem>().Single(i => (string)i.Tag == "Priledor_UpperCase").PerformClick();
 
-                IRule table = Field<Transformation>(form, "_tf").Childs.Single();
+                IRule table = Ui.Field<Transformation>(form, "_tf").Childs.Single();
                 var script = (ScriptRuleDataSource)table.Childs[2].Source;
                 Assert.Equal("Priledor_UpperCase", script.Script.Name);
                 Assert.Equal(table.Childs[1].Guid, script.Script.InputParams[0].Value);
@@ -173,12 +152,12 @@ namespace Converter2010.Tests
             using (var form = new MainForm())
             {
                 form.OpenFile(scheme);
-                var tree = Field<TreeList>(form, "ruleTreeList");
-                var tf = Field<Transformation>(form, "_tf");
-                tree.Nodes[0][Field<DevExpress.XtraTreeList.Columns.TreeListColumn>(form, "colName")] = "Номер ДТ";
+                var tree = Ui.Field<TreeList>(form, "ruleTreeList");
+                var tf = Ui.Field<Transformation>(form, "_tf");
+                tree.Nodes[0][Ui.Field<DevExpress.XtraTreeList.Columns.TreeListColumn>(form, "colName")] = "Номер ДТ";
                 Assert.Equal("Номер ДТ", tf.Childs[0].Name);
 
-                Call(form, "RemoveRule", tf.Childs[1]);
+                Ui.Call(form, "RemoveRule", tf.Childs[1]);
                 Assert.Single(tf.Childs);
                 Assert.Equal(1, tree.Nodes.Count);
             }
@@ -189,13 +168,13 @@ namespace Converter2010.Tests
         {
             using (var form = new MainForm())
             {
-                Call(form, "SetBackupInterval", 5);
-                Assert.True(Field<ToolStripMenuItem>(form, "ToolStripMenuItemSaveBackupInterval1").Checked);
-                Call(form, "OnBackupTimedEvent", null, null);
-                string backup = Path.Combine((string)Call(form, "GetUserAppDataPath"), Field<Transformation>(form, "_tf").Name + ".bak");
+                Ui.Call(form, "SetBackupInterval", 5);
+                Assert.True(Ui.Field<ToolStripMenuItem>(form, "ToolStripMenuItemSaveBackupInterval1").Checked);
+                Ui.Call(form, "OnBackupTimedEvent", null, null);
+                string backup = Path.Combine((string)Ui.Call(form, "GetUserAppDataPath"), Ui.Field<Transformation>(form, "_tf").Name + ".bak");
                 Assert.True(Transformation.IsValidCnvtxFile(backup));
-                Call(form, "SetBackupInterval", 0);
-                Call(form, "DeleteBackupFiles");
+                Ui.Call(form, "SetBackupInterval", 0);
+                Ui.Call(form, "DeleteBackupFiles");
             }
         }
 
@@ -204,9 +183,8 @@ namespace Converter2010.Tests
         {
             using (var form = new MainForm())
             {
-                Assert.True(Field<ToolStripMenuItem>(form, "ToolStripMenuItemHelpAbout").Enabled);
-                var error = Assert.Throws<TargetInvocationException>(() => Call(form, "ToolStripMenuItemServiceRegister_Click", form, EventArgs.Empty));
-                Assert.IsType<System.Runtime.InteropServices.COMException>(error.InnerException);
+                Assert.True(Ui.Field<ToolStripMenuItem>(form, "ToolStripMenuItemHelpAbout").Enabled);
+                Assert.Throws<System.Runtime.InteropServices.COMException>(() => Ui.Call(form, "ToolStripMenuItemServiceRegister_Click", form, EventArgs.Empty));
             }
         }
     }

@@ -79,13 +79,22 @@ namespace Converter2010.Tests
         {
             try
             {
-                return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                    .Invoke(target, args);
+                return target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                    .First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(target, args);
             }
             catch (TargetInvocationException e)
             {
                 throw e.InnerException;
             }
+        }
+    
+        /// <summary>The "Link" data object that Excel puts on the clipboard for a copied range.</summary>
+        public static DataObject ExcelLink(string workbook, string sheet, string r1c1Range)
+        {
+            string link = "Excel\0" + System.IO.Path.GetDirectoryName(workbook) + "/[" + System.IO.Path.GetFileName(workbook) + "]" + sheet + "\0" + r1c1Range + "\0\0";
+            var data = new DataObject();
+            data.SetData("Link", new System.IO.MemoryStream(System.Text.Encoding.Default.GetBytes(link)));
+            return data;
         }
     }
 }
