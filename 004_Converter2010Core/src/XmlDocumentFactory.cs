@@ -26,10 +26,7 @@ namespace Converter2010.Core
         public XmlDocument GetXmlDocument(string xmlfile)
         {
             // The name is taken relative to the NSI folder next to the assembly.
-            xmlfile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase) + "\\NSI\\" + xmlfile;
-            // CodeBase is a URI, so its directory begins with "file:\". Cutting 6 characters
-            // leaves a plain local path.
-            xmlfile = xmlfile.Substring(6);
+            xmlfile = Path.Combine(Path.Combine(ReflectionHelper.GetAssemblyPath(), "NSI"), xmlfile);
             if (File.Exists(xmlfile))
             {
                 // Every later request for the same file returns the same instance, so changes made
