@@ -18,7 +18,7 @@ namespace Converter2010.Core
         private readonly DstModule _module;
         private readonly string _id;
         private readonly string _schemaFileName;
-        private string _description;
+        private XmlSchemaElement _schemaRoot;
         private string _name;
         private TableElement _root;
         private Dictionary<string, IElement> _elements;
@@ -47,9 +47,7 @@ namespace Converter2010.Core
         {
             get
             {
-                if (_description == null)
-                    _description = ReadSchemaDescription();
-                return _description;
+                return GetDocumentation(SchemaRoot) ?? _id;
             }
         }
 
@@ -83,10 +81,8 @@ namespace Converter2010.Core
             if (_root != null)
                 return;
 
-            var schema = LoadSchema();
-            var rootElement = schema.GlobalElements.Values.Cast<XmlSchemaElement>().First();
             _elements = new Dictionary<string, IElement>();
-            _root = (TableElement)CreateElement(rootElement, null);
+            _root = (TableElement)CreateElement(SchemaRoot, null);
         }
 
         public void Close()
@@ -112,18 +108,22 @@ namespace Converter2010.Core
 
         #region schema
 
-        private XmlSchemaSet LoadSchema()
+        /// <summary>
+        /// The schema's root element, compiled once for the description and the element tree.
+        /// </summary>
+        private XmlSchemaElement SchemaRoot
         {
-            var schemaSet = new XmlSchemaSet();
-            schemaSet.Add(null, _schemaFileName);
-            schemaSet.Compile();
-            return schemaSet;
-        }
-
-        private string ReadSchemaDescription()
-        {
-            var rootElement = LoadSchema().GlobalElements.Values.Cast<XmlSchemaElement>().First();
-            return GetDocumentation(rootElement) ?? _id;
+            get
+            {
+                if (_schemaRoot == null)
+                {
+                    var schemaSet = new XmlSchemaSet();
+                    schemaSet.Add(null, _schemaFileName);
+                    schemaSet.Compile();
+                    _schemaRoot = schemaSet.GlobalElements.Values.Cast<XmlSchemaElement>().First();
+                }
+                return _schemaRoot;
+            }
         }
 
         private IElement CreateElement(XmlSchemaElement schemaElement, IElement parent)

@@ -46,11 +46,9 @@ namespace Converter2010.Presenter
             if (presenterType == null)
                 return null;
 
-            var collection = new PresenterParamCollection(presenterParams);
             foreach (RequiresParamAttribute required in presenterType.GetCustomAttributes(typeof(RequiresParamAttribute), true))
             {
-                var find = typeof(PresenterParamCollection).GetMethod("FindByType").MakeGenericMethod(required.ParamType);
-                if (find.Invoke(collection, null) == null)
+                if (presenterParams == null || !presenterParams.Any(p => required.ParamType.IsInstanceOfType(p.Value)))
                     throw new ArgumentException(string.Format("{0} needs a parameter of type {1}", presenterType.Name, required.ParamType.Name));
             }
 
