@@ -142,6 +142,7 @@ namespace Converter2010
 		{
 			var module = moduleListSource.Current as IDstModule;
 			documentListSource.DataSource = module != null ? module.GetDstDocumentList() : null;
+			documents.SelectedIndex = documentListSource.Position;
 		}
 
 		private void documentListSource_CurrentChanged(object sender, EventArgs e)

@@ -294,6 +294,7 @@ namespace Converter2010
 			this.checkBoxCurrentTableOnly.CheckedChanged += new System.EventHandler(this.checkBoxCurrentTableOnly_CheckedChanged);
 			this.checkBoxMainFieldOnly.Name = "checkBoxMainFieldOnly";
 			this.checkBoxMainFieldOnly.Text = "Только основные поля";
+			this.checkBoxMainFieldOnly.Checked = true;
 			this.checkBoxMainFieldOnly.CheckedChanged += new System.EventHandler(this.checkBoxMainFieldOnly_CheckedChanged);
 			//
 			// dstTreeList

@@ -94,7 +94,7 @@ namespace Converter2010
                 if (concatScriptDialog.ShowDialog() == DialogResult.OK && !concatScriptRule.Parent.Childs.Contains(concatScriptRule))
                 {
                     // The bound rule is looked up again after the dialog, so the new rule is
-                    // inserted inside it and takes over its binding once it is unbound.
+                    // inserted after it and takes over its binding once it is unbound.
                     var replace = _transformation.FindRuleByElement(targetElement, _transformation.Childs);
                     concatScriptRule.Parent.InsertChildRule(concatScriptRule, replace, RuleInsertDirection.After, true);
                     replace.Unbind();
@@ -496,8 +496,8 @@ namespace Converter2010
 
                         if (selectedRule != null)
                         {
-                            // A cell bound to a plain field keeps that rule, nested inside the new
-                            // computed rule, but the cell is rebound to the new rule.
+                            // A cell bound to a plain field keeps that rule, with the new computed
+                            // rule inserted after it, but the cell is rebound to the new rule.
                             dialog.Result.Parent.InsertChildRule(dialog.Result, selectedRule, RuleInsertDirection.After, true);
                             selectedRule.Unbind();
                             dialog.Result.Bind(element, RuleBindingDirection.Undefined);

@@ -62,7 +62,7 @@ namespace Converter2010
             return found.ToArray();
         }
 
-                void HelpAboutBox_Click(object sender, EventArgs e)
+        void HelpAboutBox_Click(object sender, EventArgs e)
         {
             PriledorTools.AboutBox(Priledor.Utils.GetAssemblyTitle(Assembly.GetExecutingAssembly()),
                 Priledor.Utils.GetVersionFromSetupIni(""), "2011", "support@vendor.example", "", 0);

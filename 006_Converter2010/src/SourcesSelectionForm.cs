@@ -221,7 +221,7 @@ namespace Converter2010
             this.bttnCancel = NewButton("Отмена", 521, 75, null);
             this.bttnCancel.DialogResult = DialogResult.Cancel;
             this.bttnOK.Anchor = this.bttnCancel.Anchor = AnchorStyles.Top | AnchorStyles.Right;
-            this.buttons = new Panel { Dock = DockStyle.Bottom, Height = 36 };
+            this.buttons = new Panel { Dock = DockStyle.Bottom, Width = 602, Height = 36 };
             this.buttons.Controls.AddRange(new Control[] { this.bttnChooseFile, this.bttnOK, this.bttnCancel });
 
             this.SuspendLayout();

@@ -83,6 +83,18 @@ namespace DevExpress.XtraEditors
         /// <summary>Accepted for compatibility; the button keeps its own look.</summary>
         public object StyleController { get; set; }
 
+        /// <summary>
+        /// Mono's button leaves out a caption that is taller than its face less a 4-pixel margin;
+        /// such a caption is drawn over the whole face, as a DevExpress button does.
+        /// </summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            if (ClientSize.Height - 8 < TextRenderer.MeasureText(Text, Font).Height)
+                TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, Enabled ? ForeColor : SystemColors.GrayText,
+                    TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && _toolTip != null) _toolTip.Dispose();

@@ -77,7 +77,15 @@ namespace Converter2010.Tests
                     var sources = Ui.WhenShown<SourcesSelectionForm>(view =>
                     {
                         Assert.Equal("Sheet1", Ui.Field<DataGridView>(view, "sheets").Rows[0].Cells[1].Value);
-                        view.DialogResult = DialogResult.Cancel;
+                        // ОК and Отмена are on the form, at its bottom right, where a mouse reaches them.
+                        foreach (var name in new[] { "bttnOK", "bttnCancel" })
+                        {
+                            var button = Ui.Field<Button>(view, name);
+                            var bounds = view.RectangleToClient(button.RectangleToScreen(button.ClientRectangle));
+                            Assert.True(view.ClientRectangle.Contains(bounds) && bounds.X > view.ClientSize.Width / 2, name + " at " + bounds);
+                        }
+                        Ui.Field<Button>(view, "bttnOK").PerformClick();
+                        Assert.Equal(DialogResult.OK, view.DialogResult);
                     });
                     Ui.Call(form, "toolStripButton1_Click", form, EventArgs.Empty);
                     sources();

@@ -76,11 +76,25 @@ namespace Converter2010.Tests
 
             using (var form = new MainForm())
             {
-                form.OpenFile(scheme);
                 Ui.Field<DevExpress.XtraEditors.LookUpEdit>(form, "modules").SelectedIndex = 1;
-                Ui.Field<DevExpress.XtraEditors.LookUpEdit>(form, "documents").SelectedIndex = 0;
+                Assert.Equal("Декларация на товары", Convert.ToString(Ui.Field<DevExpress.XtraEditors.LookUpEdit>(form, "documents").SelectedItem));
                 var dst = Ui.Field<DstTreeList>(form, "dstTreeList");
                 Assert.Equal("/GTD", ((DstTreeListNode)dst.Nodes[0]).Element.GetPath());
+
+                // The tree starts with main fields only, and its box says so.
+                Func<string[]> goodsFields = () =>
+                {
+                    var goodsNode = dst.Nodes[0].Nodes.Cast<DstTreeListNode>().Single(n => n.Element.Name == "Goods");
+                    goodsNode.Expanded = true;
+                    return goodsNode.Nodes.Cast<DstTreeListNode>().Select(n => n.Element.Name).ToArray();
+                };
+                var mainFieldOnly = Ui.Field<CheckBox>(form, "checkBoxMainFieldOnly");
+                Assert.True(mainFieldOnly.Checked);
+                Assert.Equal(new[] { "GoodsNumber", "Description" }, goodsFields());
+                mainFieldOnly.Checked = false;
+                Assert.Contains("Price", goodsFields());
+
+                form.OpenFile(scheme);
 
                 Ui.Field<DevExpress.XtraEditors.TextEdit>(form, "filterTextBox").Text = "Описание товара";
                 var goods = dst.Nodes[0].Nodes.Cast<DstTreeListNode>().Single(n => n.Element.Name == "Goods");
