@@ -109,11 +109,10 @@ namespace Converter2010.Presenter
             var dw = t.DefaultView;
             dw.Table.Columns.Add("rowId", typeof(int));
 
-            // Tags each copied row with the grid handle at the same index, so sorting by that tag
-            // rebuilds the on-screen order. If RowHandles is shorter than the table, the lookup
-            // throws.
+            // Tags each copied row with the position the grid shows it at (RowHandles lists the
+            // handles in the order shown), so sorting by that tag rebuilds the on-screen order.
             foreach (DataRow row in dw.Table.Rows)
-                row["rowId"] = rwids[dw.Table.Rows.IndexOf(row)];
+                row["rowId"] = Array.IndexOf(rwids, dw.Table.Rows.IndexOf(row));
 
             dw.Sort = "rowId";
             // The helper column can be dropped before ToTable because the view's row order was

@@ -45,10 +45,16 @@ namespace DevExpress.XtraGrid
             _view = new GridView(this);
         }
 
+        /// <summary>Data given anew is shown unsorted: the sorted columns go with the old data.</summary>
         public object DataSource
         {
             get { return _grid.DataSource; }
-            set { _grid.DataSource = value; }
+            set
+            {
+                var view = value == null ? null : ListBindingHelper.GetList(value) as DataView;
+                if (view != null) view.Sort = "";
+                _grid.DataSource = value;
+            }
         }
 
         public GridView MainView { get { return _view; } }
@@ -301,6 +307,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         private readonly GridControl _control;
         private readonly Dictionary<DataGridViewColumn, GridColumn> _columns = new Dictionary<DataGridViewColumn, GridColumn>();
         private readonly FooterCellPainter _footerPainter = new FooterCellPainter();
+        private int _clickedHeader = -1;
 
         internal GridView(GridControl control)
         {
@@ -312,7 +319,10 @@ namespace DevExpress.XtraGrid.Views.Grid
             grid.DataBindingComplete += delegate { InvalidateFooter(); };
             grid.MouseDown += (s, e) => Raise(MouseDown, e, 0);
             grid.MouseMove += (s, e) => Raise(MouseMove, e, 0);
-            grid.MouseUp += (s, e) => Raise(MouseUp, e, 0);
+            grid.MouseUp += OnGridMouseUp;
+            // Columns are sorted here, by a left click only (Mono's grid sorts on any button).
+            grid.ColumnAdded += (s, e) => e.Column.SortMode = DataGridViewColumnSortMode.Programmatic;
+            grid.ColumnHeaderMouseClick += (s, e) => _clickedHeader = e.Button == MouseButtons.Left ? e.ColumnIndex : -1;
             var footer = control.Footer;
             footer.Paint += OnFooterPaint;
             footer.MouseDown += (s, e) => Raise(MouseDown, e, footer.Top);
@@ -334,7 +344,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             get
             {
                 var sorted = _control.Grid.SortedColumn;
-                return new GridColumnReadOnlyCollection(sorted == null ? new GridColumn[0] : new[] { Column(sorted) });
+                bool shown = sorted != null && _control.Grid.Columns.Contains(sorted);
+                return new GridColumnReadOnlyCollection(shown ? new[] { Column(sorted) } : new GridColumn[0]);
             }
         }
 
@@ -361,9 +372,26 @@ namespace DevExpress.XtraGrid.Views.Grid
             return gc;
         }
 
-        private void Raise(MouseEventHandler handler, MouseEventArgs e, int dy)
+        private DXMouseEventArgs Raise(MouseEventHandler handler, MouseEventArgs e, int dy)
         {
-            if (handler != null) handler(this, new DXMouseEventArgs(e.Button, e.Clicks, e.X, e.Y + dy, e.Delta));
+            var args = new DXMouseEventArgs(e.Button, e.Clicks, e.X, e.Y + dy, e.Delta);
+            if (handler != null) handler(this, args);
+            return args;
+        }
+
+        /// <summary>
+        /// A left click on a header sorts by its column, ascending first, unless a MouseUp handler
+        /// took the click (a button drawn in the header).
+        /// </summary>
+        private void OnGridMouseUp(object sender, MouseEventArgs e)
+        {
+            int index = _clickedHeader;
+            _clickedHeader = -1;
+            if (Raise(MouseUp, e, 0).Handled || index < 0 || index >= _control.Grid.Columns.Count) return;
+            var grid = _control.Grid;
+            var column = grid.Columns[index];
+            bool ascending = grid.SortedColumn == column && grid.SortOrder == SortOrder.Ascending;
+            grid.Sort(column, ascending ? ListSortDirection.Descending : ListSortDirection.Ascending);
         }
 
         private bool ShowFooter
@@ -423,7 +451,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public void InvalidateColumnHeader(GridColumn column)
         {
             if (column == null) _control.Grid.Invalidate();
-            else _control.Grid.InvalidateCell(column.GridViewColumn.Index, -1);
+            else if (_control.Grid.Columns.Contains(column.GridViewColumn)) _control.Grid.InvalidateCell(column.GridViewColumn.Index, -1);
         }
 
         public void InvalidateFooter()
@@ -475,14 +503,18 @@ namespace DevExpress.XtraGrid.Views.Grid
         private string SummaryText(GridColumn column)
         {
             if (column.SummaryItem.SummaryType != SummaryItemType.Sum) return "";
+            // As the core reads numbers: both ',' and '.' stand for the decimal separator.
+            string separator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             decimal sum = 0;
             foreach (DataGridViewRow row in _control.Grid.Rows)
             {
                 var v = row.Cells[column.GridViewColumn.Index].Value;
                 decimal d;
-                if (v != null && v != DBNull.Value && decimal.TryParse(Convert.ToString(v, CultureInfo.CurrentCulture), NumberStyles.Any, CultureInfo.CurrentCulture, out d)) sum += d;
+                if (v != null && v != DBNull.Value && decimal.TryParse(Convert.ToString(v, CultureInfo.CurrentCulture).Replace(",", separator).Replace(".", separator),
+                        NumberStyles.Number, CultureInfo.CurrentCulture, out d)) sum += d;
             }
-            return sum.ToString(CultureInfo.CurrentCulture);
+            string format = column.SummaryItem.DisplayFormat;
+            return string.IsNullOrEmpty(format) ? sum.ToString(CultureInfo.CurrentCulture) : string.Format(CultureInfo.CurrentCulture, format, sum);
         }
     }
 }
