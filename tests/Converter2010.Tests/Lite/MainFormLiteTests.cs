@@ -130,7 +130,7 @@ namespace Converter2010.Tests
         private static void Paste(MainFormLite form, string table)
         {
             Clipboard.SetText(table);
-            Invoke(form, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.V));
+            Ui.Call(form, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.V));
             Application.DoEvents();
         }
 
@@ -138,7 +138,7 @@ namespace Converter2010.Tests
         private static void Bind(DataBindView view, int column, string field)
         {
             var menu = new ContextMenuStrip();
-            Invoke(view, "AddFieldItems", menu.Items, null, column, view.DataSource.Columns[column].GetFieldInfo());
+            Ui.Call(view, "AddFieldItems", menu.Items, null, column, view.DataSource.Columns[column].GetFieldInfo());
             menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == field).PerformClick();
         }
 
@@ -154,13 +154,13 @@ namespace Converter2010.Tests
         {
             var point = Header(grid, column);
             foreach (var method in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
-                Invoke(grid, method, new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0));
+                Ui.Call(grid, method, new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0));
             Application.DoEvents();
         }
 
         private static void MoveTo(DataGridView grid, Point point)
         {
-            Invoke(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, point.X, point.Y, 0));
+            Ui.Call(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, point.X, point.Y, 0));
             Application.DoEvents();
         }
 
@@ -178,7 +178,8 @@ namespace Converter2010.Tests
         /// <summary>Raises a file event as the open and save buttons do once their dialog is closed.</summary>
         private static void RaiseFileEvent(DataBindView view, string name, string file)
         {
-            Invoke(view, "Raise", Ui.Field<EventHandler<EventArgs<string>>>(view, name), file);
+            typeof(DataBindView).GetMethod("Raise", BindingFlags.Instance | BindingFlags.NonPublic).MakeGenericMethod(typeof(string))
+                .Invoke(view, new object[] { Ui.Field<EventHandler<EventArgs<string>>>(view, name), file });
         }
 
         /// <summary>
@@ -201,21 +202,6 @@ namespace Converter2010.Tests
         private static string[] Rows(DataTable table)
         {
             return table.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)).ToArray();
-        }
-
-        private static void Invoke(object target, string method, params object[] args)
-        {
-            try
-            {
-                var info = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic);
-                if (info.IsGenericMethodDefinition)
-                    info = info.MakeGenericMethod(args[1].GetType());
-                info.Invoke(target, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                throw e.InnerException;
-            }
         }
     }
 }
