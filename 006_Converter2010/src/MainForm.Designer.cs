@@ -280,7 +280,7 @@ namespace Converter2010
 			this.modules.Properties.EditValueChanged += new System.EventHandler(this.modules_Properties_EditValueChanged);
 			this.documents.Name = "documents";
 			this.documents.Properties.DataSource = this.documentListSource;
-			this.documents.Properties.DisplayMember = "Description";
+			this.documents.Properties.DisplayMember = "Name";
 			this.documents.EditValueChanged += new System.EventHandler(this.documents_EditValueChanged);
 			this.showDocButton.Name = "showDocButton";
 			this.showDocButton.Text = "Форма";

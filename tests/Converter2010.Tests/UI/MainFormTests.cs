@@ -113,6 +113,41 @@ namespace Converter2010.Tests
         }
 
         [Fact]
+        public void DocumentPickerShowsNotChosenWithNoSchemeAndAfterGoingBackToNoModule()
+        {
+            Ui.Run(() =>
+            {
+                var errors = new System.Collections.Generic.List<Exception>();
+                System.Threading.ThreadExceptionEventHandler onError = (sender, e) => errors.Add(e.Exception);
+                Application.ThreadException += onError;
+                try
+                {
+                    using (var form = new MainForm())
+                    {
+                        var modules = Ui.Field<DevExpress.XtraEditors.LookUpEdit>(form, "modules");
+                        var documents = Ui.Field<DevExpress.XtraEditors.LookUpEdit>(form, "documents");
+                        Assert.Equal("Не выбран", documents.Text);
+                        form.Show();
+                        form.Refresh();
+                        Application.DoEvents();
+
+                        modules.SelectedIndex = 1;
+                        Assert.Equal("Декларация на товары", documents.Text);
+                        modules.SelectedIndex = 0;
+                        form.Refresh();
+                        Application.DoEvents();
+                        Assert.Equal("Не выбран", documents.Text);
+                        Assert.Empty(errors);
+                    }
+                }
+                finally
+                {
+                    Application.ThreadException -= onError;
+                }
+            });
+        }
+
+        [Fact]
         public void BoundRulesListMovesARulesRowOfTheTable()
         {
             string book = Workbooks.Create(".xlsx", new object[] { "Номер" }, new object[] { 1 });
