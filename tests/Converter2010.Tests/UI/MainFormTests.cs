@@ -126,6 +126,7 @@ namespace Converter2010.Tests
                     {
                         var modules = Ui.Field<DevExpress.XtraEditors.LookUpEdit>(form, "modules");
                         var documents = Ui.Field<DevExpress.XtraEditors.LookUpEdit>(form, "documents");
+                        // Read before the first paint: Mono answers an exception in a paint by replacing the control.
                         Assert.Equal("Не выбран", documents.Text);
                         form.Show();
                         form.Refresh();
