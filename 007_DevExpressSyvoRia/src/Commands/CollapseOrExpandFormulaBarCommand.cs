@@ -21,16 +21,18 @@ namespace DevExpress.SyvoRia.Commands {
 		public override SpreadsheetCommandId Id { get { return SpreadsheetCommandId.CollapseOrExpandFormulaBar; } }
 		#endregion
 		/// <summary>
-		/// ExecuteCore does nothing. The Expanded flag is flipped in UpdateUIStateCore.
+		/// ExecuteCore flips the Expanded flag; UpdateUIStateCore only shows it.
 		/// </summary>
 		protected internal override void ExecuteCore() {
-		}
-		protected override void UpdateUIStateCore(ICommandUIState state) {
 			// The service lookup can return null when no formula bar is registered. In that case
 			// nothing changes.
 			DevExpress.SyvoRia.Model.IFormulaBarControl formulaBarControl = (DevExpress.SyvoRia.Model.IFormulaBarControl)Control.GetService(typeof(DevExpress.SyvoRia.Model.IFormulaBarControl));
 			if (formulaBarControl != null)
 				formulaBarControl.Expanded = !formulaBarControl.Expanded;
+		}
+		protected override void UpdateUIStateCore(ICommandUIState state) {
+			DevExpress.SyvoRia.Model.IFormulaBarControl formulaBarControl = (DevExpress.SyvoRia.Model.IFormulaBarControl)Control.GetService(typeof(DevExpress.SyvoRia.Model.IFormulaBarControl));
+			state.Checked = formulaBarControl != null && formulaBarControl.Expanded;
 		}
 	}
 	#endregion

@@ -7,6 +7,7 @@ namespace DevExpress.SyvoRia.Model {
 	/// Settings for an above/below-average rule. Both fields live only in the packed data, so
 	/// equality and hash depend on it alone.
 	/// </summary>
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
 	public class ConditionalFormattingAverageComparerInfo : ConditionalFormattingComparerInfo, ICloneable<ConditionalFormattingAverageComparerInfo>, ISupportsCopyFrom<ConditionalFormattingAverageComparerInfo> {
 		#region PackedMasks
 		/// <summary>

@@ -7,6 +7,7 @@ namespace DevExpress.SyvoRia.Model {
 	/// Base class for comparer settings. Small flags and enums share a single int, and each one is
 	/// addressed by a bit mask.
 	/// </summary>
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
 	public abstract class ConditionalFormattingComparerInfo : ICloneable<ConditionalFormattingComparerInfo>, ISupportsCopyFrom<ConditionalFormattingComparerInfo>, ISupportsSizeOf {
 		#region Fields
 		int packedData;

@@ -4,6 +4,7 @@ using DevExpress.Office.Utils;
 using DevExpress.Utils;
 namespace DevExpress.SyvoRia.Model {
 	#region ConditionalFormattingExpressionComparerInfo
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
 	public class ConditionalFormattingExpressionComparerInfo : ConditionalFormattingComparerInfo, ICloneable<ConditionalFormattingExpressionComparerInfo>, ISupportsCopyFrom<ConditionalFormattingExpressionComparerInfo> {
 		/// <summary>
 		/// Mixed into the hash so an expression info and a range info with equal packed data and
@@ -108,6 +109,7 @@ namespace DevExpress.SyvoRia.Model {
 	}
 	#endregion
 	#region ConditionalFormattingRangeComparerInfo
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
 	public class ConditionalFormattingRangeComparerInfo : ConditionalFormattingComparerInfo, ICloneable<ConditionalFormattingRangeComparerInfo>, ISupportsCopyFrom<ConditionalFormattingRangeComparerInfo> {
 		/// <summary>
 		/// Type-specific seed so range infos hash apart from other comparer info kinds with the

@@ -160,6 +160,8 @@ namespace DevExpress.SyvoRia.Model {
 			if (infoRange != null) {
 				infoRange.DoubleHighValue = value;
 				infoRange.IsHighValueFromString = false;
+				if (Owner != null)
+					PrepareExpression();
 			}
 			return DocumentModelChangeActions.None;
 		}
@@ -168,6 +170,8 @@ namespace DevExpress.SyvoRia.Model {
 			if (infoRange != null) {
 				infoRange.StringHighValue = value;
 				infoRange.IsHighValueFromString = true;
+				if (Owner != null)
+					PrepareExpression();
 			}
 			return DocumentModelChangeActions.None;
 		}

@@ -7,6 +7,7 @@ namespace DevExpress.SyvoRia.Model {
 	/// Settings for a ranking rule. The condition is packed into two bits, and the rank count is
 	/// held in its own field.
 	/// </summary>
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
 	public class ConditionalFormattingRankComparerInfo : ConditionalFormattingComparerInfo, ICloneable<ConditionalFormattingRankComparerInfo>, ISupportsCopyFrom<ConditionalFormattingRankComparerInfo> {
 		#region PackedMasks
 		/// <summary>

@@ -6,6 +6,7 @@ namespace DevExpress.SyvoRia.Model {
 	/// <summary>
 	/// Settings for a special-value rule. Its only state is the condition, held in the packed data.
 	/// </summary>
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
 	public class ConditionalFormattingSpecialComparerInfo : ConditionalFormattingComparerInfo, ICloneable<ConditionalFormattingSpecialComparerInfo>, ISupportsCopyFrom<ConditionalFormattingSpecialComparerInfo> {
 		#region PackedMasks
 		/// <summary>

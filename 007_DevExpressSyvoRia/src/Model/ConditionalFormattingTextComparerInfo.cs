@@ -7,6 +7,7 @@ namespace DevExpress.SyvoRia.Model {
 	/// Settings for a text rule. The condition sits in the two low packed bits, and the text is
 	/// kept outside the packed data.
 	/// </summary>
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
 	public class ConditionalFormattingTextComparerInfo : ConditionalFormattingComparerInfo, ICloneable<ConditionalFormattingTextComparerInfo>, ISupportsCopyFrom<ConditionalFormattingTextComparerInfo> {
 		#region PackedMasks
 		const int conditionPackedMask = 0x03;

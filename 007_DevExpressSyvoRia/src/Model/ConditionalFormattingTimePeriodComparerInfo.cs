@@ -7,6 +7,7 @@ namespace DevExpress.SyvoRia.Model {
 	/// <summary>
 	/// Settings for a date-period rule. The period is held in the four low packed bits.
 	/// </summary>
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
 	public class ConditionalFormattingTimePeriodComparerInfo : ConditionalFormattingComparerInfo, ICloneable<ConditionalFormattingTimePeriodComparerInfo>, ISupportsCopyFrom<ConditionalFormattingTimePeriodComparerInfo> {
 		#region PackedMasks
 		/// <summary>

@@ -270,7 +270,8 @@ namespace DevExpress.SyvoRia.Model {
 		public string FormatText(string text, CultureInfo culture) {
 			if(!IsText) 
 				return text;
-			string formatCode = FormatCode.Replace("@", "{0}"); 
+			// Quotes only mark literal text, and braces are doubled so that string.Format keeps them.
+			string formatCode = FormatCode.Replace("{", "{{").Replace("}", "}}").Replace("\"", String.Empty).Replace("@", "{0}"); 
 			return string.Format(formatCode, text);
 		}
 		public string FormatNumeric(VariantValue value, WorkbookDataContext context) {
@@ -483,22 +484,23 @@ namespace DevExpress.SyvoRia.Model {
 		/// </summary>
 		string MergeBaseDateTimeResults(StringBuilder primaryResult, StringBuilder secondaryResult) {
 			if(primaryResult.Length == secondaryResult.Length) {
-				MergeBaseDateTimeResults(primaryResult, secondaryResult, 0, primaryResult.Length, 1);
+				MergeBaseDateTimeResults(primaryResult, secondaryResult, 0, primaryResult.Length, 1, 0);
 			}
 			else {
 				int minLength = Math.Min(primaryResult.Length, secondaryResult.Length);
-				int diffIndex = MergeBaseDateTimeResults(primaryResult, secondaryResult, 0, primaryResult.Length, 1);
+				int diffIndex = MergeBaseDateTimeResults(primaryResult, secondaryResult, 0, minLength, 1, 0);
+				// From the right, the secondary index is shifted by the difference in length.
 				if (diffIndex != minLength)
-					MergeBaseDateTimeResults(primaryResult, secondaryResult, primaryResult.Length - 1, diffIndex, -1);
+					MergeBaseDateTimeResults(primaryResult, secondaryResult, primaryResult.Length - 1, Math.Max(diffIndex, primaryResult.Length - minLength - 1), -1, secondaryResult.Length - primaryResult.Length);
 			}
 			return primaryResult.ToString();
 		}
-		int MergeBaseDateTimeResults(StringBuilder primaryResult, StringBuilder secondaryResult, int from, int to, int step) {
+		int MergeBaseDateTimeResults(StringBuilder primaryResult, StringBuilder secondaryResult, int from, int to, int step, int secondaryOffset) {
 			for(int i = from; i != to; i += step) {
-				if(primaryResult[i] != secondaryResult[i]) {
+				if(primaryResult[i] != secondaryResult[i + secondaryOffset]) {
 					// Only the day digit differs between the two base days (1 vs 2); any other
 					// difference ends the merge.
-					if(primaryResult[i] == '1' && secondaryResult[i] == '2')
+					if(primaryResult[i] == '1' && secondaryResult[i + secondaryOffset] == '2')
 						primaryResult[i] = '0';
 					else
 						return i;
@@ -525,6 +527,10 @@ namespace DevExpress.SyvoRia.Model {
 			isInsignificantZerosPlaceholder = value.isInsignificantZerosPlaceholder;
 			isTextFormat = value.isTextFormat;
 			is12HourFormat = value.Is12HourTime;
+			decimalPointIndex = value.decimalPointIndex;
+			hasOptionalDigitsAfterDecimalPoint = value.hasOptionalDigitsAfterDecimalPoint;
+			containsNumericSpecifiers = value.containsNumericSpecifiers;
+			hasMilliseconds = value.hasMilliseconds;
 			isReady = value.isReady;
 		}
 		public bool SearchForSpecificProviderType(Type type) {
@@ -698,18 +704,20 @@ namespace DevExpress.SyvoRia.Model {
 		}
 		protected override NumberFormat CreateNumberFormat(CultureInfo culture) {
 			NumberFormatInfo cultureInfo = culture.NumberFormat;
+			// The symbol is quoted so that a '.' or another format character in it stays literal.
+			string currencySymbol = "\"" + cultureInfo.CurrencySymbol + "\"";
 			StringBuilder result = new StringBuilder();
 			// CurrencyNegativePattern (0..15) picks both patterns, clamped into range. {0} is the
 			// number code, {1} the symbol, {2} the negative sign. "_x" reserves the width of x, so
 			// positive amounts line up with negatives; e.g. pattern 0 with "$" gives
-			// "_($#,##0_);($#,##0)".
+			// _("$"#,##0_);("$"#,##0).
 			result.AppendFormat(positivePatterns[Math.Max(0, Math.Min(positivePatterns.Length - 1, cultureInfo.CurrencyNegativePattern))],
-				singleNumberFormatCode, cultureInfo.CurrencySymbol, cultureInfo.NegativeSign);
+				singleNumberFormatCode, currencySymbol, cultureInfo.NegativeSign);
 			result.Append(';');
 			// The color tag, e.g. "[Red]", must lead the negative section.
 			result.Append(negativeColorPrefix);
 			result.AppendFormat(negativePatterns[Math.Max(0, Math.Min(negativePatterns.Length - 1, cultureInfo.CurrencyNegativePattern))],
-				singleNumberFormatCode, cultureInfo.CurrencySymbol, cultureInfo.NegativeSign);
+				singleNumberFormatCode, currencySymbol, cultureInfo.NegativeSign);
 			return new NumberFormat(0, result.ToString());
 		}
 	}

@@ -115,8 +115,8 @@ namespace DevExpress.SyvoRia.Model {
 			if (IsFraction && value.IsNumeric && String.IsNullOrEmpty(results.Text.Trim())) {
 				int length = results.Text.Length;
 				results.Text = "0";
-				if (length > 0)
-					results.Text += new string(' ', length);
+				if (length > 1)
+					results.Text += new string(' ', length - 1);
 			}
 			return results;
 		}
@@ -647,8 +647,8 @@ namespace DevExpress.SyvoRia.Model {
 		protected internal override INumberFormatProvider CreateCore(string divident, string divisor) {
 			int divisorLength = divisor.Length;
 			// Each placeholder digit allows one more decimal place in the divisor: "??" gives a
-			// limit of 100, and an empty divisor gives 1, which yields no provider.
-			int maxDivisor = Pow(10, divisorLength);
+			// limit of 99, and an empty divisor gives 0, which yields no provider.
+			int maxDivisor = Pow(10, divisorLength) - 1;
 			if (maxDivisor <= 1)
 				return null;
 			return new FractionImplicitDivisorFormatProvider(divident, divisor, Math.Max(2, maxDivisor));
