@@ -38,7 +38,7 @@ namespace Converter2010.Core
                 {
                     return _masterDataSource.GetFieldName(_columnIndex);
                 }
-                catch (ArgumentOutOfRangeException)
+                catch (NullReferenceException)
                 {
                     return "";
                 }
@@ -77,7 +77,7 @@ namespace Converter2010.Core
 
         /// <summary>
         /// Returns the cell of this column in the master's current row, or "" when the lookup
-        /// throws ArgumentOutOfRangeException.
+        /// throws IndexOutOfRangeException (an unknown column or a row past the last).
         /// </summary>
         public string GetValue()
         {
@@ -85,7 +85,7 @@ namespace Converter2010.Core
             {
                 return _masterDataSource.GetFieldValue(_columnIndex);
             }
-            catch (ArgumentOutOfRangeException)
+            catch (IndexOutOfRangeException)
             {
                 return "";
             }

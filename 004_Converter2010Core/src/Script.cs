@@ -172,7 +172,8 @@ namespace Converter2010.Core
                     CompilerResults results = provider.CompileAssemblyFromSource(parms, string.Format(CSharpTemplate, formula));
                     if (results.Errors.HasErrors)
                     {
-                        return;
+                        throw new ConverterException("Ошибка компиляции формулы: " + string.Join("; ",
+                            results.Errors.Cast<CompilerError>().Where(error => !error.IsWarning).Select(error => error.ErrorText)));
                     }
                     sce.CompiledCache.TryAdd(formula, results.CompiledAssembly);
                     compRes = results.CompiledAssembly;
@@ -226,11 +227,16 @@ namespace Converter2010.Core
                                 guidsStack.Add((Guid)scrpar.Value, new KeyValuePair<int, string>(guidsStack.Count, scrpar.Description + ": " + sce.RuleValuesAcessor.GetRuleFQName((Guid)scrpar.Value)));
                             }
 
-                            StrParamValue = sce.RuleValuesAcessor.GetRuleValue((Guid)scrpar.Value);
-                            RuleFQName = sce.RuleValuesAcessor.GetRuleFQName((Guid)scrpar.Value);
-
-                            if (guidsStack.ContainsKey((Guid)scrpar.Value))
-                                guidsStack.Remove((Guid)scrpar.Value);
+                            try
+                            {
+                                StrParamValue = sce.RuleValuesAcessor.GetRuleValue((Guid)scrpar.Value);
+                                RuleFQName = sce.RuleValuesAcessor.GetRuleFQName((Guid)scrpar.Value);
+                            }
+                            finally
+                            {
+                                if (guidsStack.ContainsKey((Guid)scrpar.Value))
+                                    guidsStack.Remove((Guid)scrpar.Value);
+                            }
                         }
                         else
                             StrParamValue = GetStringWithTab(scrpar.Value.ToString());

@@ -170,10 +170,9 @@ namespace Converter2010.Core
             else
             {
                 trasfer.DoTransferToModule(transformationProperties);
+                // In async mode the worker clears the script objects when it completes.
+                ScriptStaticObjects.Clear();
             }
-            // In async mode this runs as soon as the worker has started, while the transfer may
-            // still be in progress.
-            ScriptStaticObjects.Clear();
         }
         public void DoTransferToFile(TransformationProperties transformationProperties, string fileName, bool runAsync)
         {
@@ -187,8 +186,8 @@ namespace Converter2010.Core
             else
             {
                 trasfer.DoTransferToFile(transformationProperties, fileName);
+                ScriptStaticObjects.Clear();
             }
-            ScriptStaticObjects.Clear();
         }
         public string DoTransferToString(TransformationProperties transformationProperties)
         {
@@ -1349,6 +1348,7 @@ namespace Converter2010.Core
 
             private void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
             {
+                ScriptStaticObjects.Clear();
                 _tf.OnTransferCompleted(sender, e);
             }
 
@@ -1390,14 +1390,19 @@ namespace Converter2010.Core
                 // GetTempFileName creates an empty file. When there are no destination documents
                 // it stays empty and the result is an empty string.
                 string temp = Path.GetTempFileName();
+                try
+                {
+                    DoTransferToFile(transformationProperties, temp, trasferExecutionContext);
 
-                DoTransferToFile(transformationProperties, temp, trasferExecutionContext);
-
-                // ReadAllText detects the encoding from a byte order mark and otherwise reads the
-                // file as UTF-8.
-                var output = File.ReadAllText(temp);
-                File.Delete(temp);
-                return output;
+                    // ReadAllText detects the encoding from a byte order mark and otherwise reads the
+                    // file as UTF-8.
+                    var output = File.ReadAllText(temp);
+                    return output;
+                }
+                finally
+                {
+                    File.Delete(temp);
+                }
             }
 
             private void DoTransferToModule(object sender, DoWorkEventArgs e)
@@ -1623,15 +1628,22 @@ namespace Converter2010.Core
                 var selectedSheets = transformationProperties.SelectedSheets;
                 // All documents are produced for the first selected sheet, then for the next one.
                 // With two sheets and documents D1 and D2, the output order is D1, D2, D1, D2.
-                foreach (string sheet in selectedSheets)
+                // The current sheet comes back also when a transfer throws.
+                try
                 {
-                    ((IExcelSheetReplace) _tf).ReplaceSheet(sheet);
-                    foreach (var dstDoc in dstDocs)
+                    foreach (string sheet in selectedSheets)
                     {
-                        yield return ((DstDocument)dstDoc).DoTransferToXmlDOM(transformationProperties, transferExecutionContext);
+                        ((IExcelSheetReplace) _tf).ReplaceSheet(sheet);
+                        foreach (var dstDoc in dstDocs)
+                        {
+                            yield return ((DstDocument)dstDoc).DoTransferToXmlDOM(transformationProperties, transferExecutionContext);
+                        }
                     }
                 }
-                ((IExcelSheetReplace) _tf).ReplaceSheet(currentSheet);
+                finally
+                {
+                    ((IExcelSheetReplace) _tf).ReplaceSheet(currentSheet);
+                }
             }
 
             private class DocsBindHelper

@@ -19,8 +19,11 @@ namespace DevExpress.Spreadsheet
         Xlsx,
     }
 
-    /// <summary>A workbook loaded from a file. A new workbook has no sheets until LoadDocument.</summary>
-    public class Workbook
+    /// <summary>
+    /// A workbook loaded from a file. A new workbook has no sheets until LoadDocument; Dispose lets
+    /// its sheets go, as the real one releases its document.
+    /// </summary>
+    public class Workbook : IDisposable
     {
         private readonly WorkbookOptions _options = new WorkbookOptions();
         private WorksheetCollection _worksheets = new WorksheetCollection(new List<Worksheet>());
@@ -85,6 +88,11 @@ namespace DevExpress.Spreadsheet
             }
             _worksheets = new WorksheetCollection(sheets);
             return true;
+        }
+
+        public void Dispose()
+        {
+            _worksheets = new WorksheetCollection(new List<Worksheet>());
         }
     }
 

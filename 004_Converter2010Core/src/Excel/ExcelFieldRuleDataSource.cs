@@ -171,6 +171,7 @@ namespace Converter2010.Core.Excel
 
         public void Dispose()
         {
+            _masterDataSource.NotifyFieldsRangeAddressChanged -= MasterDataSourceOnNotifyFieldsRangeAddressChanged;
         }
 
         #endregion

@@ -144,13 +144,16 @@ namespace Converter2010.Core.Excel
 			// base cell suffix.
 			if (i_comma > 0 && i_comma < i_square)
 				i_comma = -1;
+			// The same holds for a '#' before the closing bracket, e.g. a folder "No #2".
+			if (i_minus1 > 0 && i_minus1 < i_square)
+				i_minus1 = -1;
 
 			if (i_minus1 == -1)
 				i_minus1 = i_comma;
 
-			// len2 is the end of the field cell name: one past the comma, or the whole string when
-			// there is no comma.
-			int len2 = (i_comma == -1) ? (_initString.Length) : (i_comma + 1);
+			// len2 is the end of the field cell name: the comma, or the whole string when there is
+			// no comma; without '#' (i_minus1 is the comma) it gives an empty field cell name.
+			int len2 = (i_comma == -1) ? (_initString.Length) : Math.Max(i_comma, i_minus1 + 1);
 
 			// A string without brackets is taken as a bare workbook path and counts as a
 			// successful parse.
@@ -170,10 +173,10 @@ namespace Converter2010.Core.Excel
 				baseCellName = _initString.Substring(i_comma + 1); 
 			
 			// A colon at or before '!' is not a range separator, so the address is one cell used
-			// for both corners.
+			// for both corners; it ends at the base cell's comma.
 			if (i_colon == -1 || i_colon <= i_excel)
 			{
-				topLeftCellName = bottomRightCellName = _initString.Substring(i_excel + 1, _initString.Length - i_excel - 1);				
+				topLeftCellName = bottomRightCellName = _initString.Substring(i_excel + 1, ((i_comma == -1) ? _initString.Length : i_comma) - i_excel - 1);				
 			}
 			else
 			{

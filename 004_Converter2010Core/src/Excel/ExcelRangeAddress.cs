@@ -104,7 +104,7 @@ namespace Converter2010.Core.Excel
             if (BaseCellName.Length == 0) return -1;
 
             int absoluteColumnOffset = GetAbsoluteColumnOffset();
-            int absoluteColumnBaseCellColumn = priledor.common.Interop.Excel.RangeName.GetColumnNumber(BaseCellName) - 1;
+            int absoluteColumnBaseCellColumn = priledor.common.Interop.Excel.RangeName.GetColumnNumber(Regex.Split(BaseCellName, @"\d")[0]) - 1;
             // The column is relative to the range's first column. With top-left "C5" and base "E5"
             // the result is 4 - 2 = 2. It is negative when the base cell lies left of the range.
             int relativeColumnBaseCellColumn = absoluteColumnBaseCellColumn - absoluteColumnOffset;

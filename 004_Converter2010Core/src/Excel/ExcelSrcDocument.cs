@@ -36,11 +36,12 @@ namespace Converter2010.Core.Excel
                 // as changed, which makes Load throw instead of serving a stale copy.
                 if (_excelFile == null || FileIsChanged(ID))
                 {
-                    _excelFile = new Workbook().Load(ID);
+                    ExcelFile = new Workbook().Load(ID);
                 }
                 return _excelFile;
             }
-            set { _excelFile = value; }
+            // The workbook that is let go is disposed.
+            set { if (_excelFile != null) _excelFile.Dispose(); _excelFile = value; }
         }
 
         private class LastWriteInfo
@@ -252,8 +253,8 @@ namespace Converter2010.Core.Excel
 
         public static string[] GetAvailableSheetNames(string workbookUri)
         {
-            var book = new Workbook().Load(workbookUri);
-            return GetAvailableSheetNames(book);
+            using (var book = new Workbook().Load(workbookUri))
+                return GetAvailableSheetNames(book);
         }
 
         private static string[] GetAvailableSheetNames(Workbook excelFile)

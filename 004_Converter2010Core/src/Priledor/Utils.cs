@@ -80,8 +80,8 @@ namespace Priledor
                 AssemblyTitleAttribute titleAttribute = (AssemblyTitleAttribute)attributes[0];
                 if (titleAttribute.Title != "") return titleAttribute.Title;
             }
-        	// The fallback always uses the executing assembly, not ForAssembly.
-        	return System.IO.Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().CodeBase);
+        	// Without a title the fallback is ForAssembly's file name.
+        	return System.IO.Path.GetFileNameWithoutExtension(ForAssembly.CodeBase);
         }
 	}
 }

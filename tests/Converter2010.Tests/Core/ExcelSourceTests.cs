@@ -30,12 +30,14 @@ namespace Converter2010.Tests
         }
 
         /// <summary>
-        /// The config form "path[sheet]!A1:C9,Base" (A1 names) and the clipboard form
-        /// "app\0dir\[book]sheet\0R1C1:R3C2" (R1C1 names; a column pick reads to the end of the sheet).
+        /// The config form "path[sheet]!A1:C9,Base" (A1 names; a '#' in the path is no field mark) and
+        /// the clipboard form "app\0dir\[book]sheet\0R1C1:R3C2" (R1C1 names; a column pick reads to the end of the sheet).
         /// </summary>
         [Theory]
         [InlineData("/data/b.xlsx[Лист 1]!A1:C9,B1", "Лист 1", "A1:C9", "B1", ExcelRangeWrapper.EOFCriteriaEnum.EndOfData)]
         [InlineData("/data/b.xlsx[Лист 1]!B2", "Лист 1", "B2", "", ExcelRangeWrapper.EOFCriteriaEnum.EndOfData)]
+        [InlineData("/data/b.xlsx[Лист 1]!B2,C1", "Лист 1", "B2", "C1", ExcelRangeWrapper.EOFCriteriaEnum.EndOfData)]
+        [InlineData("/data/№ #2/b.xlsx[Лист 1]!A1:C9", "Лист 1", "A1:C9", "", ExcelRangeWrapper.EOFCriteriaEnum.EndOfData)]
         [InlineData("Excel\0C:\\data\\[b.xlsx]Лист 1\0R1C1:R3C2", "Лист 1", "A1:B3", "", ExcelRangeWrapper.EOFCriteriaEnum.EndOfData)]
         [InlineData("Excel\0C:\\data\\[b.xlsx]Лист 1\0C2:C3\0", "Лист 1", "B1:C2", "", ExcelRangeWrapper.EOFCriteriaEnum.EndOfSheet)]
         public void InitStringGivesRange(string initString, string sheet, string range, string baseCell, ExcelRangeWrapper.EOFCriteriaEnum criteria)

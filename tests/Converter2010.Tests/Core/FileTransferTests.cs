@@ -62,6 +62,22 @@ namespace Converter2010.Tests
             Assert.Equal(new[] { "1|болты", "2|гайки" }, Schemes.Records(Schemes.Run(tf), "/GTD/Goods"));
         }
 
+        /// <summary>A column that the table lacks, or a read past its last row, gives "".</summary>
+        [Fact]
+        public void DataTableFieldOutsideTableIsEmpty()
+        {
+            var document = (DataTableSrcDocument)SrcDocumentManager.CreateDocument(SrcDocumentType.DataTable, "query-" + Guid.NewGuid());
+            document.Data = new DataTable();
+            document.Data.Columns.Add("Номер");
+            var table = (DataTableRuleDataSource)document.CreateRuleDataSource(document.ID);
+            var field = table.CreateFieldRuleDataSource("Вес");
+            table.MoveFirst();
+
+            Assert.Equal("", field.Name);
+            Assert.Equal("", field.GetValue());
+            Assert.Equal("", table.CreateFieldRuleDataSource("Номер").GetValue());
+        }
+
         [Fact]
         public void MultipleSheetsGivePackageOfOneDocumentPerSheet()
         {
@@ -75,6 +91,18 @@ namespace Converter2010.Tests
             var xml = Schemes.Run(tf, properties);
 
             Assert.Equal(new[] { "101|болты#1", "1|болты" }, Schemes.Records(xml, "/Package/GTD/Goods"));
+            Assert.Equal("Sheet1", ((IExcelSheetReplace)tf).GetCurrentSheet());
+        }
+
+        [Fact]
+        public void FailedMultipleSheetsTransferGivesSheetBack()
+        {
+            string file = Workbooks.CreateSheets(".xlsx", new[] { "Sheet1", "Sheet2" }, new object[] { "Номер" }, new object[] { 1 });
+            var tf = new Transformation();
+            Schemes.Goods(tf, file, "A1:A2", "GoodsNumber");
+            var properties = new TransformationProperties { FromMultipleSheets = true, SelectedSheets = new[] { "Sheet2", "Sheet3" } };
+
+            Assert.ThrowsAny<Exception>(() => Schemes.Run(tf, properties));
             Assert.Equal("Sheet1", ((IExcelSheetReplace)tf).GetCurrentSheet());
         }
 
