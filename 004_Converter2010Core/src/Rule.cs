@@ -72,6 +72,13 @@ namespace Converter2010.Core
 
         private void DetachHandlers()
         {
+            if (IsTable())
+            {
+                TableSource.FieldsChanged -= SourceFieldsChanged;
+            }
+
+            Source.Modified -= SourceModified;
+
             GetRuleModificationNotifier().RuleModified -= _ruleModificationNotifier_RuleModified;
         }
 
@@ -319,7 +326,7 @@ namespace Converter2010.Core
         }
 
         /// <summary>
-        /// Recurses through all descendants. Only the notifier handler is detached; source and list
+        /// Recurses through all descendants. The notifier and source handlers are detached; list
         /// handlers stay attached.
         /// </summary>
         public void MakeSafeToDestroy()
@@ -439,15 +446,16 @@ namespace Converter2010.Core
                     //eof on source table
                     return null;
                 }
-                if (Sum)
+                if (Sum && !GroupBy)
                 {
                     // Sums only apply when a sibling groups. The grouped value of the current
-                    // record selects the total computed in MoveFirst.
+                    // record selects the total computed in MoveFirst. The grouping field itself
+                    // is never summed, so it gives its own value.
                     if (rule.Childs.Any(r => r.GroupBy) && rule._sumCalculator != null)
                     {
                         // Single throws if more than one sibling has GroupBy set.
                         IRule groupingRule = rule.Childs.Single(r => r.GroupBy);
-                        var groupingValue = groupingRule.GetValue();
+                        var groupingValue = groupingRule.GetValue() ?? "";
 
                         // A group with no summed records has no entry, so null is returned instead
                         // of a zero.
@@ -513,6 +521,9 @@ namespace Converter2010.Core
         public void MoveFirst(TransferExecutionContext transferExecutionContext)
         {
             _transferExecutionContext = transferExecutionContext;
+            // The record count of a previous run is cleared first, so that the pre-passes below
+            // are not stopped at once by the first-records limit.
+            _recordNumber = 0;
 
             if (AggregationEnabled)
             {
@@ -651,11 +662,11 @@ namespace Converter2010.Core
                 {
                     // With several GroupBy fields, a record is accepted as soon as any of its
                     // grouping values is new. It is rejected only if all of them were seen before.
-                    if (!_groupingValues.Contains(fieldRule.GetValue()))
+                    if (!_groupingValues.Contains(fieldRule.GetValue() ?? ""))
                     {
                         // GetValue is read twice. A Hashtable key cannot be null, so a null
-                        // grouping value throws here.
-                        _groupingValues.Add(fieldRule.GetValue(), null);
+                        // grouping value is kept as an empty one, as in the sums.
+                        _groupingValues.Add(fieldRule.GetValue() ?? "", null);
                         return true;
                     }
                     recordMeetsGrouping = false;
@@ -744,11 +755,11 @@ namespace Converter2010.Core
         {
             get
             {
-                if (OrderingEnabled && _orderedData != null)
+                if (OrderingEnabled && _orderedData != null && _orderedDsRowNumber >= _orderedData.Count)
                 {
-                    // While ordered data is active, EOF is driven by the row counter over the
-                    // sorted snapshot and not by the source table.
-                    return _orderedDsRowNumber >= _orderedData.Count;
+                    // While ordered data is active, the row counter reaching the end of the sorted
+                    // snapshot ends the table; the first-records limit below still applies.
+                    return true;
                 }
 
                 if (TableSource.FirstRecordsToTransfer != null)
@@ -1033,7 +1044,9 @@ namespace Converter2010.Core
                   */
 
                 var groupingRule = _rule.GetCellRules().Single(r => r.GroupBy);
-                var groupingValue = groupingRule.GetValue();
+                // A null grouping value is summed with the empty one: a dictionary key cannot be
+                // null.
+                var groupingValue = groupingRule.GetValue() ?? "";
 
                 string fieldGroupValue;
 

@@ -45,6 +45,7 @@ namespace Converter2010.Core
         private void PrepareItemToDelete(IRule removed_item)
         {
             removed_item.Modified -= new EventHandler(item_Modified);            
+            removed_item.GroupByChanged -= new EventHandler(item_GroupByChanged);
         }
 
         private void item_Modified(object sender, EventArgs e)

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Converter2010.Tests
 {
-    /// <summary>How a table rule walks its records: grouping with sums, ordering.</summary>
+    /// <summary>How a table rule walks its records (grouping with sums, ordering, first records), and how its rules move and copy.</summary>
     public class RuleTests
     {
         private static readonly object[][] Rows =
@@ -12,12 +12,15 @@ namespace Converter2010.Tests
             new object[] { "RU", 1 }, new object[] { "CN", 2 }, new object[] { "RU", 3.5 }, new object[] { "DE", 4 },
         };
 
-        [Fact]
-        public void GroupByGivesOneRecordPerValueWithSums()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void GroupByGivesOneRecordPerValueWithSums(bool sumOnGroupingField)
         {
             var tf = new Transformation();
             var table = Schemes.Goods(tf, Workbooks.Create(".xlsx", Rows), "A1:B5", "Description", "Price");
             table.Childs[1].GroupBy = true;
+            table.Childs[1].Sum = sumOnGroupingField;
             table.Childs[2].Sum = true;
 
             Assert.Equal(new[] { "RU|4.5", "CN|2", "DE|4" }, Schemes.Records(Schemes.Run(tf), "/GTD/Goods"));
@@ -36,6 +39,33 @@ namespace Converter2010.Tests
                 table.Childs[1].OrderBy = true;
 
             Assert.Equal(records, Schemes.Records(Schemes.Run(tf), "/GTD/Goods"));
+        }
+
+        [Fact]
+        public void FirstRecordsLimitHoldsWithOrderingOnEveryRun()
+        {
+            var tf = new Transformation();
+            var table = Schemes.Goods(tf, Workbooks.Create(".xlsx", Rows), "A1:B5", "Description", "Price");
+            table.Childs[1].OrderBy = true;
+            ((ITableDataSource)table.Source).FirstRecordsToTransfer = 2;
+
+            Assert.Equal(new[] { "CN|2", "DE|4" }, Schemes.Records(Schemes.Run(tf), "/GTD/Goods"));
+            Assert.Equal(new[] { "CN|2", "DE|4" }, Schemes.Records(Schemes.Run(tf), "/GTD/Goods"));
+        }
+
+        [Fact]
+        public void RuleMovedToAnotherTableNoLongerClearsGroupingOfItsOldTable()
+        {
+            var tf = new Transformation();
+            string file = Workbooks.Create(".xlsx", Rows);
+            var table = Schemes.Goods(tf, file, "A1:B5", "Description", "Price");
+            var other = Schemes.Goods(tf, file, "A1:B5");
+            var moved = Schemes.Script(tf, table, "Priledor_UpperCase", table.Childs[1].Guid);
+            table.Childs[1].GroupBy = true;
+
+            moved.MoveToAnotherRuleChilds(other);
+            moved.GroupBy = true;
+            Assert.True(table.Childs[1].GroupBy);
         }
     }
 }
