@@ -521,9 +521,11 @@ namespace Converter2010.Core
         public void MoveFirst(TransferExecutionContext transferExecutionContext)
         {
             _transferExecutionContext = transferExecutionContext;
-            // The record count of a previous run is cleared first, so that the pre-passes below
-            // are not stopped at once by the first-records limit.
+            // The record count and the sorted snapshot of a previous run are cleared first, so
+            // that the pre-passes below are not stopped at once by the first-records limit and
+            // the sums read the live source, not the old snapshot.
             _recordNumber = 0;
+            _orderedData = null;
 
             if (AggregationEnabled)
             {

@@ -141,6 +141,12 @@ namespace Converter2010.Core
                                 IRule newFilteredRule = FindRuleByElement(element, new_rule.Parent.Parent.Childs);
                                 new_rule.SetFilter(newFilteredRule.Guid);
                             }
+                            else
+                            {
+                                // An unbound rule has no element to find its match by, so the
+                                // copy filters by the same rule.
+                                new_rule.SetFilter(filter.Guid);
+                            }
                         }
                     }
                 }

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Converter2010.Core;
 using Xunit;
 
@@ -51,6 +53,34 @@ namespace Converter2010.Tests
 
             Assert.Equal(new[] { "CN|2", "DE|4" }, Schemes.Records(Schemes.Run(tf), "/GTD/Goods"));
             Assert.Equal(new[] { "CN|2", "DE|4" }, Schemes.Records(Schemes.Run(tf), "/GTD/Goods"));
+        }
+
+        [Fact]
+        public void OrderedSumsFollowTheWorkbookEditedBetweenRuns()
+        {
+            var tf = new Transformation();
+            string file = Workbooks.Create(".xlsx", Rows);
+            var table = Schemes.Goods(tf, file, "A1:B5", "Description", "Price");
+            table.Childs[1].GroupBy = true;
+            table.Childs[1].OrderBy = true;
+            table.Childs[2].Sum = true;
+            Schemes.Run(tf);
+
+            File.Copy(Workbooks.Create(".xlsx", Rows[0], Rows[1], Rows[2], new object[] { "RU", 10 }), file, true);
+            File.SetLastWriteTime(file, DateTime.Now.AddMinutes(1));
+            Assert.Equal(new[] { "CN|2", "RU|11" }, Schemes.Records(Schemes.Run(tf), "/GTD/Goods"));
+        }
+
+        [Fact]
+        public void DuplicatedTableKeepsItsFilterByAnUnboundCell()
+        {
+            var tf = new Transformation();
+            string file = Workbooks.Create(".xlsx", Rows);
+            var table = Schemes.Goods(tf, file, "A1:B5", "Description", "Price");
+            table.Childs[1].SetFilter(Schemes.Cell(tf, file, "A2").Guid);
+
+            tf.DuplicateRule(table);
+            Assert.Equal(new[] { "RU|1", "RU|3.5", "RU|1", "RU|3.5" }, Schemes.Records(Schemes.Run(tf), "/GTD/Goods"));
         }
 
         [Fact]
