@@ -87,11 +87,10 @@ namespace Converter2010 {
                     IgnoreWhitespace = true,
                     IgnoreComments = true
                 };
-                XmlReader reader = XmlReader.Create(fileName, setting);
-                var x = new XmlSerializer(typeof(List<ParamField>));
-                var res = x.Deserialize(reader) as List<ParamField>;
-                reader.Close();
-                return res;
+                using(XmlReader reader = XmlReader.Create(fileName, setting)) {
+                    var x = new XmlSerializer(typeof(List<ParamField>));
+                    return x.Deserialize(reader) as List<ParamField>;
+                }
             }
             catch(Exception) { 
                 // A missing or unreadable file gives null, so callers must handle null as well as
@@ -106,9 +105,8 @@ namespace Converter2010 {
                     fileName = GetFileName("fieldsParams.xml");
 
                 var x = new XmlSerializer(typeof(List<ParamField>));
-                XmlWriter xw = new XmlTextWriter(fileName, System.Text.Encoding.UTF8);
-                x.Serialize(xw, allParams);
-                xw.Close();
+                using(XmlWriter xw = new XmlTextWriter(fileName, System.Text.Encoding.UTF8))
+                    x.Serialize(xw, allParams);
             }
             catch {
             }
@@ -121,10 +119,10 @@ namespace Converter2010 {
                 IgnoreWhitespace = true,
                 IgnoreComments = true
             };
-            XmlReader reader = XmlReader.Create(filename, setting);
-            var x = new XmlSerializer(typeof(WindowConfigParams));
-            Params = x.Deserialize(reader) as WindowConfigParams;
-            reader.Close();
+            using(XmlReader reader = XmlReader.Create(filename, setting)) {
+                var x = new XmlSerializer(typeof(WindowConfigParams));
+                Params = x.Deserialize(reader) as WindowConfigParams;
+            }
         }
 
         public void Restore(Form form, TreeList treeList, LayoutControl layoutControl) {
@@ -317,10 +315,10 @@ namespace Converter2010 {
                     IgnoreWhitespace = true,
                     IgnoreComments = true
                 };
-                XmlReader reader = XmlReader.Create(filename, setting);
-                var x = new XmlSerializer(typeof(PositionParams));
-                Position = x.Deserialize(reader) as PositionParams;
-                reader.Close();
+                using(XmlReader reader = XmlReader.Create(filename, setting)) {
+                    var x = new XmlSerializer(typeof(PositionParams));
+                    Position = x.Deserialize(reader) as PositionParams;
+                }
                 return Position.Position;
             }
             // -1 means no file, or no usable name to build one.

@@ -530,7 +530,7 @@ namespace Converter2010
             // drawn.
             var dt = _view.GridControl.DataSource as DataTable;
 
-            var rule = dt != null ? dt.Columns[e.Column.FieldName].GetFieldRule() : null;
+            var rule = dt != null && dt.Columns[e.Column.FieldName] != null ? dt.Columns[e.Column.FieldName].GetFieldRule() : null;
             if(rule!=null && rule.Source is ScriptRuleDataSource)
             {
                 _customButtonPainterRule.DrawObject(_argsRuleEdit);
@@ -622,9 +622,9 @@ namespace Converter2010
             var color = (dt != null && dt.Columns[e.Info.Info.Column.FieldName] != null && dt.Columns[e.Info.Info.Column.FieldName].GetFieldInfo() != null && dt.Columns[e.Info.Info.Column.FieldName].GetFieldInfo().ColorARGB != 0)
                             ? Color.FromArgb(dt.Columns[e.Info.Info.Column.FieldName].GetFieldInfo().ColorARGB)
                     : Control.DefaultBackColor;
-            // The look-up by field name is done again here without a null check on the column, so
-            // the bound DataTable must have a column for every header field.
-            e.Column.AppearanceHeader.BackColor = dt == null || dt.Columns[e.Info.Info.Column.FieldName].GetFieldInfo() == FieldInfo.Empty
+            // A header whose field is not a column of the bound DataTable, such as an unbound
+            // column, keeps the system control colour.
+            e.Column.AppearanceHeader.BackColor = dt == null || dt.Columns[e.Info.Info.Column.FieldName] == null || dt.Columns[e.Info.Info.Column.FieldName].GetFieldInfo() == FieldInfo.Empty
                                                       ? Control.DefaultBackColor
                                                       : color;
 

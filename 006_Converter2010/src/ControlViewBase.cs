@@ -50,7 +50,15 @@ namespace Converter2010 {
         }
 
         IEnumerable<ControlViewBase> ChildViews {
-            get { return Controls.OfType<ControlViewBase>(); }
+            get { return ViewsIn(this); }
+        }
+
+        /// <summary>
+        /// The views inside a control, also those in panels and other containers, down to the
+        /// first view on each branch (which tells its own nested views).
+        /// </summary>
+        internal static IEnumerable<ControlViewBase> ViewsIn(Control parent) {
+            return parent.Controls.Cast<Control>().SelectMany(c => c is ControlViewBase ? new[] { (ControlViewBase)c } : ViewsIn(c));
         }
 
         internal void OnShown() {

@@ -49,6 +49,13 @@ namespace Converter2010
             _tableNodeFont = new Font(Font.Name, Font.Size, Font.Style | FontStyle.Bold, Font.Unit);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _tableNodeFont.Dispose();
+            base.Dispose(disposing);
+        }
+
         public IElement DetailsRoot
         {
             set

@@ -26,9 +26,13 @@ namespace Converter2010
         public virtual string ViewName { get; set; }
 
         /// <summary>
-        /// This explicit member keeps its own value, separate from the public ViewName.
+        /// The same name as the public ViewName.
         /// </summary>
-        string IView.ViewName { get; set; }
+        string IView.ViewName
+        {
+            get { return ViewName; }
+            set { ViewName = value; }
+        }
 
         public event EventHandler ViewShown;
 
@@ -53,8 +57,8 @@ namespace Converter2010
         /// </summary>
         protected IEnumerable<ControlViewBase> ChildViews
         {
-            // Only direct children are listed, so views nested inside panels are not included.
-            get { return Controls.OfType<ControlViewBase>(); }
+            // Views nested inside panels and other containers are included.
+            get { return ControlViewBase.ViewsIn(this); }
         }
 
         protected override void OnShown(EventArgs e)

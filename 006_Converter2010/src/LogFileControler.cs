@@ -21,16 +21,16 @@ namespace Converter2010
             using (FileStream fs = File.Create(tempFileName))
             {
                 StreamWriter fileWriter = new StreamWriter(fs, Encoding.Default);
-                if (File.Exists(conv2010TempLogFile))
-                {
-                    srConv2010 = new StreamReader(conv2010TempLogFile, Encoding.Default);
-                }
-                if (File.Exists(convdllLogFile))
-                {
-                    srConvdll = new StreamReader(convdllLogFile, Encoding.Default);
-                }
                 try
                 {
+                    if (File.Exists(conv2010TempLogFile))
+                    {
+                        srConv2010 = new StreamReader(conv2010TempLogFile, Encoding.Default);
+                    }
+                    if (File.Exists(convdllLogFile))
+                    {
+                        srConvdll = new StreamReader(convdllLogFile, Encoding.Default);
+                    }
                     string strPrevConv2010Line = null;
                     string strCurrConvdllLine = null;
                     DateTimeFormatInfo dateFormat1 = new DateTimeFormatInfo();
@@ -183,9 +183,11 @@ namespace Converter2010
                     }
                     return null;
                 }
-                // A line without a timestamp returns null here and stays pending without being
-                // written.
-                return null;
+                // A line without a timestamp continues the line before it and is written with the
+                // lines of this interval.
+                string continuation = strDllCurrentLine;
+                strDllCurrentLine = null;
+                return continuation;
             }
             return null;
         }

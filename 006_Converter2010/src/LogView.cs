@@ -18,6 +18,9 @@ namespace Converter2010
         public LogView()
         {
             InitializeComponent();
+            // The window is made now, on the thread that creates the view and runs its message
+            // loop, so that messages raised on other threads are invoked there.
+            CreateHandle();
             AttachEvents();
         }
 
@@ -29,8 +32,7 @@ namespace Converter2010
 
         void NewLogMessage(object sender, LogMessageEventArgs e)
         {
-            // Invoke needs a window handle, so one is created if the logger fires before the
-            // control is shown.
+            // Invoke needs a window handle; the constructor has made it on the view's own thread.
             if (!IsHandleCreated)
                CreateHandle();
                 
@@ -133,17 +135,19 @@ namespace Converter2010
             string str = CreateLogTextForClipboard();
             try
             {
-                Process proc = new Process();
-                proc.StartInfo.UseShellExecute = false;
-                proc.StartInfo.FileName = "Notepad.exe";
-                proc.StartInfo.CreateNoWindow = true;
-                proc.Start();
-                // Waits until Notepad is ready for input so its main window handle and Edit child
-                // exist.
-                proc.WaitForInputIdle();
-                // 0x0C is WM_SETTEXT; it puts the text straight into Notepad's Edit child window.
-                IntPtr ptrEdit = FindWindowEx(proc.MainWindowHandle, (IntPtr)0, "Edit", null);
-                SendMessage(ptrEdit, 0x0C, 0, str);
+                using (Process proc = new Process())
+                {
+                    proc.StartInfo.UseShellExecute = false;
+                    proc.StartInfo.FileName = "Notepad.exe";
+                    proc.StartInfo.CreateNoWindow = true;
+                    proc.Start();
+                    // Waits until Notepad is ready for input so its main window handle and Edit
+                    // child exist.
+                    proc.WaitForInputIdle();
+                    // 0x0C is WM_SETTEXT; it puts the text straight into Notepad's Edit child window.
+                    IntPtr ptrEdit = FindWindowEx(proc.MainWindowHandle, (IntPtr)0, "Edit", null);
+                    SendMessage(ptrEdit, 0x0C, 0, str);
+                }
             }
             catch (Exception exp)
             {

@@ -120,7 +120,7 @@ namespace Converter2010
         /// </summary>
         private void RunSetup(string Arguments)
         {
-            var setup = new System.Diagnostics.Process
+            using (var setup = new System.Diagnostics.Process
             {
                 StartInfo =
                 {
@@ -129,8 +129,8 @@ namespace Converter2010
                     UseShellExecute = true,
                     Verb = "runas"
                 }
-            };
-            setup.Start();
+            })
+                setup.Start();
         }
 
         private void SetupCheckVersion_Click(object sender, EventArgs e)

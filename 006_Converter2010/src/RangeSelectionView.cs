@@ -57,6 +57,7 @@ namespace Converter2010
             _rangeEditPopupControl.Controls.Add(cancel);
             _rangeEditPopupControl.Name = "popupContainerControl1";
             _rangeEditPopupControl.ResumeLayout(false);
+            _rangeEditPopupControl.EndInit();
             newAddress.Properties.PopupControl = _rangeEditPopupControl;
 
             newAddress.Properties.PopupSizeable = false;

@@ -10,6 +10,8 @@ namespace Converter2010
       {
         components.Dispose();
       }
+      if (disposing)
+        foreach (var font in _styledFonts.Values) font.Dispose();
       base.Dispose(disposing);
     }
 
@@ -17,10 +19,11 @@ namespace Converter2010
 
     private void InitializeComponent()
     {
+      this.components = new System.ComponentModel.Container();
       System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SettingsDlg));
       this.panel1 = new System.Windows.Forms.Panel();
       this.treeList1 = new DevExpress.XtraTreeList.TreeList();
-      this.FieldsTreeListContextMenu = new System.Windows.Forms.ContextMenuStrip();
+      this.FieldsTreeListContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
       this.panel2 = new System.Windows.Forms.Panel();
       this.bttnCancel = new System.Windows.Forms.Button();
       this.bttnOK = new System.Windows.Forms.Button();

@@ -113,8 +113,10 @@ namespace Converter2010
         return;
       }
 
-      // cancel the drag operation if the target node is already selected
-      if (treeList1.Selection.Count > 1 && treeList1.Selection.Contains(targetNode))
+      // cancel the drag operation if the target node is already selected or lies inside a
+      // selected node, which would then become its own parent
+      if (treeList1.Selection.Count > 1 && treeList1.Selection.Contains(targetNode)
+          || treeList1.Selection.Cast<TreeListNode>().Any(targetNode.HasAsParent))
       {
         e.Effect = DragDropEffects.None;
         return;
@@ -336,11 +338,11 @@ namespace Converter2010
         if (field.isGroup)
         {
           fStyle = FontStyle.Bold;
-          e.Appearance.Font = new Font(e.Appearance.Font, fStyle);
+          e.Appearance.Font = StyledFont(e.Appearance.Font, fStyle);
         }
         if (!e.Node.Checked)
         {
-          e.Appearance.Font = new Font(e.Appearance.Font, fStyle | FontStyle.Italic);
+          e.Appearance.Font = StyledFont(e.Appearance.Font, fStyle | FontStyle.Italic);
         }
         // A selected row keeps the selection colour rather than its custom background.
         if (field.ColorARGB != 0 && !e.Node.Selected)
@@ -348,6 +350,16 @@ namespace Converter2010
           e.Appearance.BackColor = Color.FromArgb(field.ColorARGB);
         }
       }
+    }
+
+    // One font per style, made at the first paint that needs it and disposed with the dialog.
+    private readonly Dictionary<FontStyle, Font> _styledFonts = new Dictionary<FontStyle, Font>();
+
+    private Font StyledFont(Font font, FontStyle style)
+    {
+      if (!_styledFonts.ContainsKey(style))
+        _styledFonts[style] = new Font(font, style);
+      return _styledFonts[style];
     }
 
     private void CreateColorToolStripMenuItems()
@@ -563,11 +575,12 @@ namespace Converter2010
           if (field == null) continue;
           node.Checked = field.Visible;
         }
-        if (node.Checked && !isChecked)
+        // A partly checked child counts as both checked and unchecked.
+        if (node.CheckState != CheckState.Unchecked && !isChecked)
         {
           isChecked = true;
         }
-        if (!node.Checked && !isUnchecked)
+        if (node.CheckState != CheckState.Checked && !isUnchecked)
         {
           isUnchecked = true;
         }
@@ -689,11 +702,13 @@ namespace Converter2010
       {
         return null;
       }
-      // Index and ParentId are visible row positions at save time. FieldNode's constructor later
-      // matches ParentId against saved Index values. A partly checked group is saved as visible.
+      // Index and ParentId are row positions in the whole tree at save time, folded groups'
+      // rows included. FieldNode's constructor later matches ParentId against saved Index
+      // values. A partly checked group is saved as visible.
+      var nodes = treeList1.GetNodeList();
       return new ParamField(
-        treeList1.GetVisibleIndexByNode(node),
-        node.ParentNode != null ? treeList1.GetVisibleIndexByNode(node.ParentNode) : -1,
+        nodes.IndexOf(node),
+        node.ParentNode != null ? nodes.IndexOf(node.ParentNode) : -1,
         field.isGroup,
         field.Name,
         field.Field.FullId,

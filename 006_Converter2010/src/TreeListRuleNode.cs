@@ -50,6 +50,11 @@ namespace Converter2010
             // Events are muted while the list is rebuilt so the grid sees one reset instead of one
             // event per added child.
             _treeListChilds.RaiseListChangedEvents = false;
+            // The old nodes stop following their rules before they are dropped.
+            foreach (TreeListRuleNode x in _treeListChilds)
+            {
+                x.DetachChildRulesChangedHandler();
+            }
             _treeListChilds.Clear();
             foreach (IRule x in _childRules)
             {
@@ -64,6 +69,15 @@ namespace Converter2010
         private void AttachChildRulesChangedHandler()
         {
             _childRules.ListChanged += new System.ComponentModel.ListChangedEventHandler(_childRules_ListChanged);
+        }
+
+        private void DetachChildRulesChangedHandler()
+        {
+            _childRules.ListChanged -= new System.ComponentModel.ListChangedEventHandler(_childRules_ListChanged);
+            foreach (TreeListRuleNode x in _treeListChilds)
+            {
+                x.DetachChildRulesChangedHandler();
+            }
         }
 
         /// <summary>

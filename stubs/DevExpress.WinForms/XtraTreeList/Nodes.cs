@@ -37,6 +37,14 @@ namespace DevExpress.XtraTreeList.Nodes
 
         public bool HasChildren { get { return _nodes.Count > 0; } }
 
+        /// <summary>Whether the node lies anywhere below the given node.</summary>
+        public bool HasAsParent(TreeListNode node)
+        {
+            for (var p = ParentNode; p != null; p = p.ParentNode)
+                if (p == node) return true;
+            return false;
+        }
+
         public int Level
         {
             get

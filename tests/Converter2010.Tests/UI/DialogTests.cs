@@ -1,11 +1,17 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Converter2010.Core;
 using Converter2010.Core.Excel;
 using Converter2010.Presenter;
 using Converter2010.Presenter.Interfaces;
+using DevExpress.XtraGrid;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
@@ -221,6 +227,7 @@ namespace Converter2010.Tests
                     Assert.Equal("болты; ; шайбы", description.Values);
                     Assert.Equal("Пустых значений: 1", description.Result);
                     Assert.Null(rows.Single(r => r.Rule == goods.Childs[1]).Result);
+                    Assert.Equal(typeof(IDataValidationView).FullName, view.ViewName);
                 }
             });
         }
@@ -239,6 +246,119 @@ namespace Converter2010.Tests
                     Assert.Equal("Лист 'Товары' не найден", node.GetDisplayText(tree.Columns[3]));
                     Assert.Equal(LogMessageType.WarningMessage, node.TypeOfMessage);
                     Assert.True(view.HasErrorMessages());
+                }
+            });
+        }
+
+        [Fact]
+        public void LogViewTakesAMessageFromAnotherThreadBeforeItIsShown()
+        {
+            Ui.Run(() =>
+            {
+                using (var view = new LogView())
+                {
+                    var worker = new Thread(() => logger.AddMessage("Книга открыта", LogMessageType.SimpleMessage, LogMessageCreater.DocTransfer));
+                    worker.Start();
+                    while (!worker.Join(10))
+                        Application.DoEvents();
+                    // The view's window stays with the thread that shows it.
+                    Assert.False(view.InvokeRequired);
+                }
+            });
+        }
+
+        [Fact]
+        public void LogFileTakesTheLibrarysContinuationLines()
+        {
+            var read = typeof(LogFileControler).GetMethod("GetLineByDate", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            var log = new MemoryStream(Encoding.Default.GetBytes("2012-03-05 10:00:01 Ошибка CONV\nпродолжение\n2012-03-05 10:00:02 Конец\n"));
+            var args = new object[] { new StreamReader(log, Encoding.Default), null, new DateTime(2012, 3, 5, 10, 0, 0), new DateTime(2012, 3, 5, 11, 0, 0) };
+            var lines = new List<string>();
+            for (string line; (line = (string)read.Invoke(null, args)) != null; )
+                lines.Add(line);
+            Assert.Equal(new[] { "2012-03-05 10:00:01 Ошибка CONV", "продолжение", "2012-03-05 10:00:02 Конец" }, lines);
+        }
+
+        /// <summary>G1 (folded) holds a hidden field and G2, which holds a shown and a hidden field.</summary>
+        [Fact]
+        public void SettingsDialogKeepsNestedGroups()
+        {
+            Ui.Run(() =>
+            {
+                var fields = new[] { "A", "B", "C" }.Select(n => new Presenter.FieldInfo("/DCL/" + n, n)).ToList();
+                var settings = new List<ParamField>
+                {
+                    new ParamField(0, -1, true, "G1", "/FIELD_GROUPS/0", false, "", 0, true, false),
+                    new ParamField(1, 0, false, "", "/DCL/A", false, "", 0, false, true),
+                    new ParamField(2, 0, true, "G2", "/FIELD_GROUPS/1", false, "", 0, true, true),
+                    new ParamField(3, 2, false, "", "/DCL/B", false, "", 0, true, true),
+                    new ParamField(4, 2, false, "", "/DCL/C", false, "", 0, false, true),
+                };
+                using (var dlg = new SettingsDlg { Fields = fields, Params = settings })
+                {
+                    dlg.Show();
+                    Application.DoEvents();
+                    var tree = Ui.Field<TreeList>(dlg, "treeList1");
+                    Func<TreeList, string> shape = t => string.Join(",", t.GetNodeList().Select(n => n.Level + ((SettingsDlg.FieldNode)t.GetDataRecordByNode(n)).Name));
+                    Assert.Equal("0G1,1A,1G2,2B,2C", shape(tree));
+                    Assert.Equal(CheckState.Indeterminate, tree.Nodes[0].CheckState);
+
+                    // G1 dragged into G2 stays where it is.
+                    tree.Nodes[0].Expanded = true;
+                    tree.Selection.Clear();
+                    tree.Selection.Add(tree.Nodes[0]);
+                    var g2 = tree.Nodes[0].Nodes[1];
+                    int y = (int)Enumerable.Range(0, tree.Height).Where(v => tree.CalcHitInfo(new Point(30, v)).Node == g2).Average();
+                    var at = tree.PointToScreen(new Point(30, y));
+                    Ui.Call(dlg, "treeList1_DragDrop", tree, new DragEventArgs(null, 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.Move));
+                    Assert.Equal("0G1,1A,1G2,2B,2C", shape(tree));
+
+                    // Saved with G1 folded, the groups come back as they were.
+                    tree.Nodes[0].Expanded = false;
+                    Ui.Field<Button>(dlg, "bttnOK").PerformClick();
+                    using (var again = new SettingsDlg { Fields = fields, Params = (List<ParamField>)dlg.Result })
+                    {
+                        again.Show();
+                        Application.DoEvents();
+                        Assert.Equal("0G1,1A,1G2,2B,2C", shape(Ui.Field<TreeList>(again, "treeList1")));
+                    }
+                }
+            });
+        }
+
+        [Fact]
+        public void ViewsInsidePanelsAreToldTheFormIsShown()
+        {
+            Ui.Run(() =>
+            {
+                using (var form = new FormViewBase())
+                {
+                    var inner = new ControlViewBase();
+                    form.Controls.Add(new Panel { Controls = { new ControlViewBase { Controls = { new Panel { Controls = { inner } } } } } });
+                    bool shown = false;
+                    inner.ViewShown += (sender, e) => shown = true;
+                    form.Show();
+                    Application.DoEvents();
+                    Assert.True(shown);
+                }
+            });
+        }
+
+        [Fact]
+        public void DataBindingGridDrawsTheHeaderOfAColumnNotInItsTable()
+        {
+            Ui.Run(() =>
+            {
+                using (var form = new MainFormLite())
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    var view = form.Controls.OfType<DataBindView>().Single();
+                    view.DataSource = new DataTable { Columns = { "Наименование" } };
+                    var grid = Ui.Field<GridControl>(view, "gridControl1").Controls.OfType<DataGridView>().Single();
+                    grid.Columns.Add("Total", "Итого");
+                    using (var image = new Bitmap(grid.Width, grid.Height))
+                        grid.DrawToBitmap(image, grid.ClientRectangle);
                 }
             });
         }
