@@ -19,7 +19,8 @@ namespace Converter2010
             Application.SetUnhandledExceptionMode(System.Windows.Forms.UnhandledExceptionMode.CatchException);
             // With CatchException, UI-thread exceptions reach this handler instead of the default
             // error dialog.
-            Application.ThreadException += new ThreadExceptionEventHandler(new ThreadExceptionHandler().ApplicationThreadException);
+            ThreadExceptionEventHandler threadExceptionHandler = new ThreadExceptionHandler().ApplicationThreadException;
+            Application.ThreadException += threadExceptionHandler;
             
 
             Priledor.Utils.LoadDlls();
@@ -44,7 +45,7 @@ namespace Converter2010
             GC.GetTotalMemory(true);
 
             // entfernt die Abarbeitung der Uncatched Fehler beim Beenden
-            Application.ThreadException -= new ThreadExceptionEventHandler(new ThreadExceptionHandler().ApplicationThreadException);
+            Application.ThreadException -= threadExceptionHandler;
         }
 
         private static void OpenFileFromArgs(string[] args, MainForm Form)

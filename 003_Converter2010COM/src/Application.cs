@@ -95,16 +95,23 @@ namespace Converter2010.COM
                 var tempFileName = Path.GetTempFileName();
                 log.Info("Xml filename: " + tempFileName);
                 // The transfer is started before the progress form is shown, and the XML file is
-                // read only when that form closes with OK. Otherwise the result stays empty.
-                tf.DoTransferToFile(new TransformationProperties(), tempFileName, true);
-
-                if (progressForm.ShowForm() == DialogResult.OK)
+                // read only when that form closes with OK. Otherwise the result stays empty; the
+                // file is deleted either way.
+                try
                 {
-                    using (var fs = File.OpenText(tempFileName))
+                    tf.DoTransferToFile(new TransformationProperties(), tempFileName, true);
+
+                    if (progressForm.ShowForm() == DialogResult.OK)
                     {
-                        result = fs.ReadToEnd();
-                        log.Info("Xml file read");
+                        using (var fs = File.OpenText(tempFileName))
+                        {
+                            result = fs.ReadToEnd();
+                            log.Info("Xml file read");
+                        }
                     }
+                }
+                finally
+                {
                     File.Delete(tempFileName);
                     log.Info("Xml file deleted");
                 }
@@ -135,15 +142,21 @@ namespace Converter2010.COM
                     log.Info("Starting xml generation");
                     var tempFileName = Path.GetTempFileName();
                     log.Info("Xml filename: " + tempFileName);
-                    tf.DoTransferToFile(props, tempFileName, true);
-
-                    if (progressForm.ShowForm() == DialogResult.OK)
+                    try
                     {
-                        using (var fs = File.OpenText(tempFileName))
+                        tf.DoTransferToFile(props, tempFileName, true);
+
+                        if (progressForm.ShowForm() == DialogResult.OK)
                         {
-                            Result = fs.ReadToEnd();
-                            log.Info("Xml file read");
+                            using (var fs = File.OpenText(tempFileName))
+                            {
+                                Result = fs.ReadToEnd();
+                                log.Info("Xml file read");
+                            }
                         }
+                    }
+                    finally
+                    {
                         File.Delete(tempFileName);
                         log.Info("Xml file deleted");
                     }

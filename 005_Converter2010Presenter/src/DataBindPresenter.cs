@@ -631,6 +631,14 @@ namespace Converter2010.Presenter
             {
                 var rds = (ScriptRuleDataSource)rule.Source;
                 rds.SetScriptContext(new ScriptExecutionContext(new RuleDataAccessor(_tf)));
+
+                // A first or Replace paste has just dropped the root: it is made over the table as below.
+                if (!_tf.Childs.Any())
+                {
+                    var rootSds = (DataTableSrcDocument)SrcDocumentManager.CreateDocument(SrcDocumentType.DataTable, "");
+                    rootSds.Data = _data;
+                    _tf.AddChildRule(new Rule(_tf, rootSds.CreateRuleDataSource(""), false), true);
+                }
                 _tf.Childs[0].AddChildRule(rule, true);
 
                 var d = _data.Columns

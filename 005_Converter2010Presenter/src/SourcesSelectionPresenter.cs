@@ -337,6 +337,12 @@ namespace Converter2010.Presenter
         private void ChangeExcelDocumentFile(string newFileUri)
         {
             var changedFileRow = View.CurrentFileRow as DataRow;
+            // With no current source (a scheme without workbooks) a preset file has no row to go to.
+            if (changedFileRow == null)
+            {
+                return;
+            }
+
             var originalUri = changedFileRow.Field<string>(Uri);
             var newName = Path.GetFileNameWithoutExtension(newFileUri);
 
@@ -618,7 +624,7 @@ namespace Converter2010.Presenter
 
         private static bool UsedSheetHasNonDefaultValue(DataRow usedSheet)
         {
-            return !usedSheet.IsNull(NewName) && usedSheet[NewName] != usedSheet[OldName];
+            return !usedSheet.IsNull(NewName) && !Equals(usedSheet[NewName], usedSheet[OldName]);
         }
     }
 }

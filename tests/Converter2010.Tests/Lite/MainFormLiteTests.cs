@@ -91,6 +91,21 @@ namespace Converter2010.Tests
             });
         }
 
+        /// <summary>A first paste that brings a script rule: the rule fills the first column.</summary>
+        [Fact]
+        public void FirstPasteWithScriptRuleFillsFirstColumn()
+        {
+            WithScreen((form, view, grid) =>
+            {
+                var presenter = Ui.Field<object>(view, "_presenter");
+                var script = new Converter2010.Core.Rule(Ui.Field<Transformation>(presenter, "_tf"),
+                    SrcDocumentManager.CreateDocument(SrcDocumentType.Script, "Built-in").CreateRuleDataSource("Priledor_RecordNumber"), false);
+                Ui.Call(presenter, "ViewOnDataPasted", view,
+                    new EventArgs<PastedData>(new PastedData("Болты;10\r\nГайки;5\r\n", DataBindingLocation.Replace, script)));
+                Assert.Equal(new[] { "1|10", "2|5" }, Rows(view.DataSource));
+            });
+        }
+
         /// <summary>
         /// After "Очистить" the grid has no columns and no sort: the pointer moves over it freely,
         /// and a transfer asks for data first.

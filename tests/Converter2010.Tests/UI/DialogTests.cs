@@ -209,6 +209,31 @@ namespace Converter2010.Tests
             });
         }
 
+        /// <summary>A scheme without workbooks has no source for a workbook given beforehand.</summary>
+        [Fact]
+        public void SourcesSelectionWithoutWorkbooksOpens()
+        {
+            Ui.Run(() =>
+            {
+                var tf = new Transformation();
+                tf.Save(Path.Combine(Path.GetTempPath(), "conv2010tests", Guid.NewGuid().ToString("N") + ".cnvtx"), UnbindedRuleShowing.Show);
+                var viewManager = new ViewManager(null);
+                ViewRegistrationHelper.RegisterViews(viewManager);
+                Exception error = null;
+                System.Threading.ThreadExceptionEventHandler onError = (sender, e) => error = e.Exception;
+                Application.ThreadException += onError;
+                using (var view = (SourcesSelectionForm)viewManager.CreateView<ISourcesSelectionForm>(PresenterParam.From(tf)))
+                {
+                    view.ExcelFileNames.Add(Workbook());
+                    view.Show();
+                    Application.DoEvents();
+                    Assert.Equal(0, Ui.Field<DataGridView>(view, "files").Rows.Count);
+                }
+                Application.ThreadException -= onError;
+                Assert.Null(error);
+            });
+        }
+
         [Fact]
         public void DataValidationShowsWhatTheRulesRead()
         {
