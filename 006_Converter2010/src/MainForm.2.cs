@@ -31,6 +31,9 @@ namespace Converter2010
 {
 	public partial class MainForm : FormViewBase
 	{
+		// Made once: a font made on each paint of a cell is never freed.
+		private Font _italicFont;
+
 		/// <summary>
 		/// Заполнение ячеек в ruleTreeList
 		/// </summary>
@@ -44,7 +47,7 @@ namespace Converter2010
 			// keep it while hovered.
 			if (e.Column == colName && rule != null && rule.Source is ExcelRecordNumberDataSource)
 			{
-				e.Appearance.Font = new Font(e.Appearance.Font, FontStyle.Italic);
+				e.Appearance.Font = _italicFont ?? (_italicFont = new Font(e.Appearance.Font, FontStyle.Italic));
 				e.Appearance.ForeColor = Color.Gray;
 			}
 			// Ячейки с выделенными кнопками мыши
@@ -544,7 +547,9 @@ namespace Converter2010
 			// В интервале указывается количество минут, но на самом деле счет идет на миллисекунды -- уточняем
 			saveBackupTimer = new System.Timers.Timer(interval * 60000);
  
-			// Hook up the Elapsed event for the timer. 
+			// Hook up the Elapsed event for the timer. The form raises it on the UI thread, so the
+			// save does not run while the user changes the rules.
+			saveBackupTimer.SynchronizingObject = this;
 			saveBackupTimer.Elapsed += new System.Timers.ElapsedEventHandler(OnBackupTimedEvent);
 			saveBackupTimer.AutoReset = true;
 			saveBackupTimer.Enabled = true;
@@ -559,7 +564,10 @@ namespace Converter2010
 		{
 			// The timer is paused while saving so that a slow save is not overlapped by the next
 			// tick. Enabling it again restarts the full interval, so saves are spaced one interval
-			// apart from the end of the previous save.
+			// apart from the end of the previous save. A tick that waited for the UI thread while
+			// autosave was turned off neither saves nor turns it on again.
+			if (!saveBackupTimer.Enabled)
+				return;
 			saveBackupTimer.Enabled = false;
 
 			try

@@ -157,10 +157,9 @@ namespace Converter2010
                 }
 
                 int idx = this.IndexOf(item);
-                // Being last already, or not being found (IndexOf gives -1), both end here only
-                // when Count is 0; a missing item with Count above 1 reaches RemoveAt(-1) and
-                // throws.
-                if (idx >= this.Count - 1)
+                // The last item is already at the bottom, and -1 means the item is not in this
+                // list.
+                if (idx < 0 || idx >= this.Count - 1)
                 {
                     return;
                 }

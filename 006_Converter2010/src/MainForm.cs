@@ -150,74 +150,87 @@ namespace Converter2010
         private void HandleRuleTreeListNodeDrop(DragEventArgs e)
         {
             this.ruleTreeList.BeginUpdate();
-            log.Debug("tree list drop");
-            Point targetPoint = this.ruleTreeList.PointToClient(new Point(e.X, e.Y));
-
-            TreeListNode DroppedNode = e.Data.GetData(typeof(TreeListNode)) as TreeListNode;
-            TreeListNode targetNode = treeList_GetNodeByClientPoint(ruleTreeList, targetPoint);
-
-            // Check Dragged Node is not equal Dropped Node
-            if (DroppedNode != targetNode)
+            try
             {
-                // AsChild is treated as After here. Only Before changes the direction passed to
-                // MoveChildRule.
-                RuleInsertDirection ruleInsertDirection = RuleInsertDirection.After;
-                DragInsertPosition dragInsertPosition = e.GetDXDragEventArgs(this.ruleTreeList).DragInsertPosition;
-                if (dragInsertPosition == DragInsertPosition.Before)
+                log.Debug("tree list drop");
+                Point targetPoint = this.ruleTreeList.PointToClient(new Point(e.X, e.Y));
+
+                TreeListNode DroppedNode = e.Data.GetData(typeof(TreeListNode)) as TreeListNode;
+                TreeListNode targetNode = treeList_GetNodeByClientPoint(ruleTreeList, targetPoint);
+
+                // Check Dragged Node is not equal Dropped Node
+                if (DroppedNode != targetNode)
                 {
-                    ruleInsertDirection = RuleInsertDirection.Before;
-                }
-                if (DroppedNode.Level == targetNode.Level)
-                {
-                    IRule TargetRule = ruleTreeList_GetRuleByTreeListNode(targetNode);
-                    IRule DroppedRule = ruleTreeList_GetRuleByTreeListNode(DroppedNode);
-                    if (TargetRule.IsTable() && (dragInsertPosition == DragInsertPosition.AsChild))
+                    // AsChild is treated as After here. Only Before changes the direction passed to
+                    // MoveChildRule.
+                    RuleInsertDirection ruleInsertDirection = RuleInsertDirection.After;
+                    DragInsertPosition dragInsertPosition = e.GetDXDragEventArgs(this.ruleTreeList).DragInsertPosition;
+                    if (dragInsertPosition == DragInsertPosition.Before)
                     {
-                        DroppedRule.MoveToAnotherRuleChilds(TargetRule);
+                        ruleInsertDirection = RuleInsertDirection.Before;
                     }
-                    else
+                    if (DroppedNode.Level == targetNode.Level)
                     {
-                        TargetRule.Parent.MoveChildRule(DroppedRule, TargetRule, ruleInsertDirection);
-                        SelectDroppedNodeByTarget(targetNode, ruleInsertDirection);
-                    }
-                }
-                else if (IsTableRuleNode(DroppedNode))
-                {
-                    IRule TargetRule = ruleTreeList_GetRuleByTreeListNode(targetNode);
-                    IRule DroppedRule = ruleTreeList_GetRuleByTreeListNode(DroppedNode);
-                    // The move is skipped when the target is a non-table direct child of the
-                    // dragged table, which would make the table its own child.
-                    if (TargetRule.IsTable() || TargetRule.Parent != DroppedRule)
-                    {
-                        DroppedRule.MoveToAnotherRuleChilds(TargetRule.Parent);
-                        // Reordering applies only if, after the move, both rules share a parent.
-                        // Otherwise the table keeps the position MoveToAnotherRuleChilds gave it.
-                        if (TargetRule.Parent == DroppedRule.Parent)
+                        IRule TargetRule = ruleTreeList_GetRuleByTreeListNode(targetNode);
+                        IRule DroppedRule = ruleTreeList_GetRuleByTreeListNode(DroppedNode);
+                        if (TargetRule.IsTable() && (dragInsertPosition == DragInsertPosition.AsChild))
                         {
-                            TargetRule.Parent.MoveChildRule(DroppedRule, TargetRule, ruleInsertDirection);
+                            DroppedRule.MoveToAnotherRuleChilds(TargetRule);
                         }
-                        SelectDroppedNodeByTarget(targetNode, ruleInsertDirection);
+                        else
+                        {
+                            // A table dropped beside a row of another table leaves its own table
+                            // first, as MoveChildRule only reorders the target's list.
+                            if (DroppedRule.Parent != TargetRule.Parent)
+                            {
+                                DroppedRule.MoveToAnotherRuleChilds(TargetRule.Parent);
+                            }
+                            TargetRule.Parent.MoveChildRule(DroppedRule, TargetRule, ruleInsertDirection);
+                            SelectDroppedNodeByTarget(targetNode, ruleInsertDirection);
+                        }
+                    }
+                    else if (IsTableRuleNode(DroppedNode))
+                    {
+                        IRule TargetRule = ruleTreeList_GetRuleByTreeListNode(targetNode);
+                        IRule DroppedRule = ruleTreeList_GetRuleByTreeListNode(DroppedNode);
+                        // The move is skipped when the target is a non-table direct child of the
+                        // dragged table, which would make the table its own child.
+                        if (TargetRule.IsTable() || TargetRule.Parent != DroppedRule)
+                        {
+                            DroppedRule.MoveToAnotherRuleChilds(TargetRule.Parent);
+                            // Reordering applies only if, after the move, both rules share a parent.
+                            // Otherwise the table keeps the position MoveToAnotherRuleChilds gave it.
+                            if (TargetRule.Parent == DroppedRule.Parent)
+                            {
+                                TargetRule.Parent.MoveChildRule(DroppedRule, TargetRule, ruleInsertDirection);
+                            }
+                            SelectDroppedNodeByTarget(targetNode, ruleInsertDirection);
+                        }
+                    }
+                    else if (!IsTableRuleNode(targetNode))
+                    {
+                        IRule TargetRule = ruleTreeList_GetRuleByTreeListNode(targetNode);
+                        IRule DroppedRule = ruleTreeList_GetRuleByTreeListNode(DroppedNode);
+                        // The deeper rule always gets the filter, pointing at the Guid of the
+                        // shallower one, whichever of the two was dragged.
+                        if (DroppedNode.Level > targetNode.Level)
+                        {
+                            DroppedRule.SetFilter(TargetRule.Guid);
+                        }
+                        else
+                        {
+                            TargetRule.SetFilter(DroppedRule.Guid);
+                        }
                     }
                 }
-                else if (!IsTableRuleNode(targetNode))
-                {
-                    IRule TargetRule = ruleTreeList_GetRuleByTreeListNode(targetNode);
-                    IRule DroppedRule = ruleTreeList_GetRuleByTreeListNode(DroppedNode);
-                    // The deeper rule always gets the filter, pointing at the Guid of the
-                    // shallower one, whichever of the two was dragged.
-                    if (DroppedNode.Level > targetNode.Level)
-                    {
-                        DroppedRule.SetFilter(TargetRule.Guid);
-                    }
-                    else
-                    {
-                        TargetRule.SetFilter(DroppedRule.Guid);
-                    }
-                }
+                // Cleared after the drop has been handled in the model.
+                e.Effect = DragDropEffects.None;
             }
-            // Cleared after the drop has been handled in the model.
-            e.Effect = DragDropEffects.None;
-            this.ruleTreeList.EndUpdate();
+            finally
+            {
+                // In finally, so a failed model call does not leave the tree locked.
+                this.ruleTreeList.EndUpdate();
+            }
         }
 
         /// <summary>
@@ -274,8 +287,9 @@ namespace Converter2010
         }
 
         /// <summary>
-        /// Only turns a drop down. An allowed position keeps the Move effect that DragEnter set.
-        /// The null check must stay first, because the later checks dereference targetNode.
+        /// Each DragOver starts from the effect the last one left, so an allowed position sets
+        /// Move again. The null check must stay first, because the later checks dereference
+        /// targetNode.
         /// </summary>
         private void HandleRuleTreeListNodeDragOver(DragEventArgs e)
         {
@@ -293,6 +307,10 @@ namespace Converter2010
             {
                 e.Effect = DragDropEffects.None;
             }
+            else
+            {
+                e.Effect = DragDropEffects.Move;
+            }
         }
 
         private bool TargetIsTableAndDroppedIsNotTable(TreeListNode Dropped_Node, TreeListNode Target_Node)
@@ -301,11 +319,18 @@ namespace Converter2010
         }
 
         /// <summary>
-        /// Checks the immediate parent only, one level below the dragged node.
+        /// Checks every parent up the tree, so a node at any depth below the dragged node counts.
         /// </summary>
         private bool TargetIsChildOfDropped(TreeListNode Dropped_Node, TreeListNode Target_Node)
         {
-            return Target_Node.ParentNode == Dropped_Node;
+            for (TreeListNode parent = Target_Node.ParentNode; parent != null; parent = parent.ParentNode)
+            {
+                if (parent == Dropped_Node)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>

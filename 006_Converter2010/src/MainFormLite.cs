@@ -26,6 +26,7 @@ namespace Converter2010
 
                 if (bindView != null)
                 {
+                    e.SuppressKeyPress = true;
                     bindView.NotifyPaste();
                     return;
                 }

@@ -63,6 +63,8 @@ namespace Converter2010
         private void HandleConcatDrop(PpdPathParser parser, IDataObject dataObject, IDstDocument dstDoc)
         {
             var droppedSource = CreateExcelDataSourceFromClipboard(dataObject);
+            // Null means the drop carried no clipboard data, so nothing is joined.
+            if (droppedSource == null) return;
             var targetElement = dstDoc.GetElement(parser.DropTarget);
             var currentRule = _transformation.FindRuleByElement(targetElement, _transformation.Childs);
 
@@ -237,6 +239,8 @@ namespace Converter2010
         private void HandlePpdFormDropIntoTable(PpdPathParser parser, IDataObject dataObject, IDstDocument dstDoc)
         {
             var droppedSource = CreateExcelDataSourceFromClipboard(dataObject);
+            // Null means the drop carried no clipboard data, so nothing is bound.
+            if (droppedSource == null) return;
 
             var tableElement = dstDoc.GetElement(parser.TableName);
             var targetElement = dstDoc.GetElement(parser.DropTarget);
@@ -476,7 +480,7 @@ namespace Converter2010
             {
                 // режим диалога
                 var wMode = selectedRule != null && (selectedRule.Source is ScriptRuleDataSource) ? ScriptSelectionDlg.DialogMode.Edit : ScriptSelectionDlg.DialogMode.Add;
-                var dialog = CreateScriptSelectionDialog(selectedRule);
+                using (var dialog = CreateScriptSelectionDialog(selectedRule))
                 {
                     dialog.WorkMode = wMode;
 

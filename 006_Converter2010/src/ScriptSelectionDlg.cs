@@ -318,6 +318,9 @@ namespace Converter2010
             // values, they are supplied by CellValueNeeded.
             scrParamDGV.Rows.Clear();
             _dgvr.Clear();
+            // With no function chosen yet (the list is being filled) there are no parameters.
+            if (_script == null)
+                return;
             int curDGVRIndex;
             foreach(var par in _script.InputParams)
             {  

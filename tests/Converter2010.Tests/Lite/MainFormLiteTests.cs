@@ -145,7 +145,10 @@ namespace Converter2010.Tests
         private static void Paste(MainFormLite form, string table)
         {
             Clipboard.SetText(table);
-            Ui.Call(form, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.V));
+            var key = new KeyEventArgs(Keys.Control | Keys.V);
+            Ui.Call(form, "OnKeyDown", key);
+            // The key goes no further, so a focused box or grid does not paste the text as well.
+            Assert.True(key.SuppressKeyPress);
             Application.DoEvents();
         }
 

@@ -80,5 +80,27 @@ namespace Converter2010.Tests
                 }
             });
         }
+
+        /// <summary>
+        /// A drop whose data carries no Excel link, as the form hands it to the binder: on a table
+        /// column, and with Shift (which joins values) on a bound field; neither binds anything.
+        /// </summary>
+        [Fact]
+        public void DropWithoutExcelDataBindsNothing()
+        {
+            string book = Workbooks.Create(".xlsx", new object[] { "dt-1" });
+            var tf = new Transformation();
+            IDstDocument doc = Schemes.Gtd();
+            var binder = (IConverterDropHandler)Activator.CreateInstance(typeof(DocumentForm).Assembly.GetType("Converter2010.PpdFormBinder"), null, tf);
+            const string column = "<table name=\"/GTD/Goods\"><field name=\"/GTD/Goods/Description\" dropTarget=\"1\" /></table>";
+            const string field = "<cell><field name=\"/GTD/DocNumber\" dropTarget=\"1\" /></cell>";
+
+            binder.OnConverterDrop(column, new DataObject(), doc);
+            Assert.Empty(tf.Childs);
+
+            binder.OnConverterDrop(field, Ui.ExcelLink(book, "Sheet1", "R1C1"), doc);
+            Ui.Call(binder, "HandlePpdFormDrop", field, new DataObject(), doc, true);
+            Assert.Single(tf.Childs);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -6,6 +7,7 @@ using System.Text;
 using System.Windows.Forms;
 using Converter2010.Core;
 using DevExpress.XtraTreeList;
+using DevExpress.XtraTreeList.Nodes;
 using Xunit;
 
 namespace Converter2010.Tests
@@ -169,7 +171,65 @@ namespace Converter2010.Tests
 
                 Assert.Equal(second.Guid, table.GetBoundRules()[0][0]);
                 Assert.Equal(first.Guid, table.GetBoundRules()[1][0]);
+
+                // With no row chosen (the list box's SelectedItem is null) "down" leaves the order as it is.
+                Ui.Call(Ui.Field<object>(form, "_boundRulesList"), "MoveItemDown", new object[] { null });
+                Assert.Equal(second.Guid, table.GetBoundRules()[0][0]);
             }
+        }
+
+        /// <summary>
+        /// Rules dragged in the rule tree, which raises its drag events as below: a place allowed
+        /// after a refused one takes the drop again, a table cannot go under its own rows, and a
+        /// table dropped in another table leaves its own.
+        /// </summary>
+        [Fact]
+        public void RuleTreeDragRefusesOnlyPlacesThatBreakTheTree()
+        {
+            string book = Workbooks.Create(".xlsx", new object[] { "Номер" }, new object[] { 1 });
+            string scheme = SavedScheme(tf =>
+            {
+                Schemes.Goods(tf, book, "A1:A2");
+                Schemes.Goods(tf, book, "A1:A2").MoveToAnotherRuleChilds(tf.Childs[0]);
+                Schemes.Goods(tf, book, "A1:A2");
+            });
+
+            Ui.Run(() =>
+            {
+                using (var form = new MainForm())
+                {
+                    form.OpenFile(scheme);
+                    form.Show();
+                    var tree = Ui.Field<TreeList>(form, "ruleTreeList");
+                    tree.ExpandAll();
+                    Application.DoEvents();
+                    TreeListNode goods = tree.Nodes[0], number = goods.Nodes[1], inner = goods.Nodes[2], other = tree.Nodes[1];
+                    // The drag of a node to the top of the target's row (an insert before it).
+                    Func<TreeListNode, TreeListNode, DragEventArgs> to = (dragged, target) =>
+                    {
+                        int y = Enumerable.Range(0, tree.Height).First(v => tree.CalcHitInfo(new Point(60, v)).Node == target);
+                        Point point = tree.PointToScreen(new Point(60, y + 1));
+                        return new DragEventArgs(new DataObject(dragged), 0, point.X, point.Y, DragDropEffects.Move | DragDropEffects.Copy, DragDropEffects.None);
+                    };
+
+                    Ui.Call(tree, "OnDragEnter", to(number, number));
+                    Ui.Call(tree, "OnDragOver", to(number, number));
+                    var beforeFirstRow = to(number, goods.Nodes[0]);
+                    Ui.Call(tree, "OnDragOver", beforeFirstRow);
+                    Assert.Equal(DragDropEffects.Move, beforeFirstRow.Effect);
+
+                    Ui.Call(tree, "OnDragEnter", to(goods, goods));
+                    var underItsOwnRows = to(goods, inner.Nodes[1]);
+                    Ui.Call(tree, "OnDragOver", underItsOwnRows);
+                    Assert.Equal(DragDropEffects.None, underItsOwnRows.Effect);
+
+                    // A table dropped beside a row of another table moves there, out of its own table.
+                    Ui.Call(tree, "OnDragDrop", to(inner, other.Nodes[1]));
+                    var tf = Ui.Field<Transformation>(form, "_tf");
+                    Assert.DoesNotContain(tf.Childs[0].Childs, r => r.IsTable());
+                    Assert.Same(tf.Childs[1], tf.Childs[1].Childs.Single(r => r.IsTable()).Parent);
+                }
+            });
         }
 
         [Fact]
@@ -216,16 +276,25 @@ namespace Converter2010.Tests
         [Fact]
         public void AutosaveWritesTheSchemeBackup()
         {
-            using (var form = new MainForm())
+            Ui.Run(() =>
             {
-                Ui.Call(form, "SetBackupInterval", 5);
-                Assert.True(Ui.Field<ToolStripMenuItem>(form, "ToolStripMenuItemSaveBackupInterval1").Checked);
-                Ui.Call(form, "OnBackupTimedEvent", null, null);
-                string backup = Path.Combine((string)Ui.Call(form, "GetUserAppDataPath"), Ui.Field<Transformation>(form, "_tf").Name + ".bak");
-                Assert.True(Transformation.IsValidCnvtxFile(backup));
-                Ui.Call(form, "SetBackupInterval", 0);
-                Ui.Call(form, "DeleteBackupFiles");
-            }
+                using (var form = new MainForm())
+                {
+                    IntPtr handle = form.Handle; // the shown window that the ticks are sent to
+                    Ui.Call(form, "SetBackupInterval", 5);
+                    Assert.True(Ui.Field<ToolStripMenuItem>(form, "ToolStripMenuItemSaveBackupInterval1").Checked);
+                    string backup = Path.Combine((string)Ui.Call(form, "GetUserAppDataPath"), Ui.Field<Transformation>(form, "_tf").Name + ".bak");
+
+                    // The timer's ticks wait for the UI thread (busy here), so no save runs beside the user's edits.
+                    Ui.Field<System.Timers.Timer>(form, "saveBackupTimer").Interval = 10;
+                    System.Threading.Thread.Sleep(500);
+                    Assert.False(File.Exists(backup));
+                    Application.DoEvents();
+                    Assert.True(Transformation.IsValidCnvtxFile(backup));
+                    Ui.Call(form, "SetBackupInterval", 0);
+                    Ui.Call(form, "DeleteBackupFiles");
+                }
+            });
         }
 
         [Fact]
