@@ -135,7 +135,8 @@ namespace Converter2010.Core
                             GuidFieldFilter filter = rule.FieldFilter as GuidFieldFilter;
                             IRule filteredRule = FindRuleByGuid(filter.Guid, rule.Parent.Parent.Childs);
                             
-                            IElement element = filteredRule.BoundTo;
+                            // A rule outside the copied table's parent is not found here.
+                            IElement element = filteredRule != null ? filteredRule.BoundTo : null;
                             if (element != null)
                             {
                                 IRule newFilteredRule = FindRuleByElement(element, new_rule.Parent.Parent.Childs);
@@ -143,8 +144,8 @@ namespace Converter2010.Core
                             }
                             else
                             {
-                                // An unbound rule has no element to find its match by, so the
-                                // copy filters by the same rule.
+                                // An unbound rule, or one outside, has no element to find its match
+                                // by, so the copy filters by the same rule.
                                 new_rule.SetFilter(filter.Guid);
                             }
                         }

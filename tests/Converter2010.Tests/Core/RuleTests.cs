@@ -77,7 +77,12 @@ namespace Converter2010.Tests
             var tf = new Transformation();
             string file = Workbooks.Create(".xlsx", Rows);
             var table = Schemes.Goods(tf, file, "A1:B5", "Description", "Price");
-            table.Childs[1].SetFilter(Schemes.Cell(tf, file, "A2").Guid);
+            var cell = Schemes.Cell(tf, file, "A2");
+            table.Childs[1].SetFilter(cell.Guid);
+            // A table inside, unbound, filtered by the same cell outside the copied table.
+            var inner = new Rule(table, SrcDocumentManager.CreateDocument(SrcDocumentType.Excel, file).CreateRuleDataSource(file + "[Sheet1]!A1:B5"), true);
+            table.AddChildRule(inner, true);
+            inner.Childs[1].SetFilter(cell.Guid);
 
             tf.DuplicateRule(table);
             Assert.Equal(new[] { "RU|1", "RU|3.5", "RU|1", "RU|3.5" }, Schemes.Records(Schemes.Run(tf), "/GTD/Goods"));
