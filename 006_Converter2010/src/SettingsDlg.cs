@@ -92,7 +92,8 @@ namespace Converter2010
     private void bttnOK_Click(object sender, EventArgs e)
     {
       // The result is one ParamField per node, in the tree list's node order.
-      _result = treeList1.GetNodeList().Select(n => GetParamFieldByFieldNode(n)).ToList();
+      var nodes = treeList1.GetNodeList();
+      _result = nodes.Select(n => GetParamFieldByFieldNode(n, nodes)).ToList();
       DialogResult = DialogResult.OK;
     }
 
@@ -691,7 +692,7 @@ namespace Converter2010
       }
     }
 
-    private ParamField GetParamFieldByFieldNode(TreeListNode node)
+    private ParamField GetParamFieldByFieldNode(TreeListNode node, List<TreeListNode> nodes)
     {
       if (node == null)
       {
@@ -702,10 +703,9 @@ namespace Converter2010
       {
         return null;
       }
-      // Index and ParentId are row positions in the whole tree at save time, folded groups'
-      // rows included. FieldNode's constructor later matches ParentId against saved Index
-      // values. A partly checked group is saved as visible.
-      var nodes = treeList1.GetNodeList();
+      // Index and ParentId are row positions in nodes, the whole tree at save time, folded
+      // groups' rows included. FieldNode's constructor later matches ParentId against saved
+      // Index values. A partly checked group is saved as visible.
       return new ParamField(
         nodes.IndexOf(node),
         node.ParentNode != null ? nodes.IndexOf(node.ParentNode) : -1,
@@ -871,7 +871,7 @@ namespace Converter2010
         {
           var config = new AppConfig();
           var nodes = treeList1.GetNodeList();
-          config.WriteLite(nodes.Select(n => GetParamFieldByFieldNode(n)).ToList(), dlg.FileName);
+          config.WriteLite(nodes.Select(n => GetParamFieldByFieldNode(n, nodes)).ToList(), dlg.FileName);
         }
       }
     }
