@@ -11,7 +11,7 @@ namespace DevExpress.XtraSpreadsheet.Model {
 	public class ConditionalFormattingAverageComparer : ConditionalFormattingComparerBase {
 		ParsedExpression expression; 
 		protected ConditionalFormattingAverageComparer(Worksheet sheet)
-			: base(sheet, 0) {
+			: base(sheet, ConditionalFormattingComparerInfoCache.DefaultAverageItemIndex) {
 		}
 		protected internal ConditionalFormattingAverageComparer(Worksheet sheet, int infoIndex)
 			: base(sheet, infoIndex) {

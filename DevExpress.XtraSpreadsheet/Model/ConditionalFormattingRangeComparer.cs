@@ -14,7 +14,7 @@ namespace DevExpress.XtraSpreadsheet.Model {
 		bool isLowFormulaValue;
 		bool isHighFormulaValue;
 		protected internal ConditionalFormattingRangeComparer(Worksheet sheet)
-			: base(sheet, 6) {
+			: base(sheet, ConditionalFormattingComparerInfoCache.DefaultRangeItemIndex) {
 		}
 		protected internal ConditionalFormattingRangeComparer(Worksheet sheet, int infoIndex)
 			: base(sheet, infoIndex) {

@@ -15,7 +15,7 @@ namespace DevExpress.XtraSpreadsheet.Model {
 		/// <summary>
 		/// Info index 1 is the base default; the public constructor then sets Condition and Rank.
 		/// </summary>
-		protected ConditionalFormattingRankComparer(Worksheet sheet) : base(sheet, 1) {
+		protected ConditionalFormattingRankComparer(Worksheet sheet) : base(sheet, ConditionalFormattingComparerInfoCache.DefaultRankItemIndex) {
 		}
 		protected internal ConditionalFormattingRankComparer(Worksheet sheet, int infoIndex)
 			: base(sheet, infoIndex) {

@@ -16,7 +16,7 @@ namespace DevExpress.XtraSpreadsheet.Model {
 		/// Info index 4 is passed to the base as the default info; the public constructor then
 		/// overwrites Condition.
 		/// </summary>
-		protected ConditionalFormattingSpecialComparer(Worksheet sheet) : base(sheet, 4) {
+		protected ConditionalFormattingSpecialComparer(Worksheet sheet) : base(sheet, ConditionalFormattingComparerInfoCache.DefaultSpecialItemIndex) {
 		}
 		protected internal ConditionalFormattingSpecialComparer(Worksheet sheet, int infoIndex)
 			: base(sheet, infoIndex) {

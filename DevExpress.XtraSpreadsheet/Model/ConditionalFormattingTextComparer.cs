@@ -20,7 +20,7 @@ namespace DevExpress.XtraSpreadsheet.Model {
 		ParsedExpression valueExpression;
 		bool isFormulaValue;
 		protected internal ConditionalFormattingTextComparer(Worksheet sheet)
-			: base(sheet, 2) { 
+			: base(sheet, ConditionalFormattingComparerInfoCache.DefaultTextItemIndex) { 
 			this.RequiredText = new ParsedThingVariantValue(VariantValue.Empty);
 		}
 		protected internal ConditionalFormattingTextComparer(Worksheet sheet, int infoIndex)

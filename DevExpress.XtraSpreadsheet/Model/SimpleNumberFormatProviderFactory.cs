@@ -139,9 +139,9 @@ namespace DevExpress.XtraSpreadsheet.Model {
 		DateTimeFormatProvider CalculateSystemDateTimeProvider(CurrencyAndLanguageInfoFormatProvider languageInfoProvider) {
 			if (languageInfoProvider == null)
 				return null;
-			if (languageInfoProvider.LanguageInfo == 0xF800)
+			if (languageInfoProvider.LanguageInfo == CurrencyAndLanguageInfoFormatProvider.SystemLongDate)
 				return new SystemLongDateFormatProvider();
-			if (languageInfoProvider.LanguageInfo == 0xF400)
+			if (languageInfoProvider.LanguageInfo == CurrencyAndLanguageInfoFormatProvider.SystemLongTime)
 				return new SystemLongTimeFormatProvider();
 			return null;
 		}
