@@ -65,8 +65,7 @@ namespace DevExpress.XtraSpreadsheet.Commands {
 		}
 		#endregion
 		public override ICommandUIState CreateDefaultCommandUIState() {
-			IValueBasedCommandUIState<IFormulaConditionalFormattingViewInfo> state = new DefaultValueBasedCommandUIState<IFormulaConditionalFormattingViewInfo>();
-			return state;
+			return new DefaultValueBasedCommandUIState<IFormulaConditionalFormattingViewInfo>();
 		}
 		/// <summary>
 		/// Entry point for the dialog; the view model must be a TViewModel or the cast throws.

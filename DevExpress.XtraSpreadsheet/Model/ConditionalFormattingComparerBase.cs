@@ -124,8 +124,7 @@ namespace DevExpress.XtraSpreadsheet.Model {
 		/// </summary>
 		protected internal ConditionalFormattingComparerBase Clone(Worksheet targetSheet) {
 			int index = targetSheet.Workbook.Cache.ConditionalFormattingComparerInfoCache.AddItem(Info);
-			ConditionalFormattingComparerBase result = ConditionalFormattingComparerInfo.CreateComparer(targetSheet, index);
-			return result;
+			return ConditionalFormattingComparerInfo.CreateComparer(targetSheet, index);
 		}
 		protected internal virtual ParsedExpression GetFormula() {
 			return null;
@@ -138,8 +137,7 @@ namespace DevExpress.XtraSpreadsheet.Model {
 			ParsedExpression formula = GetFormula();
 			if (formula == null)
 				return string.Empty;
-			CellPosition of = GetCellRangeAnchor(cellRange);
-			dataContext.PushCurrentCell(of);
+			dataContext.PushCurrentCell(GetCellRangeAnchor(cellRange));
 			try {
 				return formula.BuildExpressionString(dataContext);
 			}

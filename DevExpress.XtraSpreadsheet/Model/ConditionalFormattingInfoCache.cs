@@ -196,9 +196,9 @@ namespace DevExpress.XtraSpreadsheet.Model {
 		/// InvalidOperationException.
 		/// </summary>
 		protected override void CopyFromCore(ConditionalFormattingComparerInfo value) {
-			ConditionalFormattingRangeComparerInfo infoExpression = value as ConditionalFormattingRangeComparerInfo;
-			if (infoExpression != null)
-				CopyFrom(infoExpression);
+			ConditionalFormattingRangeComparerInfo infoRange = value as ConditionalFormattingRangeComparerInfo;
+			if (infoRange != null)
+				CopyFrom(infoRange);
 			else
 				Exceptions.ThrowInvalidOperationException("Can't copy from " + value.ToString());
 		}

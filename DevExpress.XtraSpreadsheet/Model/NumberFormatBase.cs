@@ -577,7 +577,7 @@ namespace DevExpress.XtraSpreadsheet.Model {
 			stringValue = stringValue.Trim(new char[] {' '});
 			stringValue = stringValue.Trim(new char[] {'('});
 			stringValue = stringValue.Trim(new char[] {')'}); 
-			return (VariantValue)stringValue;
+			return stringValue;
 		}
 		/// <summary>
 		/// Only numeric formats with digit placeholders round; text, date and literal-only formats

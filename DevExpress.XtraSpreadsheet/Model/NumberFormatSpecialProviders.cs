@@ -645,10 +645,9 @@ namespace DevExpress.XtraSpreadsheet.Model {
 		static readonly Regex pattern = new Regex(@"(?<divident>[\?#0]+)/(?<divisor>[\?#0]+)");
 		public override Regex Pattern { get { return pattern; } }
 		protected internal override INumberFormatProvider CreateCore(string divident, string divisor) {
-			int divisorLength = divisor.Length;
 			// Each placeholder digit allows one more decimal place in the divisor: "??" gives a
 			// limit of 99, and an empty divisor gives 0, which yields no provider.
-			int maxDivisor = Pow(10, divisorLength) - 1;
+			int maxDivisor = Pow(10, divisor.Length) - 1;
 			if (maxDivisor <= 1)
 				return null;
 			return new FractionImplicitDivisorFormatProvider(divident, divisor, Math.Max(2, maxDivisor));

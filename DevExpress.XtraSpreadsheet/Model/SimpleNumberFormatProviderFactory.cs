@@ -149,8 +149,7 @@ namespace DevExpress.XtraSpreadsheet.Model {
 			if (languageInfoProvider == null)
 				return null;
 			// Only the low 16 bits are passed to the culture converter.
-			int itemInfo = languageInfoProvider.LanguageInfo & 0xFFFF;
-			return DevExpress.Utils.LanguageIdToCultureConverter.Convert(itemInfo);
+			return DevExpress.Utils.LanguageIdToCultureConverter.Convert(languageInfoProvider.LanguageInfo & 0xFFFF);
 		}
 		/// <summary>
 		/// Walks backwards so that replacing item i with several items never shifts unvisited
