@@ -288,7 +288,7 @@ namespace TDCore
             // A failed lookup surfaces as an exception before either field is assigned. The
             // provider stays uninitialised, and the next add tries again.
             m_ConnectionPointContainer.FindConnectionPoint(ref tempGUID, out tempConnectionPoint);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(tempConnectionPoint));
+            m_ConnectionPoint = tempConnectionPoint;
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
@@ -465,7 +465,7 @@ namespace TDCore
             // providers connect to separate connection points.
             System.Guid tempGUID = new System.Guid(new byte[] {138, 227, 224, 111, 4, 144, 175, 79, 141, 159, 141, 183, 136, 223, 38, 178});
             m_ConnectionPointContainer.FindConnectionPoint(ref tempGUID, out tempConnectionPoint);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(tempConnectionPoint));
+            m_ConnectionPoint = tempConnectionPoint;
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
