@@ -2,9 +2,9 @@ namespace PPDFORMLib
 {
 
     /// <summary>
-    /// Dispatch-only COM interface (TypeLibType 4160 sets the dispatchable and dual-less dispatch
-    /// flags), so every call is late-bound through IDispatch by DispId; the member order here does
-    /// not matter, but each DispId must match the type library exactly or the wrong method runs.
+    /// Dual COM interface (TypeLibType 4160 is FDispatchable | FDual, and with no InterfaceType
+    /// attribute the runtime takes it as dual), so calls go through the vtable in the order of the
+    /// members here, and each DispId must match the type library exactly for late-bound callers.
     /// </summary>
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.GuidAttribute("0EAFA36F-0B21-4152-93FC-02FA0B2396D2")]
@@ -194,7 +194,7 @@ namespace PPDFORMLib
     }
 
     /// <summary>
-    /// Also dispatch-only; Table returns another ITDFormDataSource, so nested tables are walked
+    /// Also dual; Table returns another ITDFormDataSource, so nested tables are walked
     /// with the same interface.
     /// </summary>
     [System.Runtime.InteropServices.ComImportAttribute()]
