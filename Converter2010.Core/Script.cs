@@ -151,7 +151,7 @@ namespace Converter2010.Core
         {
             if (Type == "recordNumber")
             {
-                outputparams[0].Value = sce.RuleValuesAcessor.GetRecordNumber(this);
+                outputparams[0].Value = sce.RuleValuesAccessor.GetRecordNumber(this);
             }
             else if (Type == "range")
             {
@@ -180,7 +180,7 @@ namespace Converter2010.Core
                 }
                 object compiled = ((Assembly)compRes).CreateInstance("Converter2010.CSharpScripts.Script");     
                 MethodInfo m = compiled.GetType().GetMethod("Run");
-                string result = (string)m.Invoke(compiled, new object[] { sce.RuleValuesAcessor.GetCurrentCell(ruleGuid) });
+                string result = (string)m.Invoke(compiled, new object[] { sce.RuleValuesAccessor.GetCurrentCell(ruleGuid) });
                 outputparams[0].Value = result;
             }
             else
@@ -216,7 +216,7 @@ namespace Converter2010.Core
                                     allguids += " -> " + guidInStack.Value;
                                 }
 
-                                allguids += " -> " + scrpar.Description + ": " + sce.RuleValuesAcessor.GetRuleFQName((Guid)scrpar.Value);
+                                allguids += " -> " + scrpar.Description + ": " + sce.RuleValuesAccessor.GetRuleFQName((Guid)scrpar.Value);
 
                                 guidsStack.Clear();
 
@@ -224,13 +224,13 @@ namespace Converter2010.Core
                             }
                             else
                             {
-                                guidsStack.Add((Guid)scrpar.Value, new KeyValuePair<int, string>(guidsStack.Count, scrpar.Description + ": " + sce.RuleValuesAcessor.GetRuleFQName((Guid)scrpar.Value)));
+                                guidsStack.Add((Guid)scrpar.Value, new KeyValuePair<int, string>(guidsStack.Count, scrpar.Description + ": " + sce.RuleValuesAccessor.GetRuleFQName((Guid)scrpar.Value)));
                             }
 
                             try
                             {
-                                StrParamValue = sce.RuleValuesAcessor.GetRuleValue((Guid)scrpar.Value);
-                                RuleFQName = sce.RuleValuesAcessor.GetRuleFQName((Guid)scrpar.Value);
+                                StrParamValue = sce.RuleValuesAccessor.GetRuleValue((Guid)scrpar.Value);
+                                RuleFQName = sce.RuleValuesAccessor.GetRuleFQName((Guid)scrpar.Value);
                             }
                             finally
                             {

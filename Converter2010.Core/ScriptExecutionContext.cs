@@ -10,7 +10,7 @@ namespace Converter2010.Core
         {
             _ruleValuesAccessor = ruleValuesAccessor;
         }
-        public RuleDataAccessor RuleValuesAcessor
+        public RuleDataAccessor RuleValuesAccessor
         {
             get { return _ruleValuesAccessor; }
         }
