@@ -15,15 +15,15 @@ namespace Converter2010.Core
         private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         
         private string _progID;
-        private string _progOkPropetry;
+        private string _progOkProperty;
 
         protected Type _moduleType;
         protected object _moduleInstance;
 
-        public DstModuleInvoker(string progID, string progOkPropetry)
+        public DstModuleInvoker(string progID, string progOkProperty)
         {
             _progID = progID;
-            _progOkPropetry = progOkPropetry;
+            _progOkProperty = progOkProperty;
             _moduleInstance = null;
 	    }
 	
@@ -72,7 +72,7 @@ namespace Converter2010.Core
         private bool WaitForReady()
         {
             // The ready code is read from the module itself through the named property.
-            var readyCode = (int)GetPropetryValue(_progOkPropetry);
+            var readyCode = (int)GetPropetryValue(_progOkProperty);
 	
 			var isSuccess = false;
 			// Polls once a second for up to 600 tries, about 10 minutes, blocking the calling

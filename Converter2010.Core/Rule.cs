@@ -769,8 +769,8 @@ namespace Converter2010.Core
                     // Integer division. With RecordsNumberToTransfer 3 and _recordNumber 7 this
                     // gives 2, and EOF is reported once the quotient exceeds
                     // FirstRecordsToTransfer.
-                    var comlitedRecordsNumber = _recordNumber / TableSource.RecordsNumberToTransfer;
-                    if (comlitedRecordsNumber > TableSource.FirstRecordsToTransfer)
+                    var completedRecordsNumber = _recordNumber / TableSource.RecordsNumberToTransfer;
+                    if (completedRecordsNumber > TableSource.FirstRecordsToTransfer)
                     {
                         return true;
                     }

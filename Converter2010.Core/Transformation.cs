@@ -160,16 +160,16 @@ namespace Converter2010.Core
         {
             logger.AddMessage("Запущено преобразование в модуль");
             transformationProperties.SetTransformationFileName(this.FileName);
-            var trasfer = new Transfer(this);
+            var transfer = new Transfer(this);
             if (runAsync)
             {
                 // The converter for the async path is created on the calling thread and handed to
                 // the worker.
-                trasfer.DoTransferToModuleAsync(transformationProperties, new PriledorConverter());
+                transfer.DoTransferToModuleAsync(transformationProperties, new PriledorConverter());
             }
             else
             {
-                trasfer.DoTransferToModule(transformationProperties);
+                transfer.DoTransferToModule(transformationProperties);
                 // In async mode the worker clears the script objects when it completes.
                 ScriptStaticObjects.Clear();
             }
@@ -178,22 +178,22 @@ namespace Converter2010.Core
         {
             logger.AddMessage("Запущено преобразование в файл");
             transformationProperties.SetTransformationFileName(this.FileName);
-            var trasfer = new Transfer(this);
+            var transfer = new Transfer(this);
             if (runAsync)
             {
-                trasfer.DoTransferToFileAsync(transformationProperties, fileName);
+                transfer.DoTransferToFileAsync(transformationProperties, fileName);
             }
             else
             {
-                trasfer.DoTransferToFile(transformationProperties, fileName);
+                transfer.DoTransferToFile(transformationProperties, fileName);
                 ScriptStaticObjects.Clear();
             }
         }
         public string DoTransferToString(TransformationProperties transformationProperties)
         {
             transformationProperties.SetTransformationFileName(this.FileName);
-            var trasfer = new Transfer(this);
-            var result = trasfer.DoTransferToString(transformationProperties);
+            var transfer = new Transfer(this);
+            var result = transfer.DoTransferToString(transformationProperties);
             ScriptStaticObjects.Clear();
             return result;
         }
@@ -1374,25 +1374,25 @@ namespace Converter2010.Core
             }
             public void DoTransferToModule(TransformationProperties transformationProperties)
             {
-                var trasferExecutionContext = new TransferExecutionContext(new RuleAccessor(_tf), new ProgressReporter());
-                DoTransferToModule(transformationProperties, trasferExecutionContext);
+                var transferExecutionContext = new TransferExecutionContext(new RuleAccessor(_tf), new ProgressReporter());
+                DoTransferToModule(transformationProperties, transferExecutionContext);
             }
             
             public void DoTransferToFile(TransformationProperties transformationProperties, string fileName)
             {
-                var trasferExecutionContext = new TransferExecutionContext(new RuleAccessor(_tf), new ProgressReporter());
-                DoTransferToFile(transformationProperties, fileName, trasferExecutionContext);
+                var transferExecutionContext = new TransferExecutionContext(new RuleAccessor(_tf), new ProgressReporter());
+                DoTransferToFile(transformationProperties, fileName, transferExecutionContext);
             }
 
             public string DoTransferToString(TransformationProperties transformationProperties)
             {
-                var trasferExecutionContext = new TransferExecutionContext(new RuleAccessor(_tf), new ProgressReporter());
+                var transferExecutionContext = new TransferExecutionContext(new RuleAccessor(_tf), new ProgressReporter());
                 // GetTempFileName creates an empty file. When there are no destination documents
                 // it stays empty and the result is an empty string.
                 string temp = Path.GetTempFileName();
                 try
                 {
-                    DoTransferToFile(transformationProperties, temp, trasferExecutionContext);
+                    DoTransferToFile(transformationProperties, temp, transferExecutionContext);
 
                     // ReadAllText detects the encoding from a byte order mark and otherwise reads the
                     // file as UTF-8.
@@ -1410,8 +1410,8 @@ namespace Converter2010.Core
                 var properties = (TransformationProperties)e.Argument;
                 // Passing the worker sends progress to TransferProgressChanged. The synchronous
                 // paths build a reporter without a worker.
-                var trasferExecutionContext = new TransferExecutionContext(new RuleAccessor(_tf), new ProgressReporter(sender as BackgroundWorker));
-                DoTransferToModule(properties, trasferExecutionContext);
+                var transferExecutionContext = new TransferExecutionContext(new RuleAccessor(_tf), new ProgressReporter(sender as BackgroundWorker));
+                DoTransferToModule(properties, transferExecutionContext);
             }
             private void DoTransferToFile(object sender, DoWorkEventArgs e)
             {
@@ -1419,8 +1419,8 @@ namespace Converter2010.Core
                 var properties = param.Value;
                 string fileName = param.Key;
 
-                var trasferExecutionContext = new TransferExecutionContext(new RuleAccessor(_tf), new ProgressReporter(sender as BackgroundWorker));
-                DoTransferToFile(properties, fileName, trasferExecutionContext);
+                var transferExecutionContext = new TransferExecutionContext(new RuleAccessor(_tf), new ProgressReporter(sender as BackgroundWorker));
+                DoTransferToFile(properties, fileName, transferExecutionContext);
             }
 
             private void DoTransferToModule(TransformationProperties transformationProperties, TransferExecutionContext transferExecutionContext)

@@ -33,17 +33,17 @@ namespace Converter2010.Core.Excel
         {
             // Shifts the index by the opposite of the range's move, so the same absolute sheet
             // column stays addressed. Example: offset 2→4 with index 5 gives index 3.
-            int currentAbsColRellocation =
+            int currentAbsoluteColumnOffset =
                 _masterDataSource.
                     ExcelRangeAddress.
                     GetAbsoluteColumnOffset();
-            if (currentAbsColRellocation !=
+            if (currentAbsoluteColumnOffset !=
                 _absoluteColumnOffset)
                 _columnIndex +=
                     _absoluteColumnOffset -
-                    currentAbsColRellocation;
+                    currentAbsoluteColumnOffset;
             _absoluteColumnOffset =
-                currentAbsColRellocation;
+                currentAbsoluteColumnOffset;
         }
 
         #region Implementation of IRuleDataSource
