@@ -19,10 +19,10 @@ namespace Converter2010.Core
             if (String.IsNullOrEmpty(str)) return "string";
             // Integers are checked first, so "12" is int, not float.
             if (int.TryParse(str, out _ivalue)) return "int";
-            var sss = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+            var decimalSeparator = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
             // Both ',' and '.' are made into the current culture separator, so "1,5" and "1.5"
             // both parse as 1.5.
-            switch (sss)
+            switch (decimalSeparator)
             {
                 case ".":
                     str = str.Replace(",", ".");

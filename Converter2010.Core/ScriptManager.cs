@@ -25,7 +25,7 @@ namespace Converter2010.Core
             XmlDocument xmlScripts = new XmlDocument();
             XmlNodeList scripts, allvals;
             string name, description, category, code, strtype;
-            int curParamCount, curValueCount;
+            int scriptCount, paramCount;
             string path = AppDomain.CurrentDomain.BaseDirectory + "SCRIPTS\\";
             System.IO.DirectoryInfo dir = new System.IO.DirectoryInfo(path);
             if (dir.Exists)
@@ -49,20 +49,20 @@ namespace Converter2010.Core
                         category = scr["Category"].InnerText;
                         code = scr["Code"].InnerText;
                         scrList.Add(new Script(name, description, category, code, strtype));
-                        curParamCount = scrList.Count;
+                        scriptCount = scrList.Count;
                         foreach (XmlNode ipar in scr["InputParams"])
                         {
-                            scrList[curParamCount - 1].AddInputParam(ipar.Attributes["name"].InnerText, null, null, ipar.Attributes["descr"].InnerText, ipar.Attributes["type"].InnerText);
+                            scrList[scriptCount - 1].AddInputParam(ipar.Attributes["name"].InnerText, null, null, ipar.Attributes["descr"].InnerText, ipar.Attributes["type"].InnerText);
                             allvals = ipar.SelectNodes("PossibleValues/PossibleValue");
                             foreach (XmlNode val in allvals)
                             {
-                                curValueCount = scrList[curParamCount - 1].InputParams.Count;
-                                scrList[curParamCount - 1].InputParams[curValueCount - 1].AddPossibleValue(val.InnerText);
+                                paramCount = scrList[scriptCount - 1].InputParams.Count;
+                                scrList[scriptCount - 1].InputParams[paramCount - 1].AddPossibleValue(val.InnerText);
                             }
                         }
                         foreach (XmlNode opar in scr["OutputParams"])
                         {
-                            scrList[curParamCount - 1].AddOutputParam(opar.Attributes["name"].InnerText, opar.Attributes["descr"].InnerText, opar.Attributes["type"].InnerText);
+                            scrList[scriptCount - 1].AddOutputParam(opar.Attributes["name"].InnerText, opar.Attributes["descr"].InnerText, opar.Attributes["type"].InnerText);
                         }
                     }
 
@@ -107,10 +107,10 @@ namespace Converter2010.Core
                     foreach (ScriptParam scrpar in scr.InputParams)
                     {
                         nscript.AddInputParam(scrpar.Name, null, null, scrpar.Description, scrpar.Type);
-                        int curValueCount = nscript.InputParams.Count;
+                        int paramCount = nscript.InputParams.Count;
                         foreach (object val in scrpar.PossibleValues)
                         {
-                            nscript.InputParams[curValueCount - 1].AddPossibleValue(val);
+                            nscript.InputParams[paramCount - 1].AddPossibleValue(val);
                         }
                     }
                     foreach (ScriptParam scrpar in scr.OutputParams)

@@ -396,7 +396,7 @@ namespace Converter2010.Core
 
         private void RestoreLayout(XmlDocument xmldoc)
         {
-            bool flag;
+            bool elementMissing;
             var raisedWarning = false;
             var unfindedElements = new List<string>();
             RuleBindingDirection direction;
@@ -407,35 +407,35 @@ namespace Converter2010.Core
                 foreach (XmlNode docNode in docNodes)
                 {
                     IDstDocument localDstDoc = this.CreateDstDocument(docNode);
-                    XmlNodeList selectNodes = docNode.SelectNodes("BoundTo");
-                    foreach (XmlNode node2 in selectNodes)
+                    XmlNodeList boundToNodes = docNode.SelectNodes("BoundTo");
+                    foreach (XmlNode boundToNode in boundToNodes)
                     {
                         string elementId;
                         IRule rule;
-                        IElement dstElementAdress;
-                        flag = false;
-                        elementId = node2.Attributes["id"].InnerText;
-                        dstElementAdress = localDstDoc.GetElement(elementId);
-                        XmlNodeList list3 = node2.SelectNodes("RulesRow");
-                        if (list3.Count > 0)
+                        IElement dstElement;
+                        elementMissing = false;
+                        elementId = boundToNode.Attributes["id"].InnerText;
+                        dstElement = localDstDoc.GetElement(elementId);
+                        XmlNodeList rowNodes = boundToNode.SelectNodes("RulesRow");
+                        if (rowNodes.Count > 0)
                         {
-                            flag = false;
-                            foreach (XmlNode node3 in list3)
+                            elementMissing = false;
+                            foreach (XmlNode rowNode in rowNodes)
                             {
                                 // Each RulesRow starts a new table row. Its first rule binds with
                                 // ToNewRow and the following rules in the same RulesRow bind with
                                 // ToCurrentRow.
                                 direction = RuleBindingDirection.ToNewRow;
-                                XmlNodeList list5 = node3.SelectNodes("RuleGuid");
-                                foreach (XmlNode node5 in list5)
+                                XmlNodeList ruleGuidNodes = rowNode.SelectNodes("RuleGuid");
+                                foreach (XmlNode ruleGuidNode in ruleGuidNodes)
                                 {
                                     // This relies on every RuleGuid in the layout naming a rule
                                     // that RestoreRules created. GetRuleByGuid returns null for
                                     // any other Guid.
-                                    rule = this.GetRuleByGuid(new Guid(node5.InnerText));
-                                    if (dstElementAdress != null)
+                                    rule = this.GetRuleByGuid(new Guid(ruleGuidNode.InnerText));
+                                    if (dstElement != null)
                                     {
-                                        TableElement table = dstElementAdress as TableElement;
+                                        TableElement table = dstElement as TableElement;
                                         rule.Bind(table, direction);
                                         direction = RuleBindingDirection.ToCurrentRow;
                                     }
@@ -445,11 +445,11 @@ namespace Converter2010.Core
                                         // the rule is flagged instead of bound. One warning is
                                         // raised per BoundTo element, not per rule.
                                         rule.UnfindedField = true;
-                                        flag = true;
+                                        elementMissing = true;
                                     }
                                 }
                             }
-                            if (flag)
+                            if (elementMissing)
                             {
                                 this.UnfindedFieldFound(localDstDoc.Description, elementId, true, unfindedElements);
                                 raisedWarning = true;
@@ -457,24 +457,24 @@ namespace Converter2010.Core
                         }
                         else
                         {
-                            flag = false;
+                            elementMissing = false;
                             direction = RuleBindingDirection.ToNewRow;
-                            XmlNodeList list6 = node2.SelectNodes("RuleGuid");
-                            foreach (XmlNode node6 in list6)
+                            XmlNodeList ruleGuidNodes = boundToNode.SelectNodes("RuleGuid");
+                            foreach (XmlNode ruleGuidNode in ruleGuidNodes)
                             {
-                                IRule rule2 = this.GetRuleByGuid(new Guid(node6.InnerText));
-                                if (dstElementAdress != null)
+                                IRule fieldRule = this.GetRuleByGuid(new Guid(ruleGuidNode.InnerText));
+                                if (dstElement != null)
                                 {
-                                    fieldElement = dstElementAdress as FieldElement;
-                                    rule2.Bind(fieldElement, direction);
+                                    fieldElement = dstElement as FieldElement;
+                                    fieldRule.Bind(fieldElement, direction);
                                 }
                                 else
                                 {
-                                    rule2.UnfindedField = true;
-                                    flag = true;
+                                    fieldRule.UnfindedField = true;
+                                    elementMissing = true;
                                 }
                             }
-                            if (flag)
+                            if (elementMissing)
                             {
                                 this.UnfindedFieldFound(localDstDoc.Description, elementId, false, unfindedElements);
                                 raisedWarning = true;
@@ -800,23 +800,23 @@ namespace Converter2010.Core
             dataSourceNode.SetAttributeNode(dataSourceIdAttr);
 
             //Document
-            XmlElement dstDocumentNode = CreateDocumentNode(ds.Document);
-            dataSourceNode.AppendChild(dstDocumentNode);
+            XmlElement documentNode = CreateDocumentNode(ds.Document);
+            dataSourceNode.AppendChild(documentNode);
 
             return dataSourceNode;
         }
         private XmlElement CreateDocumentNode(IDocumentBase doc)
         {
-            XmlElement dataSourceNode = _tmpxmldoc.CreateElement("Document");
+            XmlElement documentNode = _tmpxmldoc.CreateElement("Document");
 
             XmlAttribute moduleAttr = _tmpxmldoc.CreateAttribute("module");
             moduleAttr.Value = doc.ModuleID;
-            dataSourceNode.SetAttributeNode(moduleAttr);
+            documentNode.SetAttributeNode(moduleAttr);
 
             XmlAttribute idAttr = _tmpxmldoc.CreateAttribute("id");
             idAttr.Value = doc.ID;
-            dataSourceNode.SetAttributeNode(idAttr);
-            return dataSourceNode;
+            documentNode.SetAttributeNode(idAttr);
+            return documentNode;
         }
 
         private XmlElement CreateFieldFilterNode(FieldFilter fieldFilter)
