@@ -355,7 +355,7 @@ namespace Converter2010.Core
         {
             // The prefix check runs before the null/empty check, so "js:" text never becomes a
             // comparison filter. Null and empty strings get the shared no-op filter.
-            if (filterString != null && filterString.StartsWith("js:"))
+            if (filterString != null && filterString.StartsWith(JsFieldFilter.jsPrefix))
             {
                 return new JsFieldFilter(filterString);
             }
