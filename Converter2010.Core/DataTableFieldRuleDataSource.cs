@@ -142,9 +142,7 @@ namespace Converter2010.Core
         {
             // Создать копию меня, используя в качестве родителя masterDataSource
             var newparent = masterDataSource as DataTableRuleDataSource;
-            var colind = ColumnIndex;
-            var newInstance = new DataTableFieldRuleDataSource(newparent, colind);
-            return newInstance;
+            return new DataTableFieldRuleDataSource(newparent, ColumnIndex);
         }
 
         #endregion

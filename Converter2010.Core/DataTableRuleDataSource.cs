@@ -182,8 +182,7 @@ namespace Converter2010.Core
             var listOfFields = new List<IRuleDataSource>();
             for (var colIter = 0; colIter < GetFieldCount(); colIter++)
             {
-                var res = new DataTableFieldRuleDataSource(this, Data.Columns[colIter].ColumnName);
-                listOfFields.Add(res);
+                listOfFields.Add(new DataTableFieldRuleDataSource(this, Data.Columns[colIter].ColumnName));
             }
 
             return listOfFields;
@@ -257,14 +256,11 @@ namespace Converter2010.Core
         {
             // Создать копию меня
             var newDoc = Document as DataTableSrcDocument;
-            var newInstance = new DataTableRuleDataSource(newDoc)
+            return new DataTableRuleDataSource(newDoc)
                                   {
                                       RecordsNumberToTransfer = _recordsNumberToTransfer,
                                       FirstRecordsToTransfer = _firstRecordsToTransfer
                                   };
-
-
-            return newInstance;
         }
 
         #endregion

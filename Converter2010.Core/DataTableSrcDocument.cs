@@ -21,8 +21,7 @@ namespace Converter2010.Core
         /// </summary>
         public IRuleDataSource CreateRuleDataSource(string id)
         {
-            IRuleDataSource ruleDataSource = new DataTableRuleDataSource(this);
-            return ruleDataSource;
+            return new DataTableRuleDataSource(this);
         }
 
         /// <summary>

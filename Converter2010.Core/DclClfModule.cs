@@ -112,8 +112,7 @@ namespace Converter2010.Core
                 // The RunInstance result is not checked; if the start fails, the property read
                 // throws.
                 if (!IsReady()) RunInstance();
-                var res = GetPropetryValue("gcDclStrCompMid");
-                return (Int16)res;
+                return (Int16)GetPropetryValue("gcDclStrCompMid");
             }
         }
 
@@ -122,8 +121,7 @@ namespace Converter2010.Core
             get
             {
                 if (!IsReady()) RunInstance();
-                var res = GetPropetryValue("gcDclStrCompEqual");
-                return (Int16)res;
+                return (Int16)GetPropetryValue("gcDclStrCompEqual");
             }
         }
 

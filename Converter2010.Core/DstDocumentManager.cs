@@ -15,8 +15,7 @@ namespace Converter2010.Core
 
             if (module == null)
             {
-                string Name = DstModuleManager.GetModuleTitle(moduleID);
-                DstModule.CantAccessModule(Name, null);
+                DstModule.CantAccessModule(DstModuleManager.GetModuleTitle(moduleID), null);
             }
 
             IDstDocument DstDocument = module.GetDstDocument(documentID);

@@ -332,8 +332,7 @@ namespace Converter2010.Core
             jsEngine.SetParameter("arg", value);
             try
             {
-                var filterResult = (bool)jsEngine.Run(this._filterString.Remove(0, jsPrefix.Length));
-                return filterResult;
+                return (bool)jsEngine.Run(this._filterString.Remove(0, jsPrefix.Length));
             }
             catch (Exception e)
             {

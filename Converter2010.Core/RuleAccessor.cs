@@ -10,8 +10,7 @@ namespace Converter2010.Core
         }
         public IRule GetRule(Guid ruleGuid)
         {
-            var result = _tf.GetRuleByGuid(ruleGuid);
-            return result;
+            return _tf.GetRuleByGuid(ruleGuid);
         }
     }
 }

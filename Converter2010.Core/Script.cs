@@ -180,8 +180,7 @@ namespace Converter2010.Core
                 }
                 object compiled = ((Assembly)compRes).CreateInstance("Converter2010.CSharpScripts.Script");     
                 MethodInfo m = compiled.GetType().GetMethod("Run");
-                string result = (string)m.Invoke(compiled, new object[] { sce.RuleValuesAccessor.GetCurrentCell(ruleGuid) });
-                outputparams[0].Value = result;
+                outputparams[0].Value = (string)m.Invoke(compiled, new object[] { sce.RuleValuesAccessor.GetCurrentCell(ruleGuid) });
             }
             else
             {

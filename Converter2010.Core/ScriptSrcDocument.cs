@@ -24,8 +24,7 @@ namespace Converter2010.Core
             if (id.LastIndexOf("\\") > 0)
                 scriptName = id.Substring(id.LastIndexOf("\\") + 1);
 
-            ScriptRuleDataSource sds = new ScriptRuleDataSource(this, scriptName);
-            return sds;
+            return new ScriptRuleDataSource(this, scriptName);
         }
 
         public void Close()

@@ -226,9 +226,7 @@ namespace Converter2010.Core
                 // gives "1.05" because of the D2 format.
                 var bigPart = _cnvtxVersion / 100;
                 var smallPart = _cnvtxVersion % 100;
-                string result = bigPart.ToString(CultureInfo.InvariantCulture) + "." + smallPart.ToString("D2");
-
-                return result;
+                return bigPart.ToString(CultureInfo.InvariantCulture) + "." + smallPart.ToString("D2");
             }
         }
 
@@ -265,9 +263,7 @@ namespace Converter2010.Core
                 _tmpxmldoc = new XmlDocument();
                 
 
-                XmlDeclaration xmldecl;
-                xmldecl = _tmpxmldoc.CreateXmlDeclaration("1.0", "utf-8", null);
-                _tmpxmldoc.PrependChild(xmldecl);
+                _tmpxmldoc.PrependChild(_tmpxmldoc.CreateXmlDeclaration("1.0", "utf-8", null));
 
                 XmlElement root = _tmpxmldoc.CreateElement("Transformation");
                 _tmpxmldoc.AppendChild(root);
@@ -908,8 +904,7 @@ namespace Converter2010.Core
             {
                 // The value was written by bool.ToString ("True" or "False"). Any other text makes
                 // bool.Parse throw.
-                bool groupByValue = bool.Parse(groupByNode.InnerText);
-                newRule.GroupBy = groupByValue;
+                newRule.GroupBy = bool.Parse(groupByNode.InnerText);
             }
 
             // Применение суммирования для правила.
@@ -917,8 +912,7 @@ namespace Converter2010.Core
             var sumNode = ((XmlElement)rulenode).SelectSingleNode("Sum");
             if (sumNode != null)
             {
-                bool sumValue = bool.Parse(sumNode.InnerText);
-                newRule.Sum = sumValue;
+                newRule.Sum = bool.Parse(sumNode.InnerText);
             }
 
             // Применение сортировки для правила.
@@ -926,8 +920,7 @@ namespace Converter2010.Core
             var orderByNode = ((XmlElement)rulenode).SelectSingleNode("OrderBy");
             if (orderByNode != null)
             {
-                bool orderByValue = bool.Parse(orderByNode.InnerText);
-                newRule.OrderBy = orderByValue;
+                newRule.OrderBy = bool.Parse(orderByNode.InnerText);
             }
             
             // Применение признака сортировки для правила.
@@ -935,8 +928,7 @@ namespace Converter2010.Core
             var orderByDescNode = ((XmlElement)rulenode).SelectSingleNode("OrderByDesc");
             if (orderByDescNode != null)
             {
-                bool orderByDescValue = bool.Parse(orderByDescNode.InnerText);
-                newRule.OrderByDesc = orderByDescValue;
+                newRule.OrderByDesc = bool.Parse(orderByDescNode.InnerText);
             }
 
             return newRule;
@@ -1396,8 +1388,7 @@ namespace Converter2010.Core
 
                     // ReadAllText detects the encoding from a byte order mark and otherwise reads the
                     // file as UTF-8.
-                    var output = File.ReadAllText(temp);
-                    return output;
+                    return File.ReadAllText(temp);
                 }
                 finally
                 {
@@ -1756,8 +1747,7 @@ namespace Converter2010.Core
                 {
                     // Only the first space-separated token is kept. For example, "A1 B2" gives
                     // "A1".
-                    var firstPart = id.Split(' ')[0];
-                    return firstPart.Trim(); 
+                    return id.Split(' ')[0].Trim();
                 }
 
                 public DstDocument GetGtdDocument()

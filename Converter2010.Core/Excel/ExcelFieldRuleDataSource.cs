@@ -54,8 +54,7 @@ namespace Converter2010.Core.Excel
             {
                 try
                 {
-                    string result = _masterDataSource.GetFieldName(_columnIndex);
-                    return result;
+                    return _masterDataSource.GetFieldName(_columnIndex);
                 }
                 catch (ArgumentOutOfRangeException)
                 {
@@ -77,8 +76,7 @@ namespace Converter2010.Core.Excel
             {
                 try
                 {
-                    string result = _masterDataSource.GetFieldNameFromStorage(_columnIndex);
-                    return result;
+                    return _masterDataSource.GetFieldNameFromStorage(_columnIndex);
                 }
                 catch (ArgumentOutOfRangeException)
                 {
@@ -103,8 +101,7 @@ namespace Converter2010.Core.Excel
                 try
                 {
                     // The path has the form master path + '#' + column name.
-                    string result = _masterDataSource.Path + '#' + _masterDataSource.GetColumnName(_columnIndex);
-                    return result;
+                    return _masterDataSource.Path + '#' + _masterDataSource.GetColumnName(_columnIndex);
                 }
                 catch (ArgumentOutOfRangeException)
                 {
@@ -138,8 +135,7 @@ namespace Converter2010.Core.Excel
         {
             try
             {
-                string result = _masterDataSource.GetFieldValue(_columnIndex);
-                return result;
+                return _masterDataSource.GetFieldValue(_columnIndex);
             }
             catch (ArgumentOutOfRangeException)
             {
@@ -227,9 +223,7 @@ namespace Converter2010.Core.Excel
         public IRuleDataSource Clone(IRuleDataSource masterDataSource, Transformation tr)
         {
             var excelDS = masterDataSource as ExcelRuleDataSource;
-            var p = ColumnIndex;
-            var result = new ExcelFieldRuleDataSource(excelDS, p);
-            return result;
+            return new ExcelFieldRuleDataSource(excelDS, ColumnIndex);
         }
 
     }

@@ -279,8 +279,7 @@ namespace Converter2010.Core.Excel
 		/// <returns></returns>
 		public static string Build(InitStringType type, string workbook, string sheet, string topLeftCell, string bottomRightCell, string fieldCell)
 		{
-			string str = null;
-			return str;
+			return null;
 		}
 	}
 }

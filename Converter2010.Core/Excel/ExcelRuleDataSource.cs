@@ -466,8 +466,7 @@ namespace Converter2010.Core.Excel
 					((ICustomSettingsSerializer)ExcelRange).CustomSettingsToXML()).ToString());
 			}
 
-			string rslt = xml.ToString();
-			return rslt;
+			return xml.ToString();
 		}
 
 		public void CustomSettingsFromXML(string xml)
@@ -550,8 +549,7 @@ namespace Converter2010.Core.Excel
 		public IRuleDataSource Clone(IRuleDataSource masterDataSource, Transformation tr)
 		{
 			ExcelSrcDocument doc = Document as ExcelSrcDocument;
-			ExcelRangeAddress sa = ExcelRangeAddress;
-			ExcelRuleDataSource rslt = new ExcelRuleDataSource(doc, sa);
+			ExcelRuleDataSource rslt = new ExcelRuleDataSource(doc, ExcelRangeAddress);
 			if (IsTable())
 			{
 				rslt.EOFCriteria = EOFCriteria;

@@ -108,14 +108,12 @@ namespace Converter2010.Core.Excel
             {
                 // Neither format parsed, so the message comes from the last attempt, the Config
                 // parse.
-                var parserErrorMessage = excelInitString.GetParseErrorMessage();
-                throw new ConverterException(parserErrorMessage);
+                throw new ConverterException(excelInitString.GetParseErrorMessage());
             }
 
-            IRuleDataSource ruleData = new ExcelRuleDataSource(this,
+            return new ExcelRuleDataSource(this,
                 new ExcelRangeAddress(sheetName, topLeftCellName, bottomRightCellName,
                 baseCellName, excelInitString.excelRangeMode));
-            return ruleData;
         }
 
         public void CreateDocument(string id)

@@ -265,8 +265,7 @@ namespace Converter2010.Core.Excel
             int aRow = GetRowIndex(ExcelRangeAddress.TopLeftCellName);
             // Adds the record counter, not the actual row offset, so the name is exact only when
             // every record is one row high.
-            string aAlfaCell = aColumn + (aRow + _recordPositionsCurrent).ToString();
-            return aAlfaCell;
+            return aColumn + (aRow + _recordPositionsCurrent).ToString();
         }
 
         /// <summary>
