@@ -101,7 +101,7 @@ namespace Converter2010.Core
         /// <summary>
         /// Like GetElement, but also takes a path given without the root element.
         /// </summary>
-        public IElement GetElement2(string path)
+        public IElement GetElementByDataField(string path)
         {
             return GetElement(path) ?? GetElement(_root.GetPath() + "/" + path.TrimStart('/'));
         }

@@ -33,7 +33,7 @@ namespace Converter2010.Core
                 return null;
             }
 
-            public IElement GetElement2(string path)
+            public IElement GetElementByDataField(string path)
             {
                 return null;
             }

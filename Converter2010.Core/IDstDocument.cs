@@ -18,7 +18,7 @@ namespace Converter2010.Core
     /// </summary>
     /// <param name="path"></param>
     /// <returns></returns>
-    IElement GetElement2(string path);
+    IElement GetElementByDataField(string path);
 
     /// <summary>
     /// Открыть документ

@@ -48,7 +48,7 @@ namespace Converter2010.Presenter
             if (string.IsNullOrEmpty(View.CurrentField))
                 return;
 
-            IRule rule = _transformation.FindRuleByElement(View.DstDocument.GetElement2(View.CurrentField), _transformation.Childs);
+            IRule rule = _transformation.FindRuleByElement(View.DstDocument.GetElementByDataField(View.CurrentField), _transformation.Childs);
             if (rule != null)
                 rule.Unbind();
             UpdateUnbindButton();

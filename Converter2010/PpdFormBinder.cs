@@ -458,7 +458,7 @@ namespace Converter2010
         {
             // An element that is not in a table gets the transformation as parent rule; an element
             // in an unbound table has no parent rule and only gets an error message.
-            var element = dstDoc.GetElement2(dataField);
+            var element = dstDoc.GetElementByDataField(dataField);
             var selectedRule = _transformation.FindRuleByElement(element, _transformation.Childs);
 
             IRule parentRule = null;
@@ -531,7 +531,7 @@ namespace Converter2010
 
             if (!string.IsNullOrEmpty(DataField))
             {
-                var element = dstDoc.GetElement2(DataField);
+                var element = dstDoc.GetElementByDataField(DataField);
                 var sruleRule = _transformation.FindRuleByElement(element, _transformation.Childs);
                 if (sruleRule != null)
                     result = true;
