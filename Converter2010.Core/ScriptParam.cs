@@ -36,7 +36,7 @@ namespace Converter2010.Core
             if (value == null)
                 return null;
             if (Value.GetType() == typeof(Guid))
-                return (Guid)Value;
+                return Value;
             return Value.ToString();
         }
 

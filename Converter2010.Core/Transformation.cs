@@ -876,7 +876,7 @@ namespace Converter2010.Core
             }
 
             // Применение фильтра для правила. Легаси от DataFilter
-            var dataFilterNode = ((XmlElement)rulenode).SelectSingleNode("FieldFilter");
+            var dataFilterNode = rulenode.SelectSingleNode("FieldFilter");
             if (dataFilterNode != null)
             {
                 string filterTypeName = ((XmlElement)dataFilterNode).GetAttribute("type");
@@ -899,7 +899,7 @@ namespace Converter2010.Core
 
             // Применение группировки для правила.
             // Легаси для Discontinued функционала
-            var groupByNode = ((XmlElement)rulenode).SelectSingleNode("GroupBy");
+            var groupByNode = rulenode.SelectSingleNode("GroupBy");
             if (groupByNode != null)
             {
                 // The value was written by bool.ToString ("True" or "False"). Any other text makes
@@ -909,7 +909,7 @@ namespace Converter2010.Core
 
             // Применение суммирования для правила.
             // Легаси для Discontinued функционала
-            var sumNode = ((XmlElement)rulenode).SelectSingleNode("Sum");
+            var sumNode = rulenode.SelectSingleNode("Sum");
             if (sumNode != null)
             {
                 newRule.Sum = bool.Parse(sumNode.InnerText);
@@ -917,7 +917,7 @@ namespace Converter2010.Core
 
             // Применение сортировки для правила.
             // Легаси для Discontinued функционала
-            var orderByNode = ((XmlElement)rulenode).SelectSingleNode("OrderBy");
+            var orderByNode = rulenode.SelectSingleNode("OrderBy");
             if (orderByNode != null)
             {
                 newRule.OrderBy = bool.Parse(orderByNode.InnerText);
@@ -925,7 +925,7 @@ namespace Converter2010.Core
             
             // Применение признака сортировки для правила.
             // Легаси для Discontinued функционала
-            var orderByDescNode = ((XmlElement)rulenode).SelectSingleNode("OrderByDesc");
+            var orderByDescNode = rulenode.SelectSingleNode("OrderByDesc");
             if (orderByDescNode != null)
             {
                 newRule.OrderByDesc = bool.Parse(orderByDescNode.InnerText);
