@@ -51,11 +51,11 @@ namespace Converter2010.Core
             get { return SrcDocumentType.DataTable; }
         }
 
-        private string _path;
+        private string _id;
         public string ID
         {
-            get { return _path; }
-            private set { _path = value; }
+            get { return _id; }
+            private set { _id = value; }
         }
 
         public string ModuleName { get; private set; }

@@ -110,9 +110,9 @@ namespace Converter2010.Core
             inputparams.Add(new ScriptParam(name, value, description, type));
         }
 
-        public void AddOutputParam(string name, string decription, string type)
+        public void AddOutputParam(string name, string description, string type)
         {
-            outputparams.Add(new ScriptParam(name, null, decription, type));
+            outputparams.Add(new ScriptParam(name, null, description, type));
         }
 
         public IList<ScriptParam> InputParams

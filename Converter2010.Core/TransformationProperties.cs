@@ -17,7 +17,7 @@ namespace Converter2010.Core
         public bool FromMultipleSheets { get; set; }
         public string[] SelectedSheets { get; set; }
 
-        private string _postTransormFolder;
+        private string _postTransformFolder;
         private string _postTransformFile;
 
         private readonly DstDocumentList _documentFilter = new DstDocumentList();
@@ -35,7 +35,7 @@ namespace Converter2010.Core
 
         public TransformationProperties()
         {
-            _postTransormFolder = "";
+            _postTransformFolder = "";
             _postTransformFile = "";
         }
 
@@ -48,7 +48,7 @@ namespace Converter2010.Core
         {
             var result = new List<string>();
             // Example: progId "ABC" and schema "Decl.xsd" give PostTransform\ABC\Decl.xsl.
-            var specialPostTransformFile = Path.Combine(Path.Combine(_postTransormFolder, progId),
+            var specialPostTransformFile = Path.Combine(Path.Combine(_postTransformFolder, progId),
                                                         Path.GetFileNameWithoutExtension(schemaFileName) + ".xsl");
 
             if (File.Exists(specialPostTransformFile)) result.Add(specialPostTransformFile);
@@ -57,7 +57,7 @@ namespace Converter2010.Core
             {
                 // UpperCase.xsl is looked up only in the shared PostTransform folder, never per
                 // program.
-                var specialFile = Path.Combine(_postTransormFolder, "UpperCase.xsl");
+                var specialFile = Path.Combine(_postTransformFolder, "UpperCase.xsl");
                 if (File.Exists(specialFile)) result.Add(specialFile);
             }
             return result;
@@ -71,7 +71,7 @@ namespace Converter2010.Core
         {
             // Example: "C:\rules\map.xml" becomes "C:\rules\map.xsl".
             var postTransformFile = Path.ChangeExtension(transformationFileName, "xsl");
-            _postTransormFolder = Path.Combine(ReflectionHelper.GetAssemblyPath(), "PostTransform");
+            _postTransformFolder = Path.Combine(ReflectionHelper.GetAssemblyPath(), "PostTransform");
             _postTransformFile = postTransformFile;
         }
     }

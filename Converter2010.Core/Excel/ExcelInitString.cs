@@ -134,7 +134,7 @@ namespace Converter2010.Core.Excel
 		{
 			// Config form is "path[sheet]!TopLeft:BottomRight#Field,Base"; LastIndexOf is used so
 			// that separators inside the path are skipped.
-			int i_minus1 = _initString.LastIndexOf("#");
+			int i_hash = _initString.LastIndexOf("#");
 			int i_colon = _initString.LastIndexOf(":");
 			int i_excel = _initString.LastIndexOf("!");
 			int i_square = _initString.LastIndexOf("]");
@@ -145,15 +145,15 @@ namespace Converter2010.Core.Excel
 			if (i_comma > 0 && i_comma < i_square)
 				i_comma = -1;
 			// The same holds for a '#' before the closing bracket, e.g. a folder "No #2".
-			if (i_minus1 > 0 && i_minus1 < i_square)
-				i_minus1 = -1;
+			if (i_hash > 0 && i_hash < i_square)
+				i_hash = -1;
 
-			if (i_minus1 == -1)
-				i_minus1 = i_comma;
+			if (i_hash == -1)
+				i_hash = i_comma;
 
 			// len2 is the end of the field cell name: the comma, or the whole string when there is
-			// no comma; without '#' (i_minus1 is the comma) it gives an empty field cell name.
-			int len2 = (i_comma == -1) ? (_initString.Length) : Math.Max(i_comma, i_minus1 + 1);
+			// no comma; without '#' (i_hash is the comma) it gives an empty field cell name.
+			int len2 = (i_comma == -1) ? (_initString.Length) : Math.Max(i_comma, i_hash + 1);
 
 			// A string without brackets is taken as a bare workbook path and counts as a
 			// successful parse.
@@ -181,14 +181,14 @@ namespace Converter2010.Core.Excel
 			else
 			{
 				topLeftCellName = _initString.Substring(i_excel + 1, i_colon - i_excel - 1);
-				if (i_minus1 == -1)
+				if (i_hash == -1)
 				{
 					bottomRightCellName = _initString.Substring(i_colon + 1, _initString.Length - i_colon - 1);					
 				}
 				else
 				{
-					bottomRightCellName = _initString.Substring(i_colon + 1, i_minus1 - i_colon - 1);
-					fieldCellName = _initString.Substring(i_minus1 + 1, len2 - i_minus1 - 1);
+					bottomRightCellName = _initString.Substring(i_colon + 1, i_hash - i_colon - 1);
+					fieldCellName = _initString.Substring(i_hash + 1, len2 - i_hash - 1);
 				}
 			}
 
