@@ -28,8 +28,7 @@ namespace Converter2010.CSharpScripts
                 double rangeMass = cell[0, 1].GetMergedRanges()[0][0].Value.NumericValue;
                 // A zero sum makes the division return infinity or NaN instead of throwing.
                 double sumMass = cell[0, 1].GetMergedRanges()[0].Sum(c => c[0, -1].Value.NumericValue);
-                double znam = (rangeMass / sumMass) * RealMass;
-                result = znam.ToString();
+                result = ((rangeMass / sumMass) * RealMass).ToString();
             }
 
             return (result);
