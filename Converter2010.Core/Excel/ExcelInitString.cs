@@ -40,19 +40,19 @@ namespace Converter2010.Core.Excel
 		{
 			// Fields are "appID\0" then a path, "[workbook]", sheet name, then "\0"; groups 1 to 4
 			// are taken in that order by ParseForPattern.
-			string pattern0 = @"(.+)\0(.+)\[(.+)\](.+)\0";
-			string pattern1 = @"([A-Z]+\d+[A-Z]+\d+)\:([A-Z]+\d+[A-Z]+\d+)";
-			string pattern6 = @"([A-Z]+\d+[A-Z]+\d+)";
-			string pattern2 = @"([A-Z]+\d+)\0";
-			string pattern3 = @"([A-Z]+\d+)\:([A-Z]+\d+)";
+			string workbookPattern = @"(.+)\0(.+)\[(.+)\](.+)\0";
+			string tablePattern = @"([A-Z]+\d+[A-Z]+\d+)\:([A-Z]+\d+[A-Z]+\d+)";
+			string cellPattern = @"([A-Z]+\d+[A-Z]+\d+)";
+			string columnPattern = @"([A-Z]+\d+)\0";
+			string columnsPattern = @"([A-Z]+\d+)\:([A-Z]+\d+)";
 
 			// Order matters: the Table pattern (two R1C1-style cells joined by ':') is tried
 			// before the looser Column, Columns and Cell patterns, which would also match parts of
 			// a table string.
-			if (ParseForPattern(pattern0 + pattern1, ExcelRangeMode.Table)) return true;
-			if (ParseForPattern(pattern0 + pattern2, ExcelRangeMode.Column)) return true;
-			if (ParseForPattern(pattern0 + pattern3, ExcelRangeMode.Columns)) return true;
-			if (ParseForPattern(pattern0 + pattern6, ExcelRangeMode.Cell)) return true;
+			if (ParseForPattern(workbookPattern + tablePattern, ExcelRangeMode.Table)) return true;
+			if (ParseForPattern(workbookPattern + columnPattern, ExcelRangeMode.Column)) return true;
+			if (ParseForPattern(workbookPattern + columnsPattern, ExcelRangeMode.Columns)) return true;
+			if (ParseForPattern(workbookPattern + cellPattern, ExcelRangeMode.Cell)) return true;
 			return false;
 		}
 
@@ -151,9 +151,9 @@ namespace Converter2010.Core.Excel
 			if (i_hash == -1)
 				i_hash = i_comma;
 
-			// len2 is the end of the field cell name: the comma, or the whole string when there is
+			// fieldCellEnd is the end of the field cell name: the comma, or the whole string when there is
 			// no comma; without '#' (i_hash is the comma) it gives an empty field cell name.
-			int len2 = (i_comma == -1) ? (_initString.Length) : Math.Max(i_comma, i_hash + 1);
+			int fieldCellEnd = (i_comma == -1) ? (_initString.Length) : Math.Max(i_comma, i_hash + 1);
 
 			// A string without brackets is taken as a bare workbook path and counts as a
 			// successful parse.
@@ -188,7 +188,7 @@ namespace Converter2010.Core.Excel
 				else
 				{
 					bottomRightCellName = _initString.Substring(i_colon + 1, i_hash - i_colon - 1);
-					fieldCellName = _initString.Substring(i_hash + 1, len2 - i_hash - 1);
+					fieldCellName = _initString.Substring(i_hash + 1, fieldCellEnd - i_hash - 1);
 				}
 			}
 
