@@ -13,12 +13,12 @@ namespace Converter2010.Presenter
         /// </summary>
         public static FieldInfo GetFieldInfo(this DataColumn column)
         {
-            return column.ExtendedProperties["FieldInfo"] as FieldInfo;
+            return column.ExtendedProperties[DataBindPresenter.FieldInfoKey] as FieldInfo;
         }
 
         public static void SetFieldInfo(this DataColumn column, FieldInfo fieldInfo)
         {
-            column.ExtendedProperties["FieldInfo"] = fieldInfo;
+            column.ExtendedProperties[DataBindPresenter.FieldInfoKey] = fieldInfo;
         }
 
 
@@ -27,12 +27,12 @@ namespace Converter2010.Presenter
         /// </summary>
         public static IRule GetFieldRule(this DataColumn column)
         {
-            return column.ExtendedProperties["FieldRule"] as IRule;
+            return column.ExtendedProperties[DataBindPresenter.FieldRuleKey] as IRule;
         }
 
         public static void SetFieldRule(this DataColumn column, IRule fieldRule)
         {
-            column.ExtendedProperties["FieldRule"] = fieldRule;
+            column.ExtendedProperties[DataBindPresenter.FieldRuleKey] = fieldRule;
         }
     }
 }
