@@ -123,8 +123,8 @@ namespace Converter2010.Presenter
                 return rule;
 
             var parent = GetTableRule(tf, rowsDocument, table.Parent, tableRules);
-            rule = new Rule((IRule)parent ?? tf, rowsDocument.CreateRuleDataSource(""), false);
-            ((IRule)parent ?? tf).AddChildRule(rule, true);
+            rule = new Rule(parent ?? tf, rowsDocument.CreateRuleDataSource(""), false);
+            (parent ?? tf).AddChildRule(rule, true);
             rule.Bind(table, RuleBindingDirection.ToNewRow);
 
             var rowNumber = AddFieldRule(rule, (ITableDataSource)rule.Source, RowNumberColumn);
