@@ -44,8 +44,7 @@ namespace Converter2010.Presenter
         /// </summary>
         private void ResetData()
         {
-            DstDocumentList dstDocListRef = Transformation.GetDstDocumentList();
-            View.DocumentList = dstDocListRef;
+            View.DocumentList = Transformation.GetDstDocumentList();
 
             View.FromMultipleSheetsEnabled = EnableMultipleSheets();
             View.SheetList = EnableMultipleSheets()? GetSheetList().ToList(): new List<string>();
@@ -71,8 +70,7 @@ namespace Converter2010.Presenter
         {
             List<Excel.ExcelSrcDocument> list = Transformation.GetSrcDocumentList().OfType<
                                                     Excel.ExcelSrcDocument>().ToList();
-            Excel.ExcelSrcDocument excelSrcDoc = list[0];
-            return excelSrcDoc.GetAvailableSheetNames();
+            return list[0].GetAvailableSheetNames();
         }
 
         private Transformation Transformation
