@@ -378,16 +378,16 @@ namespace Converter2010.Presenter
         }
 
         /// <summary>
-        /// Despite the parameter names, rows owned by the first argument are re-owned to the
-        /// second. Only the first row per OldName survives.
+        /// The used sheets of the existing row of the chosen file are re-owned to the changed row.
+        /// Only the first row per OldName survives.
         /// </summary>
-        private void AttachUsedSheetsToChangedFileRow(string originalUri, string changedUri)
+        private void AttachUsedSheetsToChangedFileRow(string existedFileUri, string changedFileRowUri)
         {
-            DataRow[] usedRows = UsedSheetsTable.Select("OwnerUri = '" + originalUri.Replace("'", "''") + "'");
+            DataRow[] usedRows = UsedSheetsTable.Select("OwnerUri = '" + existedFileUri.Replace("'", "''") + "'");
             var lookupGroups = usedRows.GroupBy(r => r.Field<string>(OldName));
             foreach (var lookup in lookupGroups)
             {
-                lookup.First()[OwnerUri] = changedUri;
+                lookup.First()[OwnerUri] = changedFileRowUri;
                 lookup.Skip(1).ToList().ForEach(r => r.Delete());
             }
         }
