@@ -105,14 +105,14 @@ namespace Converter2010.Presenter
             // Works on a copy so the helper column never touches the bound table; rows come back
             // in the order the grid currently shows them.
             var t = _data.Copy();
-            var rwids = View.RowHandles;
+            var rowHandles = View.RowHandles;
             var dw = t.DefaultView;
             dw.Table.Columns.Add("rowId", typeof(int));
 
             // Tags each copied row with the position the grid shows it at (RowHandles lists the
             // handles in the order shown), so sorting by that tag rebuilds the on-screen order.
             foreach (DataRow row in dw.Table.Rows)
-                row["rowId"] = Array.IndexOf(rwids, dw.Table.Rows.IndexOf(row));
+                row["rowId"] = Array.IndexOf(rowHandles, dw.Table.Rows.IndexOf(row));
 
             dw.Sort = "rowId";
             // The helper column can be dropped before ToTable because the view's row order was
@@ -162,8 +162,8 @@ namespace Converter2010.Presenter
 
             // After a schema is loaded, captions and rules are rebuilt from the field info it
             // restored on the columns.
-            foreach (DataColumn s in _data.Columns)
-                UpdateColumnCaption(_data.Columns.IndexOf(s));
+            foreach (DataColumn column in _data.Columns)
+                UpdateColumnCaption(_data.Columns.IndexOf(column));
 
             UpdateRules();
 
@@ -188,11 +188,11 @@ namespace Converter2010.Presenter
             // since it is taken as the empty tail of the paste.
             string csvData = eventArgs.Arg.Data;
 
-            var tsrd = new StringReader(csvData);
+            var reader = new StringReader(csvData);
 
             DataTable newData;
 
-            using (var parser = new GenericParserAdapter(tsrd))
+            using (var parser = new GenericParserAdapter(reader))
             {
                 parser.FirstRowHasHeader = false;
                 parser.ColumnDelimiter = ';';
@@ -256,9 +256,9 @@ namespace Converter2010.Presenter
 
             var rowNum = -1;
 
-            var td = new TransferExecutionContext(new RuleAccessor(_tf), new ProgressReporter());
+            var context = new TransferExecutionContext(new RuleAccessor(_tf), new ProgressReporter());
 
-            _tf.Childs[0].MoveFirst(td);
+            _tf.Childs[0].MoveFirst(context);
 
             while (!_tf.Childs[0].EOF)
             {
@@ -641,18 +641,18 @@ namespace Converter2010.Presenter
                 }
                 _tf.Childs[0].AddChildRule(rule, true);
 
-                var d = _data.Columns
+                var freeColumn = _data.Columns
                     .Cast<DataColumn>()
                         .FirstOrDefault(c => c.GetFieldRule() == null);
 
-                if (d == null)
+                if (freeColumn == null)
                     return;
 
                 // Columns with no field binding get colour 0; bound columns take the colour
                 // configured for that field.
-                rule.ColorARGB = d.GetFieldInfo() == FieldInfo.Empty ? 0 : ParamFields.Instance[d.GetFieldInfo().FullId].ColorARGB;
+                rule.ColorARGB = freeColumn.GetFieldInfo() == FieldInfo.Empty ? 0 : ParamFields.Instance[freeColumn.GetFieldInfo().FullId].ColorARGB;
 
-                d.SetFieldRule(rule);
+                freeColumn.SetFieldRule(rule);
                 UpdateColumnCaption(rule);
 
                 return;
@@ -673,12 +673,12 @@ namespace Converter2010.Presenter
             else
                 root = _tf.Childs[0];
 
-            foreach (var fv in ((ITableDataSource)root.Source).GetFieldDataSources())
+            foreach (var fieldSource in ((ITableDataSource)root.Source).GetFieldDataSources())
             {
                 // создать правила (если их нет)
-                if (_data.Columns[fv.ID].GetFieldRule() == null)
+                if (_data.Columns[fieldSource.ID].GetFieldRule() == null)
                 {
-                    var rule1 = new Rule(root, fv, true);
+                    var rule1 = new Rule(root, fieldSource, true);
                     root.AddChildRule(rule1, true);
                 }
             }
