@@ -381,9 +381,9 @@ namespace Converter2010.Presenter
         /// The used sheets of the existing row of the chosen file are re-owned to the changed row.
         /// Only the first row per OldName survives.
         /// </summary>
-        private void AttachUsedSheetsToChangedFileRow(string existedFileUri, string changedFileRowUri)
+        private void AttachUsedSheetsToChangedFileRow(string existingFileUri, string changedFileRowUri)
         {
-            DataRow[] usedRows = UsedSheetsTable.Select("OwnerUri = '" + existedFileUri.Replace("'", "''") + "'");
+            DataRow[] usedRows = UsedSheetsTable.Select("OwnerUri = '" + existingFileUri.Replace("'", "''") + "'");
             var lookupGroups = usedRows.GroupBy(r => r.Field<string>(OldName));
             foreach (var lookup in lookupGroups)
             {
