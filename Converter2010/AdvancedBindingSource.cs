@@ -95,10 +95,10 @@ namespace Converter2010
 
         public PropertyDescriptorCollection GetPropertiesByGenericCollection(Type gt)
         {
-            Type carouselIEnumerableInterface = gt.GetInterface("IEnumerable`1");
+            Type enumerableInterface = gt.GetInterface("IEnumerable`1");
             // The first generic argument of IEnumerable<T> is the item type whose properties
             // become the columns, e.g. List<Order> gives Order.
-            Type genType = carouselIEnumerableInterface.GetGenericArguments()[0];
+            Type genType = enumerableInterface.GetGenericArguments()[0];
             return GetPropertiesByType(genType);
         }
 
@@ -107,23 +107,23 @@ namespace Converter2010
         {
             PropertyDescriptorCollection props = null;
 
-            Type dataTProperties = null;
+            Type dataSourceType = null;
             if( dataSource is Type )
             {
                 // A Type set as DataSource is used as it stands, so columns show before any
                 // instance exists.
-                dataTProperties = dataSource as Type;
+                dataSourceType = dataSource as Type;
             }
             else
-                dataTProperties = dataSource!=null ? dataSource.GetType():null;
-            if (dataTProperties != null)
+                dataSourceType = dataSource!=null ? dataSource.GetType():null;
+            if (dataSourceType != null)
             {
                 // Only generic types, or types whose immediate base is generic, go the item-type
                 // route; anything else falls back to the standard behaviour.
-                if (dataTProperties.IsGenericType || (dataTProperties.BaseType != null && dataTProperties.BaseType.IsGenericType))
+                if (dataSourceType.IsGenericType || (dataSourceType.BaseType != null && dataSourceType.BaseType.IsGenericType))
                 {
-                    if (dataTProperties.GetInterface("IEnumerable`1") != null)
-                        props = GetPropertiesByGenericCollection(dataTProperties);
+                    if (dataSourceType.GetInterface("IEnumerable`1") != null)
+                        props = GetPropertiesByGenericCollection(dataSourceType);
                
                 }
             }
