@@ -48,7 +48,7 @@ namespace Converter2010
             Application.ThreadException -= threadExceptionHandler;
         }
 
-        private static void OpenFileFromArgs(string[] args, MainForm Form)
+        private static void OpenFileFromArgs(string[] args, MainForm form)
         {
             // The try wraps the whole loop, so the first file that throws stops the remaining
             // arguments from loading.
@@ -60,7 +60,7 @@ namespace Converter2010
                     // ignores case.
                     if (System.IO.File.Exists(arg) && System.IO.Path.GetExtension(arg).ToLower() == ".cnvtx")
                     {
-                        Form.OpenFile(arg);
+                        form.OpenFile(arg);
                     }
                 }
             }
