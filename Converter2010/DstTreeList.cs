@@ -263,9 +263,8 @@ namespace Converter2010
                     continue;
                 }
 
-                // IsFilterPassed returns true when the field fails the filter, so it is skipped;
-                // tables are never filtered.
-                if (!item.IsTable() && IsFilterPassed(item))
+                // A field that fails the filter is skipped; tables are never filtered.
+                if (!item.IsTable() && IsFilteredOut(item))
                 {
                     continue;
                 }
@@ -297,7 +296,7 @@ namespace Converter2010
             return (!_showMainFieldOnly || element.IsMainField);
         }
 
-        private bool IsFilterPassed(IElement element)
+        private bool IsFilteredOut(IElement element)
         {
             if (filterText == "")
             {
