@@ -98,7 +98,7 @@ namespace Converter2010
         private PopupContainerControl _rangeEditPopupControl;
         private TextEdit _newAddressPopupTextEdit;
 
-        private void buttonEdit1_ButtonClick(object sender, ButtonPressedEventArgs e)
+        private void newFileName_ButtonClick(object sender, ButtonPressedEventArgs e)
         {
             RaiseChooseNewFileNameClicked();
         }
@@ -628,7 +628,7 @@ namespace Converter2010
             this.newFileName.Properties.Buttons.AddRange(new EditorButton[] { new EditorButton() });
             this.newFileName.Size = new System.Drawing.Size(374, 20);
             this.newFileName.TabIndex = 12;
-            this.newFileName.ButtonClick += new ButtonPressedEventHandler(this.buttonEdit1_ButtonClick);
+            this.newFileName.ButtonClick += new ButtonPressedEventHandler(this.newFileName_ButtonClick);
             // 
             // newBaseCell
             // 

@@ -150,7 +150,7 @@ namespace Converter2010
       this.bttnGroupAdd.Size = new System.Drawing.Size(24, 24);
       this.bttnGroupAdd.TabIndex = 3;
       this.bttnGroupAdd.ToolTip = "Добавить группу";
-      this.bttnGroupAdd.Click += new System.EventHandler(this.simpleButton1_Click);
+      this.bttnGroupAdd.Click += new System.EventHandler(this.bttnGroupAdd_Click);
       // 
       // bttnGroupDelete
       // 

@@ -853,7 +853,7 @@ namespace Converter2010
       OpenFile();
     }
 
-    private void simpleButton1_Click(object sender, EventArgs e)
+    private void bttnGroupAdd_Click(object sender, EventArgs e)
     {
       GroupAdd();
     }
