@@ -218,8 +218,8 @@ namespace Converter2010
             // dropped inside a table cannot be concatenated and throws.
             if (targetElement.Parent.Parent == null)
             {
-                var field2 = HandlePpdFormDropIntoCell(droppedSource, targetElement);
-                return Enumerable.Concat(currentRule != null && concatScriptRule != currentRule ? new[] { currentRule } : Enumerable.Empty<IRule>(), new[] { field2 }).ToList();
+                var cellRule = HandlePpdFormDropIntoCell(droppedSource, targetElement);
+                return Enumerable.Concat(currentRule != null && concatScriptRule != currentRule ? new[] { currentRule } : Enumerable.Empty<IRule>(), new[] { cellRule }).ToList();
             }
 
             throw new InvalidOperationException("Error while cell dropped into table");
@@ -532,8 +532,8 @@ namespace Converter2010
             if (!string.IsNullOrEmpty(DataField))
             {
                 var element = dstDoc.GetElementByDataField(DataField);
-                var sruleRule = _transformation.FindRuleByElement(element, _transformation.Childs);
-                if (sruleRule != null)
+                var boundRule = _transformation.FindRuleByElement(element, _transformation.Childs);
+                if (boundRule != null)
                     result = true;
             }
 
