@@ -145,7 +145,7 @@ namespace Converter2010
                     // child exist.
                     proc.WaitForInputIdle();
                     // 0x0C is WM_SETTEXT; it puts the text straight into Notepad's Edit child window.
-                    IntPtr ptrEdit = FindWindowEx(proc.MainWindowHandle, (IntPtr)0, "Edit", null);
+                    IntPtr ptrEdit = FindWindowEx(proc.MainWindowHandle, IntPtr.Zero, "Edit", null);
                     SendMessage(ptrEdit, 0x0C, 0, str);
                 }
             }

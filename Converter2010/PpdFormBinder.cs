@@ -137,7 +137,7 @@ namespace Converter2010
 
             // A cell whose parent has no parent lies outside any table, so the transformation
             // itself is the parent rule; otherwise the rule bound to the table is used.
-            var parentDataRule = targetElement.Parent.Parent == null ? (IRule)_transformation : _transformation.FindRuleByElement(targetElement.Parent, _transformation.Childs);
+            var parentDataRule = targetElement.Parent.Parent == null ? _transformation : _transformation.FindRuleByElement(targetElement.Parent, _transformation.Childs);
             if (parentDataRule == null)
             {
                 var message = string.Format("Невозможно создать вычисляемое поле, т.к. таблица{0} не привязана к источнику данных.",

@@ -51,7 +51,7 @@ namespace Converter2010
             if (CurrentRuleList != null)
                 AddRules(ruleTree.Nodes, CurrentRuleList);
 
-            TreeNode current = FindNode(ruleTree.Nodes, CurrentParamValue is Guid ? (object)CurrentParamValue : ParentRule);
+            TreeNode current = FindNode(ruleTree.Nodes, CurrentParamValue is Guid ? CurrentParamValue : ParentRule);
             if (current != null)
                 ruleTree.SelectedNode = current;
             fieldRadio.Checked = CurrentParamValue is Guid;
