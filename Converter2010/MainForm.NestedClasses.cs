@@ -139,12 +139,10 @@ namespace Converter2010
                 this.RemoveAt(idx);
                 this.Insert(idx-1, item);
 
-                Guid foundGuid;
                 foreach(Guid g in item.Guids)
                 {
-                    foundGuid = g;
                     // Call with first item from the list - others will be moved automatically
-                    _tableElement.MoveRulesRowUp(foundGuid);
+                    _tableElement.MoveRulesRowUp(g);
                     break;
                 }
             }
@@ -168,12 +166,10 @@ namespace Converter2010
                 this.Insert(idx + 1, item);
 
                 
-                Guid foundGuid;
                 foreach (Guid g in item.Guids)
                 {
-                    foundGuid = g;
                     // Call with first item from the list - others will be moved automatically
-                    _tableElement.MoveRulesRowDown(foundGuid);
+                    _tableElement.MoveRulesRowDown(g);
                     break;
                 }
             }

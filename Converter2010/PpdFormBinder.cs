@@ -147,8 +147,7 @@ namespace Converter2010
             }
 
             var ds = CreateConcatScriptDataSource();
-            var concatScriptRule = new Rule(parentDataRule, ds, false);
-            return concatScriptRule;
+            return new Rule(parentDataRule, ds, false);
         }
 
         private ScriptRuleDataSource CreateConcatScriptDataSource()

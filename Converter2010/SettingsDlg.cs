@@ -288,8 +288,7 @@ namespace Converter2010
 
     private FieldNode GetFieldByTreeListNode(TreeListNode node)
     {
-      var field = node.TreeList.GetDataRecordByNode(node) as FieldNode;
-      return field;
+      return node.TreeList.GetDataRecordByNode(node) as FieldNode;
     }
 
     private void button1_Click(object sender, EventArgs e)

@@ -43,9 +43,8 @@ namespace Converter2010.Utils
 				return string.Empty;
 			}
 			// Example: an outer "A" wrapping an inner "B" gives "A\nB\n".
-			string msg = e.Message + "\n"
+			return e.Message + "\n"
 			             + GetExceptionMessage(e.InnerException);
-			return msg;
 		}
 
 		/// <summary>
@@ -67,14 +66,13 @@ namespace Converter2010.Utils
 		{
 			// Uses the application product name as the caption and converts presenter types both
 			// ways around the DevExpress message box.
-			PreTypes.DialogResult dialogResult = DialogResultConverter.Convert(DevExpress.XtraEditors.XtraMessageBox.Show(message,
+			return DialogResultConverter.Convert(DevExpress.XtraEditors.XtraMessageBox.Show(message,
 				                                                                                                         System.Windows.
 					                                                                                                         Forms.
 					                                                                                                         Application.
 					                                                                                                         ProductName,
 				                                                                                                         MessageBoxButtonsConverter
 					                                                                                                         .Convert(messageBoxButtons)));
-			return dialogResult;
 		}
 
 		/// <summary>
@@ -89,7 +87,7 @@ namespace Converter2010.Utils
 		{
 			// Same as above, with the icon converted as well; an icon that has no mapping throws
 			// before anything is shown.
-			PreTypes.DialogResult dialogResult = DialogResultConverter.Convert(DevExpress.XtraEditors.XtraMessageBox.Show(message,
+			return DialogResultConverter.Convert(DevExpress.XtraEditors.XtraMessageBox.Show(message,
 				                                                                                                         System.Windows.
 					                                                                                                         Forms.
 					                                                                                                         Application.
@@ -99,7 +97,6 @@ namespace Converter2010.Utils
 				                                                                                                         MessageBoxIconConverter
 					                                                                                                         .Convert(messageBoxIcon)
 				                                                        ));
-			return dialogResult;
 		}
 
 		/// <summary>
@@ -114,11 +111,10 @@ namespace Converter2010.Utils
 		{
 			// Caller supplies the caption; the button set is converted to WinForms and the result
 			// back to the presenter type.
-			PreTypes.DialogResult dialogResult = DialogResultConverter.Convert(DevExpress.XtraEditors.XtraMessageBox.Show(message,
+			return DialogResultConverter.Convert(DevExpress.XtraEditors.XtraMessageBox.Show(message,
 				                                                                                                         caption,
 				                                                                                                         MessageBoxButtonsConverter
 					                                                                                                         .Convert(messageBoxButtons)));
-			return dialogResult;
 		}
 
 		/// <summary>
@@ -135,14 +131,13 @@ namespace Converter2010.Utils
 		{
 			// Caller supplies caption, buttons and icon; an unmapped value throws before the
 			// dialog opens.
-			PreTypes.DialogResult dialogResult = DialogResultConverter.Convert(DevExpress.XtraEditors.XtraMessageBox.Show(message,
+			return DialogResultConverter.Convert(DevExpress.XtraEditors.XtraMessageBox.Show(message,
 				                                                                                                         caption,
 				                                                                                                         MessageBoxButtonsConverter
 					                                                                                                         .Convert(messageBoxButtons),
 				                                                                                                         MessageBoxIconConverter
 					                                                                                                         .Convert(messageBoxIcon)
 				                                                        ));
-			return dialogResult;
 		}
 	}
 }
