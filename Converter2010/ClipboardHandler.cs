@@ -53,7 +53,7 @@ namespace Converter2010
                 }
             }
             // An empty string means no usable link was found; GetDocumentType then returns
-            // Undefined for it.
+            // Unknown for it.
             return string.Empty;
         }
 

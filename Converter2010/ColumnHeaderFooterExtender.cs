@@ -464,8 +464,8 @@ namespace Converter2010
                     cBounds = ((GridFooterCellInfoArgs) columnArgs).Bounds;
                     // Up and Down sit one pixel from the footer cell's right edge. Up ends just
                     // above the vertical middle and Down starts there, both offset down one pixel;
-                    // for a cell at Y 0, 20 high, with 12-pixel buttons, Up spans 11 to 22
-                    // exclusive... more exactly Up starts at 10 - 12 + 1 = -1 and Down at 11.
+                    // for a cell at Y 0, 20 high, with 12-pixel buttons, Up starts at
+                    // 10 - 12 + 1 = -1 and Down at 11.
                     return new Rectangle(cBounds.Right - _buttonSizeFooter.Width - 1,
                                          cBounds.Y + cBounds.Height / 2 -
                                          (buttonType == ExtenderButtonType.Up ? _buttonSizeFooter.Height : 0) + 1,

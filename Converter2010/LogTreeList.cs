@@ -28,7 +28,7 @@ namespace Converter2010
 
         public LogTreeListNode(int id, TreeListNodes owner) : base(id, owner)
         {
-            // Each new node starts as Info until a type is assigned.
+            // Each new node starts as SimpleMessage until a type is assigned.
             _typeOfMessage = LogMessageType.SimpleMessage;
         }
 
