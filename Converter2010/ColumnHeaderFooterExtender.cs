@@ -427,7 +427,7 @@ namespace Converter2010
                     // Any other args type, such as a footer cell, yields an empty rectangle, which
                     // contains no point.
                     if (columnArgs.GetType() != typeof(GridColumnInfoArgs))
-                        return new Rectangle(0, 0, 0, 0);
+                        return Rectangle.Empty;
                     minWidth = CalcInnerElementsMinWidth((GridColumnInfoArgs) columnArgs, gr);
                     cBounds = ((GridColumnInfoArgs) columnArgs).Bounds;
                     return new Rectangle(cBounds.Right - minWidth - _buttonSize.Width - 2,
@@ -436,7 +436,7 @@ namespace Converter2010
                                          _buttonSize.Height);                    
                 case ExtenderButtonType.Clear:
                     if (columnArgs.GetType() != typeof(GridColumnInfoArgs))
-                        return new Rectangle(0, 0, 0, 0);
+                        return Rectangle.Empty;
                     // Clear is shifted one more button width plus one pixel to the left of Delete;
                     // with the numbers above it starts at 100 - 35 - 14 - 2 = 49.
                     minWidth = CalcInnerElementsMinWidth((GridColumnInfoArgs) columnArgs, gr) + _buttonSize.Width + 1;
@@ -447,7 +447,7 @@ namespace Converter2010
                                          _buttonSize.Height);
                 case ExtenderButtonType.Rule:
                     if (columnArgs.GetType() != typeof(GridColumnInfoArgs))
-                        return new Rectangle(0, 0, 0, 0);
+                        return Rectangle.Empty;
                     // Rule shares Delete's X position but is anchored four pixels above the
                     // header's bottom, so a header must be tall enough for two stacked buttons or
                     // Rule overlaps Delete.
@@ -460,7 +460,7 @@ namespace Converter2010
                 case ExtenderButtonType.Up:
                 case ExtenderButtonType.Down:
                     if (columnArgs.GetType() != typeof (GridFooterCellInfoArgs))
-                        return new Rectangle(0, 0, 0, 0);
+                        return Rectangle.Empty;
                     cBounds = ((GridFooterCellInfoArgs) columnArgs).Bounds;
                     // Up and Down sit one pixel from the footer cell's right edge. Up ends just
                     // above the vertical middle and Down starts there, both offset down one pixel;
@@ -472,7 +472,7 @@ namespace Converter2010
                                          _buttonSizeFooter.Width,
                                          _buttonSizeFooter.Height);
                 default:
-                    return new Rectangle(0, 0, 0, 0);
+                    return Rectangle.Empty;
             }
         }
 
