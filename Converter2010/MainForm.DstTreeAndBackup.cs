@@ -522,8 +522,8 @@ namespace Converter2010
 				{
 					DocumentForm formDocument = new DocumentForm();
 					formDocument.Text = doc.Description + '/' + doc.ModuleName;
-					PpdFormBinder s = new PpdFormBinder(this.ViewManager, this._tf);
-					DocumentFormPresenter presenter = new DocumentFormPresenter(formDocument, fileName, s, doc, _tf);
+					PpdFormBinder binder = new PpdFormBinder(this.ViewManager, this._tf);
+					DocumentFormPresenter presenter = new DocumentFormPresenter(formDocument, fileName, binder, doc, _tf);
 					formDocument.Show();
 				}
 			}
