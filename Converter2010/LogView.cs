@@ -163,17 +163,17 @@ namespace Converter2010
 
             try
             {
-                string _logFilePath = LogFileControler.GetLogFile();
-                if (File.Exists(_logFilePath))
+                string logFilePath = LogFileControler.GetLogFile();
+                if (File.Exists(logFilePath))
                 {
                     // The list is cleared only when the file exists; the reloaded lines replace
                     // the current messages.
                     logTreeList.Nodes.Clear();
-                    using (StreamReader SR = new StreamReader(_logFilePath, Encoding.Default))
+                    using (StreamReader reader = new StreamReader(logFilePath, Encoding.Default))
                     {
                         string line;
 
-                        while ((line = SR.ReadLine()) != null)
+                        while ((line = reader.ReadLine()) != null)
                         {
                             try
                             {
@@ -200,13 +200,13 @@ namespace Converter2010
                                 continue;
                             }
                         }
-                        SR.Close();
+                        reader.Close();
                     }
                 }
 
                 // Runs whether or not the file existed, so the log file is deleted after every
                 // load.
-                File.Delete(_logFilePath);
+                File.Delete(logFilePath);
             }
             finally
             {
