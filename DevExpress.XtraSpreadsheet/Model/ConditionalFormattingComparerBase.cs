@@ -94,13 +94,13 @@ namespace DevExpress.XtraSpreadsheet.Model {
 		/// Empty or null text yields null rather than an empty expression, and callers treat null
 		/// as "not a formula".
 		/// </summary>
-		protected static ParsedExpression ParseExpression(WorkbookDataContext context, string parsedExpression) {
-			if (string.IsNullOrEmpty(parsedExpression))
+		protected static ParsedExpression ParseExpression(WorkbookDataContext context, string expression) {
+			if (string.IsNullOrEmpty(expression))
 				return null;
 			// Stored rule text is parsed with invariant separators and number formats, whatever
 			// the current culture is. PopCulture must follow even when parsing returns null.
 			context.PushCulture(System.Globalization.CultureInfo.InvariantCulture);
-			ParsedExpression result = context.ParseExpression(parsedExpression, OperandDataType.Value, false);
+			ParsedExpression result = context.ParseExpression(expression, OperandDataType.Value, false);
 			context.PopCulture();
 			return result;
 		}

@@ -43,9 +43,9 @@ namespace DevExpress.XtraSpreadsheet.Model {
 		/// InvalidOperationException.
 		/// </summary>
 		protected override void CopyFromCore(ConditionalFormattingComparerInfo value) {
-			ConditionalFormattingSpecialComparerInfo blank = value as ConditionalFormattingSpecialComparerInfo;
-			if (blank != null)
-				CopyFrom(blank);
+			ConditionalFormattingSpecialComparerInfo special = value as ConditionalFormattingSpecialComparerInfo;
+			if (special != null)
+				CopyFrom(special);
 			else
 				Exceptions.ThrowInvalidOperationException("Can't copy from " + value.ToString());
 		}

@@ -9,10 +9,10 @@ namespace DevExpress.XtraSpreadsheet.Model {
 		/// gives an empty array; "a;;b" gives three sections, the middle one empty.
 		/// </summary>
 		public static string[] Split(string formatCode) {
-			List<string> beforeSplit = new List<string>();
+			List<string> sections = new List<string>();
 			if (!String.IsNullOrEmpty(formatCode))
-				SplitCore(formatCode, beforeSplit);
-			return beforeSplit.ToArray();
+				SplitCore(formatCode, sections);
+			return sections.ToArray();
 		}
 		static void SplitCore(string formatCode, List<string> formats) {
 			bool isQuoteDelimit = false;
