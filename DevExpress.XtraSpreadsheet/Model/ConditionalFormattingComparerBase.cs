@@ -153,8 +153,7 @@ namespace DevExpress.XtraSpreadsheet.Model {
 		ParsedExpression ParseFormulaCore(string value) {
 			WorkbookDataContext context = DocumentModel.DataContext;
 			if (Owner != null) {
-				CellRangeBase cellRange = Owner.CellRange;
-				context.PushCurrentCell(GetCellRangeAnchor(cellRange));
+				context.PushCurrentCell(GetCellRangeAnchor(Owner.CellRange));
 			}
 			context.PushSharedFormulaProcessing(true);
 			ParsedExpression parsedExpression;

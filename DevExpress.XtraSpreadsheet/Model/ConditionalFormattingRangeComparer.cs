@@ -217,8 +217,7 @@ namespace DevExpress.XtraSpreadsheet.Model {
 			// whether that text is really a formula.
 			this.isLowFormulaValue = info.IsLowValueFromString;
 			if (this.isLowFormulaValue) {
-				ParsedExpression expression = ParseNumberOrFormula(info.StringLowValue, out this.isLowFormulaValue);
-				target.AddRange(expression);
+				target.AddRange(ParseNumberOrFormula(info.StringLowValue, out this.isLowFormulaValue));
 			}
 			else
 				target.Add(new ParsedThingNumeric() { Value = info.DoubleLowValue });
@@ -226,8 +225,7 @@ namespace DevExpress.XtraSpreadsheet.Model {
 		protected void AppendHighValueExpression(WorkbookDataContext context, ParsedExpression target, ConditionalFormattingRangeComparerInfo info) {
 			this.isHighFormulaValue = info.IsHighValueFromString;
 			if (this.isHighFormulaValue) {
-				ParsedExpression expression = ParseNumberOrFormula(info.StringHighValue, out this.isHighFormulaValue);
-				target.AddRange(expression);
+				target.AddRange(ParseNumberOrFormula(info.StringHighValue, out this.isHighFormulaValue));
 			}
 			else
 				target.Add(new ParsedThingNumeric() { Value = info.DoubleHighValue });

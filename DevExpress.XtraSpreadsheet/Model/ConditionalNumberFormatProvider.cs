@@ -33,8 +33,7 @@ namespace DevExpress.XtraSpreadsheet.Model {
 		/// section it will be shown with.
 		/// </summary>
 		public VariantValue Round(VariantValue value, WorkbookDataContext context) {
-			INumberFormatProvider actual = CalculateActualFormatProvider(value, context);
-			return actual.Round(value, context);
+			return CalculateActualFormatProvider(value, context).Round(value, context);
 		}
 		public abstract bool SearchForSpecificProviderType(Type type);
 		public abstract bool IsEnclosedInParentheses();

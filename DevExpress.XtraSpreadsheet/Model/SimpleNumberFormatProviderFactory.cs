@@ -188,11 +188,9 @@ namespace DevExpress.XtraSpreadsheet.Model {
 					if (provider != null) {
 						if (result == null)
 							result = new List<INumberFormatProvider>();
-						int newIndex = match.Index;
-						int matchLength = match.Length;
 						// Index tracks the end of the previous match, so text between matches
 						// becomes its own piece.
-						index = InsertFormat(formatCode, result, index, provider, newIndex, matchLength);
+						index = InsertFormat(formatCode, result, index, provider, match.Index, match.Length);
 					}
 				}
 			}
