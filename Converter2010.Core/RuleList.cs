@@ -213,11 +213,11 @@ namespace Converter2010.Core
             return null;
         }
 
-        public IRule FindRuleByPath(string Path, RuleList ruleList)
+        public IRule FindRuleByPath(string path, RuleList ruleList)
         {
             foreach (IRule r in ruleList)
             {
-                if (r.Source.Path == Path)
+                if (r.Source.Path == path)
                     return r;                
             }
             return null;

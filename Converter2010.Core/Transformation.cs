@@ -936,15 +936,15 @@ namespace Converter2010.Core
 
 
         /// <summary>
-        /// A missing attribute reads as an empty string, which makes TryParse fail, so Default is
+        /// A missing attribute reads as an empty string, which makes TryParse fail, so defaultValue is
         /// returned. The node must be an XmlElement or the cast throws.
         /// </summary>
-        private bool GetAttrValueAsBoolean(XmlNode rulenode, string Name, bool Default)
+        private bool GetAttrValueAsBoolean(XmlNode node, string attributeName, bool defaultValue)
         {
             var result = false;
-            if(!bool.TryParse(((XmlElement) rulenode).GetAttribute(Name), out result))
+            if(!bool.TryParse(((XmlElement) node).GetAttribute(attributeName), out result))
             {
-                result = Default;
+                result = defaultValue;
             }
             return result;
         }
@@ -1101,9 +1101,9 @@ namespace Converter2010.Core
             return _childs.FindRuleByElement(element, ruleList);
         }
 
-        public IRule FindRuleByPath(string Path, RuleList ruleList)
+        public IRule FindRuleByPath(string path, RuleList ruleList)
         {
-            return _childs.FindRuleByPath(Path, ruleList);
+            return _childs.FindRuleByPath(path, ruleList);
         }
 
 
