@@ -1092,19 +1092,19 @@ namespace Converter2010.Core
         private class OrderedData
         {
             private readonly Rule _rule;
-            private readonly Guid _orderBy;
+            private readonly Guid _orderByGuid;
 
             private List<OrderedDataRecord> _data = new List<OrderedDataRecord>();
 
-		    public OrderedData(Rule rule, Guid orderBy)
+		    public OrderedData(Rule rule, Guid orderByGuid)
             {
                 _rule = rule;
-                _orderBy = orderBy;
+                _orderByGuid = orderByGuid;
             }
 
             public void Order()
             {
-                bool orderByDesc = _rule.GetCellRules().Single(r => r.Guid == _orderBy).OrderByDesc;
+                bool orderByDesc = _rule.GetCellRules().Single(r => r.Guid == _orderByGuid).OrderByDesc;
 
                 // Sorting is by the string key, so numbers order as text, for example "10" sorts
                 // before "9". GetData walks the source table, so the table cursor is left at the
@@ -1180,7 +1180,7 @@ namespace Converter2010.Core
                 while (!_rule.EOF)
                 {
                     // A failing read gives a null key instead of aborting the sort.
-                    var dsRowValue = _rule.GetCellRules().Single(r => r.Guid == _orderBy).DataSourceGetValueSafe();
+                    var dsRowValue = _rule.GetCellRules().Single(r => r.Guid == _orderByGuid).DataSourceGetValueSafe();
                     // Excel-backed cells are read now into constant containers because the row
                     // cannot be revisited after sorting. Other sources are captured by
                     // DynamicValueContainer, which also reads the value once in its constructor.
