@@ -294,31 +294,31 @@ namespace Converter2010.Core
             return str;
         }
 
-        void SetTypedParameter(Jint.JintEngine context, string Name, object Obj_Param_Value)
+        void SetTypedParameter(Jint.JintEngine context, string paramName, object Obj_Param_Value)
         {
             if (Obj_Param_Value is String)
             {
-                context.SetParameter(Name, (String)Obj_Param_Value);
+                context.SetParameter(paramName, (String)Obj_Param_Value);
             }
             else if (Obj_Param_Value is Int32)
             {
-                context.SetParameter(Name, (Int32)Obj_Param_Value);
+                context.SetParameter(paramName, (Int32)Obj_Param_Value);
             }
             else if (Obj_Param_Value is DateTime)
             {
-                context.SetParameter(Name, (DateTime)Obj_Param_Value);
+                context.SetParameter(paramName, (DateTime)Obj_Param_Value);
             }
             else if (Obj_Param_Value is Boolean)
             {
-                context.SetParameter(Name, (Boolean)Obj_Param_Value);
+                context.SetParameter(paramName, (Boolean)Obj_Param_Value);
             }
             else if (Obj_Param_Value is Double)
             {
-                context.SetParameter(Name, (Double)Obj_Param_Value);
+                context.SetParameter(paramName, (Double)Obj_Param_Value);
             }
             else
             {
-                context.SetParameter(Name, Obj_Param_Value);
+                context.SetParameter(paramName, Obj_Param_Value);
             }
         }
 
