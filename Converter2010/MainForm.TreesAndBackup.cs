@@ -487,10 +487,8 @@ namespace Converter2010
 		/// <param name="e"></param>
 		private void ruleTreeList_AfterExpand(object sender, NodeEventArgs e)
 		{
-			TreeListNode node = e.Node;
-
 			// Child visibility is worked out when the node is expanded.
-			ruleTreeList_SetNodeVisible(node.Nodes);
+			ruleTreeList_SetNodeVisible(e.Node.Nodes);
 		}
 
 		private void showDocButton_Click(object sender, EventArgs e)

@@ -405,8 +405,7 @@ namespace Converter2010
         /// <returns>Правило с заданным Guid</returns>
         private Rule GetRuleByGuid(Guid guid, RuleList allRules)
         {
-            IEnumerable<IRule> rules = GetNestedRules(allRules);
-            return (Rule)rules
+            return (Rule)GetNestedRules(allRules)
                 .FirstOrDefault(r => r.Guid == guid);
         }
 
