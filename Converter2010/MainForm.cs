@@ -875,7 +875,7 @@ namespace Converter2010
             if (_boundRulesList != null)
             {
                 var selectedItem = (BoundRulesListItem)this.boundRulesListBox.SelectedItem;
-                _boundRulesList.MoveItemDown((BoundRulesListItem)this.boundRulesListBox.SelectedItem);
+                _boundRulesList.MoveItemDown(selectedItem);
                 this.boundRulesListBox.SelectedItem = selectedItem;
             }
             this.UpdateUpDownButtons();
