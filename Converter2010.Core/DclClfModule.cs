@@ -97,8 +97,7 @@ namespace Converter2010.Core
             {
                 if (((string) args[0, j]).Equals(ResultField))
                 {
-                    var result = args[1, j];
-                    return result as String;
+                    return args[1, j] as String;
                 }
             }
             return "";

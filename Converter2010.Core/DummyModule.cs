@@ -105,9 +105,8 @@ namespace Converter2010.Core
         public DstDocumentList GetDstDocumentList()
         {
             DstDocumentList DstDocumentList = new DstDocumentList();
-            IDstDocument Document = new DummyDoc();
 
-            DstDocumentList.Add(Document);
+            DstDocumentList.Add(new DummyDoc());
 
             return DstDocumentList;
         }

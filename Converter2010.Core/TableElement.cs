@@ -218,8 +218,7 @@ namespace Converter2010.Core
                     case RuleBindingDirection.ToCurrentRow:
                         // Adds to the row that holds SelectedRule. This throws if the selection
                         // points to no row and the table is not empty.
-                        RulesRow currentRow = GetSelectedRulesRow();
-                        currentRow.Add(rule);
+                        GetSelectedRulesRow().Add(rule);
                         break;
                 }
 

@@ -367,12 +367,10 @@ namespace Converter2010.Core.Excel
 			List<IRuleDataSource> rslt = new List<IRuleDataSource>();
 			// The row-number source is always first, so field sources hold positions 1 to N for
 			// columns 0 to N-1.
-			var recordNumberDataSource = new ExcelRecordNumberDataSource(this);
-			rslt.Add(recordNumberDataSource);
+			rslt.Add(new ExcelRecordNumberDataSource(this));
 			for (int i = 0; i < ExcelRange.GetFieldCount(); i++)
 			{
-				var fieldDs = new ExcelFieldRuleDataSource(this, i);
-				rslt.Add(fieldDs);
+				rslt.Add(new ExcelFieldRuleDataSource(this, i));
 			}
 			return rslt;
 		}
@@ -506,8 +504,7 @@ namespace Converter2010.Core.Excel
 						{
 							// The values are read after FirstRecordIsHeader, whose setter does not
 							// clear this cache.
-							var x = XElement.Load(r.ReadSubtree());
-							_firstRecordValues = x.Elements("Value").Select(e => e.Value).ToArray();
+							_firstRecordValues = XElement.Load(r.ReadSubtree()).Elements("Value").Select(e => e.Value).ToArray();
 							break;
 						}
 				}

@@ -229,8 +229,7 @@ namespace Converter2010.Core.Excel
 
         private string GetMergedCellValue(int rangeRowIndex, int rangeColumnIndex)
         {
-            Cell cell = GetCell(rangeRowIndex, rangeColumnIndex);
-            return GetValue(cell);
+            return GetValue(GetCell(rangeRowIndex, rangeColumnIndex));
         }
 
         public override string GetFieldName(int fieldIndex)
