@@ -89,15 +89,15 @@ namespace Converter2010.Core
         /// Row 0 holds field names and row 1 their values. A name not found, or a non-string value,
         /// gives "" or null.
         /// </summary>
-        private string GetFieldValue(Object[,] args, string ResultField)
+        private string GetFieldValue(Object[,] result, string ResultField)
         {
-            int idxMin = args.GetLowerBound(1);
-            int idxMax = args.GetUpperBound(1);
+            int idxMin = result.GetLowerBound(1);
+            int idxMax = result.GetUpperBound(1);
             for (var j = idxMin; j <= idxMax; j++)
             {
-                if (((string) args[0, j]).Equals(ResultField))
+                if (((string) result[0, j]).Equals(ResultField))
                 {
-                    return args[1, j] as String;
+                    return result[1, j] as String;
                 }
             }
             return "";

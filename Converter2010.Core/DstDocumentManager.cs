@@ -18,12 +18,12 @@ namespace Converter2010.Core
                 DstModule.CantAccessModule(DstModuleManager.GetModuleTitle(moduleID), null);
             }
 
-            IDstDocument DstDocument = module.GetDstDocument(documentID);
+            IDstDocument document = module.GetDstDocument(documentID);
 
             // The document is opened before it is returned, so callers receive it ready to use.
-            DstDocument.Open();
+            document.Open();
 
-            return DstDocument;
+            return document;
 
         }
 
