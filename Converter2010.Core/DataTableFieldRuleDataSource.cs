@@ -9,13 +9,13 @@ namespace Converter2010.Core
     public class DataTableFieldRuleDataSource : IRuleDataSource
     {
         private readonly DataTableRuleDataSource _masterDataSource;
-        private readonly string _columnIndex;
+        private readonly string _columnName;
 
         private int _absoluteColumnOffset;
         /// <summary>
-        /// columnIndex is the column name, not a number; it is only checked when a value is read.
+        /// columnName is only checked when a value is read.
         /// </summary>
-        public DataTableFieldRuleDataSource(DataTableRuleDataSource masterDataSource, string columnIndex)
+        public DataTableFieldRuleDataSource(DataTableRuleDataSource masterDataSource, string columnName)
         {
             if (masterDataSource == null)
             {
@@ -23,7 +23,7 @@ namespace Converter2010.Core
             }
 
             _masterDataSource = masterDataSource;
-            _columnIndex = columnIndex;
+            _columnName = columnName;
             _absoluteColumnOffset = 0;
         }
 
@@ -36,7 +36,7 @@ namespace Converter2010.Core
                 // An unknown column yields an empty name instead of an exception.
                 try
                 {
-                    return _masterDataSource.GetFieldName(_columnIndex);
+                    return _masterDataSource.GetFieldName(_columnName);
                 }
                 catch (NullReferenceException)
                 {
@@ -52,7 +52,7 @@ namespace Converter2010.Core
                 try
                 {
                     // Path is the master path plus '#' and the column, e.g. "doc1#Amount".
-                    return _masterDataSource.Path + '#' + _columnIndex;
+                    return _masterDataSource.Path + '#' + _columnName;
                 }
                 catch (ArgumentOutOfRangeException)
                 {
@@ -63,7 +63,7 @@ namespace Converter2010.Core
 
         public string ID
         {
-            get { return _columnIndex; }
+            get { return _columnName; }
         }
 
         public ISrcDocument Document
@@ -83,7 +83,7 @@ namespace Converter2010.Core
         {
             try
             {
-                return _masterDataSource.GetFieldValue(_columnIndex);
+                return _masterDataSource.GetFieldValue(_columnName);
             }
             catch (IndexOutOfRangeException)
             {
@@ -94,12 +94,12 @@ namespace Converter2010.Core
 
         public string GetCurrentCellName()
         {
-            return _masterDataSource.GetCurrentCellName(_columnIndex);
+            return _masterDataSource.GetCurrentCellName(_columnName);
         }
 
         public object GetCurrentCell()
         {
-            return _masterDataSource.GetCurrentCell(_columnIndex);
+            return _masterDataSource.GetCurrentCell(_columnName);
         }
 
         public event EventHandler Modified;
@@ -122,13 +122,13 @@ namespace Converter2010.Core
         {
             get
             {
-                return _masterDataSource.GetColumnName(_columnIndex);
+                return _masterDataSource.GetColumnName(_columnName);
             }
         }
 
         public string ColumnIndex
         {
-            get { return _columnIndex; }
+            get { return _columnName; }
         }
 
         #region IRuleDataSource Members

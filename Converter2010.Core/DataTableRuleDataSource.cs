@@ -82,12 +82,12 @@ namespace Converter2010.Core
         }
 
         /// <summary>
-        /// fieldIndex is a column name. An unknown name gives IndexOf -1, which makes ItemArray
-        /// throw; reading past the last row also throws.
+        /// An unknown column name gives IndexOf -1, which makes ItemArray throw; reading past the
+        /// last row also throws.
         /// </summary>
-        public string GetFieldValue(string fieldIndex)
+        public string GetFieldValue(string columnName)
         {
-            return Data.Rows[_currentRowIndex].ItemArray[Data.Columns.IndexOf(fieldIndex)].ToString();
+            return Data.Rows[_currentRowIndex].ItemArray[Data.Columns.IndexOf(columnName)].ToString();
         }
 
         public string GetValue(int row, int fieldIndex)
@@ -95,9 +95,9 @@ namespace Converter2010.Core
             return Data.Rows[row].ItemArray[fieldIndex].ToString();
         }
 
-        internal string GetFieldName(string fieldIndex)
+        internal string GetFieldName(string columnName)
         {
-            return Data.Columns[fieldIndex].Caption;
+            return Data.Columns[columnName].Caption;
         }
 
         public ISrcDocument Document
@@ -153,9 +153,9 @@ namespace Converter2010.Core
             return "";
         }
 
-        internal string GetCurrentCellName(string columnIndex)
+        internal string GetCurrentCellName(string columnName)
         {
-            return Data.Columns[columnIndex].ColumnName;
+            return Data.Columns[columnName].ColumnName;
         }
 
         public object GetCurrentCell()
@@ -164,14 +164,14 @@ namespace Converter2010.Core
             return GetCurrentCell("0");
         }
 
-        internal object GetCurrentCell(string columnIndex)
+        internal object GetCurrentCell(string columnName)
         {
-            return Data.Rows[_currentRowIndex].ItemArray[Data.Columns.IndexOf(columnIndex)].ToString();
+            return Data.Rows[_currentRowIndex].ItemArray[Data.Columns.IndexOf(columnName)].ToString();
         }
 
-        public string GetColumnName(string columnIndex)
+        public string GetColumnName(string columnName)
         {
-            return Data.Columns[columnIndex].ColumnName;
+            return Data.Columns[columnName].ColumnName;
         }
 
         /// <summary>
