@@ -201,16 +201,16 @@ namespace Converter2010
             if (droppedSource.IsTable())
             {
                 var droppedColumnNames = Enumerable.Range(0, droppedSource.GetFieldCount()).Select(droppedSource.GetColumnName);
-                var prevRule = concatScriptRule.Parent; // parentDataRule
+                var parentDataRule = concatScriptRule.Parent;
                 // Only fields of the parent rule whose column names appear in the dropped table
                 // become parameters.
-                var prevDataFields =
-                    prevRule.Childs.Where(r => r.Source is ExcelFieldRuleDataSource &&
+                var parentDataFields =
+                    parentDataRule.Childs.Where(r => r.Source is ExcelFieldRuleDataSource &&
                         droppedColumnNames.Contains((r.Source as ExcelFieldRuleDataSource).ColumnName));
 
                 // The rule already bound to the target comes first so its value leads the
                 // concatenation; it is left out when it is the concat rule itself.
-                return Enumerable.Concat(currentRule != null && concatScriptRule != currentRule ? new[] { currentRule } : Enumerable.Empty<IRule>(), prevDataFields).ToList();
+                return Enumerable.Concat(currentRule != null && concatScriptRule != currentRule ? new[] { currentRule } : Enumerable.Empty<IRule>(), parentDataFields).ToList();
             }
 
             // A single cell dropped outside a table gets its own new field rule; a single cell
