@@ -33,8 +33,8 @@ namespace Converter2010
                     }
                     string strPrevConv2010Line = null;
                     string strCurrConvdllLine = null;
-                    DateTimeFormatInfo dateFormat1 = new DateTimeFormatInfo();
-                    dateFormat1.FullDateTimePattern = "yyyy-dd-mm hh:mm:ss";
+                    DateTimeFormatInfo dateFormat = new DateTimeFormatInfo();
+                    dateFormat.FullDateTimePattern = "yyyy-dd-mm hh:mm:ss";
 
                     if (srConv2010 != null)
                     {
@@ -46,7 +46,7 @@ namespace Converter2010
                     while (strPrevConv2010Line != null)
                     {
                         string strDateTimeConv2010 = GetMatch(strPrevConv2010Line, "([0-9][0-9][0-9][0-9])-([0-1][0-9])-([0-3][0-9]) ([0-2][0-9]):([0-5][0-9]):([0-5][0-9])");
-                        DateTime currConv2010DateTime = DateTime.Parse(strDateTimeConv2010, dateFormat1);
+                        DateTime currConv2010DateTime = DateTime.Parse(strDateTimeConv2010, dateFormat);
 
                         string strCurrConv2010Line;
                         DateTime postConv2010DateTime;
@@ -57,14 +57,14 @@ namespace Converter2010
                             strCurrConv2010Line = srConv2010.ReadLine();
                             // Sentinel upper bound for the last event, so every remaining dll line
                             // with a later timestamp still falls inside the interval.
-                            postConv2010DateTime = DateTime.Parse("2100-01-01 00:00:00", dateFormat1);
+                            postConv2010DateTime = DateTime.Parse("2100-01-01 00:00:00", dateFormat);
 
                             if (strCurrConv2010Line != null)
                             {
                                 string strPostDateTimeConv2010 = GetMatch(strCurrConv2010Line, "([0-9][0-9][0-9][0-9])-([0-1][0-9])-([0-3][0-9]) ([0-2][0-9]):([0-5][0-9]):([0-5][0-9])");
                                 if (strPostDateTimeConv2010 != "")
                                 {
-                                    postConv2010DateTime = DateTime.Parse(strPostDateTimeConv2010, dateFormat1);
+                                    postConv2010DateTime = DateTime.Parse(strPostDateTimeConv2010, dateFormat);
                                     break;
                                 }
                                 // Continuation lines are joined with a space, so one event is
@@ -127,8 +127,8 @@ namespace Converter2010
         /// <param name="dtEnd">Верхняя граница для типа DateTime.</param>
         private static string GetLineByDate(StreamReader sr, ref string strDllCurrentLine, DateTime dtBegin, DateTime dtEnd)
         {
-            DateTimeFormatInfo dateFormat1 = new DateTimeFormatInfo();
-            dateFormat1.FullDateTimePattern = "yyyy-dd-mm hh:mm:ss";
+            DateTimeFormatInfo dateFormat = new DateTimeFormatInfo();
+            dateFormat.FullDateTimePattern = "yyyy-dd-mm hh:mm:ss";
 
             // A line kept from an earlier call is checked first; if it is still later than the
             // interval, null is returned and it stays pending.
@@ -137,8 +137,8 @@ namespace Converter2010
                 string strDateTime = GetMatch(strDllCurrentLine, "([0-9][0-9][0-9][0-9])-([0-1][0-9])-([0-3][0-9]) ([0-2][0-9]):([0-5][0-9]):([0-5][0-9])");
                 if (strDateTime != "")
                 {
-                    DateTime currConv2010DateTime = DateTime.Parse(strDateTime, dateFormat1);
-                    if (currConv2010DateTime >= dtBegin && currConv2010DateTime < dtEnd)
+                    DateTime currConvdllDateTime = DateTime.Parse(strDateTime, dateFormat);
+                    if (currConvdllDateTime >= dtBegin && currConvdllDateTime < dtEnd)
                     {
                         string tmpStrDllCurrentLine = strDllCurrentLine;
                         strDllCurrentLine = null;
@@ -159,7 +159,7 @@ namespace Converter2010
                 string strTmpCurrDateTimeConvDll = GetMatch(strDllCurrentLine, "([0-9][0-9][0-9][0-9])-([0-1][0-9])-([0-3][0-9]) ([0-2][0-9]):([0-5][0-9]):([0-5][0-9])");
                 if (strTmpCurrDateTimeConvDll != "")
                 {
-                    DateTime tmpPreDate = DateTime.Parse(strTmpCurrDateTimeConvDll, dateFormat1);
+                    DateTime tmpPreDate = DateTime.Parse(strTmpCurrDateTimeConvDll, dateFormat);
                     if (tmpPreDate < dtBegin)
                     {
                         strDllCurrentLine = "";
@@ -174,7 +174,7 @@ namespace Converter2010
 
                 if (strTmpCurrDateTimeConvDll != "")
                 {
-                    DateTime tmpDate = DateTime.Parse(strTmpCurrDateTimeConvDll, dateFormat1);
+                    DateTime tmpDate = DateTime.Parse(strTmpCurrDateTimeConvDll, dateFormat);
                     if (tmpDate >= dtBegin && tmpDate < dtEnd)
                     {
                         string res = strDllCurrentLine;
