@@ -146,8 +146,7 @@ namespace Converter2010
                 return null;
             }
 
-            var ds = CreateConcatScriptDataSource();
-            return new Rule(parentDataRule, ds, false);
+            return new Rule(parentDataRule, CreateConcatScriptDataSource(), false);
         }
 
         private ScriptRuleDataSource CreateConcatScriptDataSource()
@@ -424,8 +423,7 @@ namespace Converter2010
 
             var srcType = ClipboardHandler.GetDocumentType(initString);
             var srcDocument = SrcDocumentManager.CreateDocument(srcType, initString);
-            var ds = srcDocument.CreateRuleDataSource(initString);
-            var exceldataSource = ds as ExcelRuleDataSource;
+            var exceldataSource = srcDocument.CreateRuleDataSource(initString) as ExcelRuleDataSource;
 
             // Dropped tables are read without a header row and end at the first empty cell, which
             // is included.
