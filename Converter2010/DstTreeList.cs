@@ -143,13 +143,13 @@ namespace Converter2010
             if (e.Button == MouseButtons.Left)
             {
                 var hitInfo = CalcHitInfo(e.Location);
-                var hitedNode = hitInfo.Node;
-                if (hitedNode == null)
+                var hitNode = hitInfo.Node;
+                if (hitNode == null)
                 {
                     return;
                 }
-                FocusedNode = hitedNode;
-                SelectElement(hitedNode);
+                FocusedNode = hitNode;
+                SelectElement(hitNode);
             }
         }
 
