@@ -14,9 +14,9 @@ namespace Converter2010
     {
         private MenuStrip _Menu;
 
-        public PriledorCommonMenuItems(MenuStrip Menu)
+        public PriledorCommonMenuItems(MenuStrip menu)
         {
-            _Menu = Menu;
+            _Menu = menu;
             SetHandlers();
         }
 
@@ -118,14 +118,14 @@ namespace Converter2010
         /// <summary>
         /// The "runas" verb with shell execute asks Windows to run the setup program elevated.
         /// </summary>
-        private void RunSetup(string Arguments)
+        private void RunSetup(string arguments)
         {
             using (var setup = new System.Diagnostics.Process
             {
                 StartInfo =
                 {
                     FileName = Priledor.Utils.ProgramPath() + "CTMSETUP.EXE",
-                    Arguments = Arguments,
+                    Arguments = arguments,
                     UseShellExecute = true,
                     Verb = "runas"
                 }
