@@ -59,7 +59,7 @@ namespace Converter2010.Presenter
             return
                 Transformation.GetSrcDocumentList().OfType<Excel.ExcelSrcDocument>().Count() == 1
                 &&
-                ((IExcelSheetReplace)Transformation).GetSheetCount() == 1;
+                Transformation.GetSheetCount() == 1;
         }
 
         /// <summary>
