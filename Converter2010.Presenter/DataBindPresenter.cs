@@ -340,9 +340,7 @@ namespace Converter2010.Presenter
 
             var itemsAll = UsedFields.Keys.SelectMany(GenerateFieldInfos);
 
-            var items = itemsAll.OrderBy(fi => fi.FieldName);
-
-            return items;
+            return itemsAll.OrderBy(fi => fi.FieldName);
         }
 
         IEnumerable<FieldInfo> GenerateFieldInfos(string table)
@@ -354,9 +352,7 @@ namespace Converter2010.Presenter
             var items = itm
                 .Select(f => new FieldInfo(table, f.Name, f.Description));
 
-            var result = items.OrderBy(f => f.FieldName).ToList();
-
-            return result;
+            return items.OrderBy(f => f.FieldName).ToList();
         }
 
         void FillDataSource(DataTable newData, DataBindingLocation location)
