@@ -440,12 +440,12 @@ namespace Converter2010.Presenter
 
                         var result = mainTable.Clone();
 
-                        var cl =
+                        var joinedColumns =
                             joinedTable.Columns
                                 .OfType<DataColumn>()
                                 .Select(dc => new DataColumn(dc.ColumnName, dc.DataType, dc.Expression, dc.ColumnMapping));
 
-                        result.Columns.AddRange(cl.ToArray());
+                        result.Columns.AddRange(joinedColumns.ToArray());
 
                         IEnumerable<object[]> itemLeftArrays;
 
@@ -657,13 +657,13 @@ namespace Converter2010.Presenter
             var sds = (DataTableSrcDocument)SrcDocumentManager.CreateDocument(SrcDocumentType.DataTable, "");
             sds.Data = _data;
 
-            var rds1 = sds.CreateRuleDataSource("");
+            var rootSource = sds.CreateRuleDataSource("");
             IRule root;
 
             //Создадим корневое правило
             if (!_tf.Childs.Any())
             {
-                root = new Rule(_tf, rds1, false);
+                root = new Rule(_tf, rootSource, false);
                 _tf.AddChildRule(root, true);
             }
             else
@@ -674,8 +674,8 @@ namespace Converter2010.Presenter
                 // создать правила (если их нет)
                 if (_data.Columns[fieldSource.ID].GetFieldRule() == null)
                 {
-                    var rule1 = new Rule(root, fieldSource, true);
-                    root.AddChildRule(rule1, true);
+                    var fieldRule = new Rule(root, fieldSource, true);
+                    root.AddChildRule(fieldRule, true);
                 }
             }
         }
