@@ -376,7 +376,7 @@ namespace Converter2010.COM
         private void DoTransformTo(
             long parentHwnd,
             string cookie,
-            IDoTransform doTransfom,
+            IDoTransform doTransform,
             bool? toExistentDocument = null,
             bool? upperCaseForAllFields = null,
             bool? everyDocumentIntoOwnPackage = null,
@@ -427,7 +427,7 @@ namespace Converter2010.COM
                 DoTransformTo(
                     viewManager,
                     transformationPropertiesForm,
-                    doTransfom,
+                    doTransform,
                     tf,
                     storage);
             }
@@ -436,7 +436,7 @@ namespace Converter2010.COM
         private void DoTransformTo(
             ViewManager viewManager, 
             ITransformationPropertiesForm propertiesForm,
-            IDoTransform doTransfom,            
+            IDoTransform doTransform,            
             Transformation tf,
             TransformationParamsStorage transformationParamsStorage)
         {
@@ -458,7 +458,7 @@ namespace Converter2010.COM
                     foreach (var doc in propertiesForm.TransformationPropertiesView.CheckedDocuments())
                         props.DocumentFilter.Add(doc);
 
-                    doTransfom.DoTransform(tf, props, viewManager.Owner);
+                    doTransform.DoTransform(tf, props, viewManager.Owner);
 
                     // The storage is saved after DoTransform has returned, whatever the progress
                     // form result was. If the transfer throws, nothing is saved.
